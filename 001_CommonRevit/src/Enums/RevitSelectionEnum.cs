@@ -1,0 +1,9 @@
+namespace Common_Revit.Enums
+{
+    public enum RevitSelectionEnum
+    {
+        Deselection,
+        SurfaceSelection,
+        FamilyInstanceSelection
+    }
+}

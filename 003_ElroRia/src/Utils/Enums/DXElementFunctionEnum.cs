@@ -1,0 +1,13 @@
+/*
+ * Kinds of element function; None is 0 and the default value.
+ */
+namespace ElroRia.Utils.Enums
+{
+    public enum DXElementFunctionEnum
+    {
+        None,
+        Interior,
+        Exterior,
+        Other
+    }
+}

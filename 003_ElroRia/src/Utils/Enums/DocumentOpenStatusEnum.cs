@@ -1,0 +1,13 @@
+/*
+ * Possible outcomes of opening a document; SplashscreenClosed is 0 and the default value.
+ */
+namespace ElroRia.Utils.Enums
+{
+    public enum DocumentOpenStatusEnum
+    {
+        SplashscreenClosed,
+        DocumentOpened,
+        NotSupportedFormat,
+        CanNotReadDocument
+    }
+}

@@ -1,0 +1,11 @@
+/*
+ * Plain holder of a level id and a creation phase.
+ */
+namespace ElroRia.Utils.Objects.TagElementObjects.InfoTagObjects
+{
+    public class RoofInfoTagObject
+    {
+        public string LevelUniqueId { get; set; }
+        public string CreationPhase { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+namespace ZenmeTec.Persistance
+{
+    public enum CollectionType
+    {
+        ExcludedMaterials,
+        FrameMaterials,
+        FamilyMaterials,
+        OverallUValues,
+        UValuesOverride,
+        SHGCandVLTValues,
+        AreaOverrideValues,
+        FacingOrientationOverrideValues
+    }
+}

@@ -1,0 +1,10 @@
+using System.Data.Common;
+
+namespace ZenmeTec.ViewModels
+{
+    public interface INode
+    {
+        string Name { get; }
+        int Id { get; }
+    }
+}

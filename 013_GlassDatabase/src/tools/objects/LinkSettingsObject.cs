@@ -1,0 +1,10 @@
+namespace GlassDatabase.tools.objects
+{
+    public class LinkSettingsObject
+    {
+        #region properties
+        public bool IsDemo { get; set; }
+        public int ItemsPerPage { get; set; }
+        #endregion
+    }
+}
