@@ -1,0 +1,3 @@
+namespace DorneVex.Enumerable;
+
+internal static class NamespaceDoc { }

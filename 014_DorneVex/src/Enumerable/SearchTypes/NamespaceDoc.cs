@@ -1,0 +1,3 @@
+namespace DorneVex.Enumerable.SearchTypes;
+
+internal static class NamespaceDoc { }

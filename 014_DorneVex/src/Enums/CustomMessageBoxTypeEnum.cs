@@ -1,0 +1,9 @@
+namespace DorneVex.Enums;
+
+public enum CustomMessageBoxTypeEnum
+{
+    Info,
+    Success,
+    Warning,
+    Error
+}

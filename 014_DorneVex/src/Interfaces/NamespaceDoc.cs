@@ -1,0 +1,3 @@
+namespace DorneVex.Interfaces;
+
+internal static class NamespaceDoc { }

@@ -1,0 +1,3 @@
+namespace DorneVex.Model.ComparisonSettings;
+
+internal static class NamespaceDoc { }

@@ -1,0 +1,3 @@
+namespace DorneVex.Model.ComparisonSettings.View;
+
+internal static class NamespaceDoc { }

@@ -1,0 +1,6 @@
+namespace DorneVex.Model;
+
+public class ProductUrl
+{
+    public string url { get; set; }
+}

@@ -1,0 +1,3 @@
+namespace DorneVex.StaticClasses;
+
+internal static class NamespaceDoc { }
