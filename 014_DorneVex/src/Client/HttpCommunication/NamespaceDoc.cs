@@ -1,0 +1,5 @@
+namespace DorneVex.Client.HttpCommunication;
+
+internal static class NamespaceDoc
+{
+}

@@ -1,0 +1,5 @@
+namespace DorneVex.Utils.Extensions;
+
+internal static class NamespaceDoc
+{
+}
