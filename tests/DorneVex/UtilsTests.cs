@@ -62,9 +62,8 @@ public class UtilsTests
         Assert.Equal(0.5, reader.GetCachedModel<List<Part>>().Single().Values[day]);
         Assert.Equal(new List<int> { 4, 2 }, reader.GetCachedModel<List<int>>());
 
-        reader.DeleteCache();
-        Assert.False(File.Exists(TestCache.FileName));
-        Assert.Null(new TestCache().GetCache());
+        File.Delete(TestCache.FileName);  // the settings screen empties the cache folder
+        Assert.Null(TestCache.Instance.GetCache());
         Directory.Delete(Path.GetDirectoryName(Path.GetDirectoryName(TestCache.FileName)), true);
     }
 

@@ -113,13 +113,15 @@ public abstract class CacheBase<TManager, TModel>
     private void Load()
     {
         var fileName = CacheFileName;
-        if (fileName == _loadedFileName)
+        var exists = File.Exists(fileName);
+        // The memory copy lives as long as its file: a cleared cache folder clears it too.
+        if (fileName == _loadedFileName && exists == (_model != null || _parts.Count > 0))
             return;
 
         _loadedFileName = fileName;
         _model = null;
         _parts = new Dictionary<string, object>();
-        if (!File.Exists(fileName))
+        if (!exists)
             return;
 
         try
