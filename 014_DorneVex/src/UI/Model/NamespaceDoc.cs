@@ -1,0 +1,8 @@
+namespace DorneVex.UI.Model;
+
+/// <summary>
+/// Holds the namespace, which project files import.
+/// </summary>
+internal static class NamespaceDoc
+{
+}
