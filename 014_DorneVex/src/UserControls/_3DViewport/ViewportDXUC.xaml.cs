@@ -17,8 +17,8 @@ public delegate void ViewerUpdatedHandler(ViewportDXUC viewport);
 /// <summary>
 /// The 3D viewer: mesh children, a separate layer of highlighted meshes, camera and light.
 /// ViewerUpdated is raised once each time a re-render is complete, that is after MinimumRenderCount
-/// frames have been rendered since the scene, the camera or the light last changed (or since a
-/// handler subscribed). While handlers stay subscribed the next re-render is awaited for them.
+/// frames have been rendered since the scene, the camera or the light last changed, or since a
+/// handler subscribed (so a handler that subscribes the next one awaits the next re-render).
 /// Subscribers usually subscribe, change the scene and unsubscribe in the handler.
 /// </summary>
 public partial class ViewportDXUC : UserControl
@@ -240,7 +240,6 @@ public partial class ViewportDXUC : UserControl
             if (_updateSequence.IsPending) return;
 
             _viewerUpdated?.Invoke(this);
-            if (_viewerUpdated != null && !_updateSequence.IsPending) SceneChanged();
         }));
     }
 }
