@@ -16,10 +16,8 @@ using DorneVex.Objects;
 using DorneVex.Utils.Converters;
 using HelixToolkit.Wpf.SharpDX;
 using NLog;
-using ElroRia.Dialogs;
 using ElroRia.Model;
 using ElroRia.Model.DX;
-using ElroRia.Model.Exports;
 using ElroRia.Utils.BuildingAnalyze;
 using ElroRia.Utils.Enums;
 using ElroRia.Utils.Objects;
@@ -631,7 +629,7 @@ namespace ElroRia.Utils
         /// Strips the extension and the last dash-separated segment. "Tower-A-1234.json" becomes
         /// "Tower-A", while a name with no dash such as "Tower.json" returns "Tower".
         /// </summary>
-        public static string ToFriendlyCachedFileName(string fileName)
+        public static string ToFriendlyCachedFileName(this string fileName)
         {
             var name = Path.GetFileNameWithoutExtension(fileName);
             var items = name.Split('-').ToList();
@@ -647,7 +645,7 @@ namespace ElroRia.Utils
         /// </summary>
         /// <param name="fileName"></param>
         /// <returns></returns>
-        public static int GetEnergyModelFromFileName(string fileName)
+        public static int GetEnergyModelFromFileName(this string fileName)
         {
             // The identifier is the text after the last dash. "Tower-A-1234.json" yields 1234, and
             // "Tower.json" tries to parse "Tower".

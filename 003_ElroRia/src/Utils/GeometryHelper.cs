@@ -114,7 +114,7 @@ public class GeometryHelper
                 var v1 = triangle.Point_1.ToVector3();
                 var v2 = triangle.Point_2.ToVector3();
                 var v3 = triangle.Point_3.ToVector3();
-                if (Collision.RayIntersectsTriangle(ref surfaceRay, ref v1, ref v2, ref v3, out var ray))
+                if (Collision.RayIntersectsTriangle(ref surfaceRay, ref v1, ref v2, ref v3, out float ray))
                 {
                     var d = ray * 0.3048;
                     if (d > 0.001 && d < distance)

@@ -14,7 +14,6 @@ using ElroRia.Utils;
 using ElroRia.Utils.BuildingAnalyze;
 using ElroRia.View;
 using ElroRia.ViewModel;
-using ElroRia.ViewModel.Utils;
 using System;
 using System.Windows;
 

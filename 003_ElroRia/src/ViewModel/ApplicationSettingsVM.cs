@@ -28,7 +28,7 @@ using DorneVex.Utils.CacheUtils;
 using DorneVex.Utils.Command;
 using ElroRia.Utils;
 using GlassDatabase.model;
-using GlassDatabase.tools.HttpCommunication;
+using static GlassDatabase.tools.HttpCommunication;
 using Application = System.Windows.Application;
 using Cursors = System.Windows.Input.Cursors;
 using Label = System.Windows.Controls.Label;

@@ -11,7 +11,7 @@ using DorneVex;
 using DorneVex.Communication;
 using DorneVex.Utils.Command;
 using GlassDatabase.model;
-using GlassDatabase.tools.HttpCommunication;
+using static GlassDatabase.tools.HttpCommunication;
 using ElroRia.Model;
 using ElroRia.Utils;
 

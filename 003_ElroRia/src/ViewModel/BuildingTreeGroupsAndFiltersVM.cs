@@ -13,7 +13,6 @@ using DorneVex.Extensions;
 using DorneVex.Model;
 using DorneVex.Utils;
 using DorneVex.Utils.Command;
-using ElroRia.ExternalCommands;
 using ElroRia.Model;
 using ElroRia.Properties;
 using ElroRia.Utils.CacheUtils;

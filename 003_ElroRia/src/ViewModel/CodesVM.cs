@@ -15,7 +15,7 @@ using ElroRia.Model;
 using ElroRia.Properties;
 using ElroRia.Utils;
 using ElroRia.Utils.CacheUtils;
-using ElroRia.Utils.HttpCommunication;
+using static ElroRia.Utils.HttpCommunication;
 using ElroRia.Utils.Objects.ApiObjects;
 using System;
 using System.Collections.Generic;

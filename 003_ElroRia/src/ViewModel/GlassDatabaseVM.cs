@@ -6,9 +6,7 @@
  */
 using DorneVex.Base;
 using ElroRia.Model;
-using ElroRia.Utils.GlassDatabase;
 using GlassDatabase.viewModel;
-using GlassDatabase.window;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,8 +22,8 @@ namespace ElroRia.ViewModel
         protected bool _lincLoaded;
         protected bool _surfaceFixLoaded;
 
-        private LincVM _linc;
-        public LincVM Linc
+        private global::GlassDatabase.viewModel.LincVM _linc;
+        public global::GlassDatabase.viewModel.LincVM Linc
         {
             get => _linc;
             set
@@ -35,8 +33,8 @@ namespace ElroRia.ViewModel
             }
         }
 
-        private LincVM _surfaceFix;
-        public LincVM SurfaceFix
+        private global::GlassDatabase.viewModel.LincVM _surfaceFix;
+        public global::GlassDatabase.viewModel.LincVM SurfaceFix
         {
             get => _surfaceFix;
             set

@@ -4,7 +4,6 @@
  */
 using DorneVex.Utils.Command;
 using ElroRia.Model;
-using ElroRia.Utils.Settings;
 using System;
 using System.Windows.Input;
 

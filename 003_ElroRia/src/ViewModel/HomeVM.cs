@@ -5,7 +5,6 @@
  */
 using DorneVex.Control;
 using DorneVex.Extensions;
-using ElroRia.Dialog.Warning;
 using ElroRia.Model;
 using ElroRia.Utils;
 using ElroRia.Utils.Enums;

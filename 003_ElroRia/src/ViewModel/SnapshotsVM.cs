@@ -15,7 +15,7 @@ using DorneVex.Objects.SnapshotsObjects;
 using DorneVex.Utils.Command;
 using ElroRia.Model;
 using ElroRia.Utils;
-using ElroRia.Utils.HttpCommunication;
+using static ElroRia.Utils.HttpCommunication;
 using ElroRia.Utils.Objects.SnapshotsObjects;
 using Newtonsoft.Json;
 using System;

@@ -14,12 +14,10 @@ using DorneVex.Extensions;
 using DorneVex.StaticClasses;
 using DorneVex.Utils;
 using ElroRia.Model;
-using ElroRia.StaticClasses;
-using ElroRia.Utils.Extensions;
+using static ElroRia.Utils.Extensions;
 using ElroRia.Utils.Objects;
 using ElroRia.Utils.Objects.ApiObjects;
 using ElroRia.ViewModel;
-using GlassDatabase.Models;
 
 namespace ElroRia.Utils.BuildingAnalyze
 {

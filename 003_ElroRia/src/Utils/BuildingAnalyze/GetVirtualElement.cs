@@ -49,7 +49,7 @@ namespace ElroRia.Utils.BuildingAnalyze
             return new FPWallElementModel()
             {
                 Id = id ?? wallSurface.Id,
-                CategoryId = (int)DBBuiltInCategoryEnum.OST_Walls,
+                CategoryId = (int)BuiltInCategoryEnum.OST_Walls,
                 Orientation = wallSurface.Orientation,
                 Area = wallSurface.Area,
                 Faces = GetWallGeometry(wallSurface),
@@ -78,7 +78,7 @@ namespace ElroRia.Utils.BuildingAnalyze
             return new FPFloorElementModel()
             {
                 Id = id ?? floorSurface.Id,
-                CategoryId = (int)DBBuiltInCategoryEnum.OST_Floors,
+                CategoryId = (int)BuiltInCategoryEnum.OST_Floors,
                 Orientation = new DorneVex.Model.Orientation() { Number = DorneVex.Enums.OrientationEnum.Zenith },
                 Area = floorSurface.Area,
                 Faces = faces,
@@ -105,7 +105,7 @@ namespace ElroRia.Utils.BuildingAnalyze
             return new FPRoofElementModel()
             {
                 Id = id ?? roofSurface.Id,
-                CategoryId = (int)DBBuiltInCategoryEnum.OST_Roofs,
+                CategoryId = (int)BuiltInCategoryEnum.OST_Roofs,
                 Orientation = new DorneVex.Model.Orientation() { Number = DorneVex.Enums.OrientationEnum.Zenith },
                 Area = roofSurface.Area,
                 Faces = faces,
@@ -140,7 +140,7 @@ namespace ElroRia.Utils.BuildingAnalyze
             return new FPGlazingElementModel()
             {
                 Id = id ?? opening.Id,
-                CategoryId = (int)DBBuiltInCategoryEnum.OST_Windows,
+                CategoryId = (int)BuiltInCategoryEnum.OST_Windows,
                 Orientation = opening.Orientation,
                 Area = opening.Area,
                 Faces = faces,
@@ -156,7 +156,7 @@ namespace ElroRia.Utils.BuildingAnalyze
         }
 
         // VIRTUAL OPENING
-        public FPAnalyticalOpeningModel VirtualOpening(FPWallSurfaceModel parentSurface, MeshGeometry3D new_opening, Id id = null)
+        public FPAnalyticalOpeningModel VirtualOpening(FPWallSurfaceModel parentSurface, HelixToolkit.Wpf.SharpDX.MeshGeometry3D new_opening, Id id = null)
         {
             // The mesh is unrolled in index order, so each triangle adds its three corners. A quad
             // stored as 4 positions and 6 indices gives 6 points, and shared corners appear more
@@ -176,7 +176,7 @@ namespace ElroRia.Utils.BuildingAnalyze
             return new FPAnalyticalOpeningModel()
             {
                 Id = id ?? parentSurface.Id,
-                CategoryId = (int)DBBuiltInCategoryEnum.OST_Windows,
+                CategoryId = (int)BuiltInCategoryEnum.OST_Windows,
                 Orientation = parentSurface.Orientation,
                 Area = newFaces.GetArea(),
                 Faces = newFaces,
@@ -200,7 +200,7 @@ namespace ElroRia.Utils.BuildingAnalyze
             return new FPBuildingElementModel()
             {
                 Id = id ?? wallSurface.Id,
-                CategoryId = (int)DBBuiltInCategoryEnum.OST_GenericModel,
+                CategoryId = (int)BuiltInCategoryEnum.OST_GenericModel,
                 Orientation = opening.Orientation,
                 Area = opening.Area,
                 Faces = faces,
@@ -224,7 +224,7 @@ namespace ElroRia.Utils.BuildingAnalyze
             FPBuildingElementModel device = new FPBuildingElementModel()
             {
                 Id = id ?? new Id() { DocumentId = -1, ElementId = -1 },
-                CategoryId = (int)DBBuiltInCategoryEnum.OST_ShadingSurfaces,
+                CategoryId = (int)BuiltInCategoryEnum.OST_MassShade,
                 Orientation = new DorneVex.Model.Orientation() { Number = DorneVex.Enums.OrientationEnum.Zenith },
                 Area = faces.GetArea(),
                 Faces = faces,

@@ -10,13 +10,10 @@
  */
 using DorneVex;
 using ElroRia.Model;
-using ElroRia.Model.Projects;
 using ElroRia.Properties;
-using ElroRia.Utils.Attributes;
 using ElroRia.Utils.BuildingAnalyze;
-using ElroRia.Utils.Communication;
 using ElroRia.Utils.Enums;
-using ElroRia.Utils.Extensions;
+using static ElroRia.Utils.Extensions;
 using ElroRia.Utils.Objects;
 using System;
 using System.Collections.Generic;

@@ -1495,6 +1495,12 @@ namespace ElroRia.Utils.Enums
         /// -2001016, the same value as OST_AlignmentStationLabelSets, and ToString could then
         /// return either name for that value.
         /// </summary>
-        OST_AlignmentStationLabels = -2001017
+        OST_AlignmentStationLabels = -2001017,
+        /// <summary>
+        /// Not Revit categories: the facade nodes of the surface tree, and the category of the
+        /// analytical surfaces under the name the template selectors use.
+        /// </summary>
+        OST_Facades = -3,
+        AnalyticalSurface = OST_AnalyticSurfaces
     }
 }

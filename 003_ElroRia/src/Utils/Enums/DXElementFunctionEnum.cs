@@ -8,6 +8,9 @@ namespace ElroRia.Utils.Enums
         None,
         Interior,
         Exterior,
-        Other
+        Other,
+        Foundation,
+        PartOfVerticalCore,
+        Unknown
     }
 }

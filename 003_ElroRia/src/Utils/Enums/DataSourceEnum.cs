@@ -7,6 +7,10 @@ namespace ElroRia.Utils.Enums
     {
         Revit,
         ElroRia,
-        Forma
+        Forma,
+        RevitFile = Revit,
+        IFC,
+        GoogleSketchUp,
+        Energy
     }
 }

@@ -8,6 +8,12 @@ namespace ElroRia.Utils.Enums
         SplashscreenClosed,
         DocumentOpened,
         NotSupportedFormat,
-        CanNotReadDocument
+        CanNotReadDocument,
+        // Names the desktop program uses for the same outcomes.
+        Closed = SplashscreenClosed,
+        CloseAppOpenProject = SplashscreenClosed,
+        Open = DocumentOpened,
+        OpenMainWindow = DocumentOpened,
+        NotSupported = NotSupportedFormat
     }
 }

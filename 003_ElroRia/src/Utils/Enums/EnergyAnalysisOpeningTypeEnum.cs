@@ -8,6 +8,7 @@ namespace ElroRia.Utils.Enums
         Door,
         Window,
         Skylight,
-        Air
+        Air,
+        NotParsed
     }
 }

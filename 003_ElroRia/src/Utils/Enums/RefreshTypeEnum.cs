@@ -8,6 +8,16 @@ namespace ElroRia.Utils.Enums
         None,
         Auto,
         SoftRefresh,
-        HardRefresh
+        HardRefresh,
+        // Names the add-ins use for the same refreshes: the automatic choice, which detects the
+        // kind of refresh the document changes need, and the two kinds themselves.
+        Automatic = Auto,
+        Default = Auto,
+        Current = Auto,
+        FullEnergyModel = Auto,
+        Soft = SoftRefresh,
+        Hard = HardRefresh,
+        LightWeightEnergyModel = HardRefresh,
+        Full = HardRefresh
     }
 }

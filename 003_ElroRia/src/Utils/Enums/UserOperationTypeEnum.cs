@@ -8,6 +8,9 @@ namespace ElroRia.Utils.Enums
         None,
         Addition,
         Deletion,
-        Modification
+        Modification,
+        Added = Addition,
+        Deleted = Deletion,
+        Modified = Modification
     }
 }

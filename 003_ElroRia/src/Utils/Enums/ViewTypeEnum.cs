@@ -8,6 +8,13 @@ namespace ElroRia.Utils.Enums
         ViewNone,
         ViewBuildingElements,
         ViewAnalyticalSurfaces,
-        ViewAnalyticalSpaces
+        ViewAnalyticalSpaces,
+        // Names the add-ins use for the same views: the physical building elements, the analytical
+        // wall surfaces and the surfaces split by space.
+        Physical = ViewBuildingElements,
+        RawDesign = ViewBuildingElements,
+        Analytical = ViewAnalyticalSurfaces,
+        LocalModel = ViewAnalyticalSurfaces,
+        SplittedModel = ViewAnalyticalSpaces
     }
 }

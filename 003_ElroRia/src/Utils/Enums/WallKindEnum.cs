@@ -8,6 +8,7 @@ namespace ElroRia.Utils.Enums
         Unknown = -1,
         Basic,
         Curtain,
-        Stacked
+        Stacked,
+        Base = Basic
     }
 }

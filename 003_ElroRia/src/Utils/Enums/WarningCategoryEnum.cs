@@ -9,6 +9,7 @@ namespace ElroRia.Utils.Enums
         EnergyModel,
         BuildingElements,
         AnalyticalElements,
-        Levels
+        Levels,
+        Major
     }
 }

@@ -9,6 +9,9 @@ namespace ElroRia.Utils.Enums
         NoWarning,
         GreenWarning,
         YellowWarning,
-        RedWarning
+        RedWarning,
+        Ignore = NoWarning,
+        Warning = YellowWarning,
+        Error = RedWarning
     }
 }

@@ -14,6 +14,9 @@ namespace ElroRia.Utils.Enums
         AnalyticalSurfaces,
         AnalyticalSpaces,
         EnergyModelWarnings,
-        EnergtModelSettings
+        EnergtModelSettings,
+        EnergyModel_Warnings = EnergyModelWarnings,
+        EnergyModel_Settings = EnergtModelSettings,
+        General
     }
 }

@@ -26,7 +26,6 @@ using System.Windows.Resources;
 using System;
 using DorneVex.Utils.Converters;
 using DorneVex.Utils;
-using ElroRia.View.WindowsVM;
 using System.Collections.Generic;
 namespace ElroRia.View.Element3D;
 

@@ -235,7 +235,7 @@ namespace ElroRia.View.UserControls {
         /// The light direction is applied to the viewport, and the callback runs on the next viewer
         /// update.
         /// </summary>
-        public void SetSunDirectionAsync(Vector3D sunDirection, Action callback, bool showLight)
+        public void SetSunDirectionAsync(Vector3D sunDirection, Action callback, bool showLight = false)
         {
             
             // Subscribe to the event

@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DorneVex.Extensions;
 using ElroRia.Model;
-using ElroRia.Utils.BuildingAnalyze.AnalyticalSurfaces;
 
 namespace ElroRia.Utils.Objects.ApiObjects
 {

@@ -6,14 +6,7 @@
 using ElroRia.ViewModel;
 using System.Windows;
 using System.Windows.Controls;
-using ElroRia.Utils.Logging;
-using ElroRia.Utils.Settings;
 using Xceed.Wpf.Toolkit;
-using ElroRia.Utils.Wpf;
-using ElroRia.View.UserControls.General;
-using ExtensionMethods;
-using ElroRia.View.Windows;
-using ElroRia.ViewModel.Patterns;
 using System.Collections.Generic;
 using ElroRia.Utils.Objects;
 
