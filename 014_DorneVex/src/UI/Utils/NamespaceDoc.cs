@@ -1,8 +1,0 @@
-namespace DorneVex.UI.Utils;
-
-/// <summary>
-/// Holds the namespace, which project files import.
-/// </summary>
-internal static class NamespaceDoc
-{
-}
