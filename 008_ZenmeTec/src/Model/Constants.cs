@@ -131,7 +131,8 @@ namespace ZenmeTec.Model
         public enum PolygonType
         {
             Outer = 0,
-            InnerOffset = 1
+            InnerOffset = 1,
+            OVERALL = 2
         }
 
         public enum RevitSelection

@@ -15,7 +15,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using static Common_Revit.Constants;
 using static ZenmeTec.Persistance.PersistenceUtils;
 
 namespace ZenmeTec.Model

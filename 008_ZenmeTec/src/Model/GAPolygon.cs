@@ -32,7 +32,7 @@ internal class GAPolygon
     {
         var area = 0d;
         var result = new List<List<IntPoint>>();
-        ClipperUtils.ClipPolygons(RefPolygon, polygon, ClipType.ctDifference, out area);
+        result = ClipperUtils.ClipPolygons(ExposedPolygon, polygon, ClipType.ctDifference, out area);
         ExposedPolygon = result;
     }
 }

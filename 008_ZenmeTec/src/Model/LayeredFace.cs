@@ -9,7 +9,7 @@ using System.Linq;
 using Common_Revit;
 using DorneVex_22.Enums;
 using System.Windows.Media;
-using static ZenmeTec.Constants;
+using static ZenmeTec.Model.Constants;
 using Color = System.Windows.Media.Color;
 using Transform = Autodesk.Revit.DB.Transform;
 
@@ -163,7 +163,7 @@ namespace ZenmeTec.Model
                                 log.Debug($"\t\tCheck face: {face.MaterialName}, area: {ClipperUtils.GetAreaOfPolygons(face.Polygon)} m2");
                                 //Get the intersecting polygons
                                 double intArea = 0;
-                                var intPoly = ClipperUtils.ClipPolygons(exposedFace.Polygon, face.Polygon, ClipType.Intersect, out intArea);
+                                var intPoly = ClipperUtils.ClipPolygons(exposedFace.Polygon, face.Polygon, ClipType.ctIntersection, out intArea);
 
                                 if (intPoly.Count <= 1)
                                 {
@@ -177,7 +177,7 @@ namespace ZenmeTec.Model
                                             //Found the material. Update the polygon, adding the intersection polygon
                                             var materialLayer = exposedFace.MaterialLayers.Where(lc => lc.Material == face.Material).First();
                                             double intMatArea = 0;
-                                            var zonePolygon = ClipperUtils.ClipPolygons(materialLayer.Polygon, intPoly, ClipType.Union, out intMatArea);
+                                            var zonePolygon = ClipperUtils.ClipPolygons(materialLayer.Polygon, intPoly, ClipType.ctUnion, out intMatArea);
 
                                             //Only update the polygon if the result has an area
                                             if (intMatArea > 0)
@@ -265,13 +265,13 @@ namespace ZenmeTec.Model
                         if (lc.Status == LayeredMaterial.OcclusionStatus.PartiallyOccluded)
                         {
                             log.Debug($"Checking the non-occluded polygon..");
-                            polys = ClipperUtils.ClipPolygons(testLayer.ExposedPolygon, lc.NonOccludedPolygon, ClipType.Intersect, out intArea);
+                            polys = ClipperUtils.ClipPolygons(testLayer.ExposedPolygon, lc.NonOccludedPolygon, ClipType.ctIntersection, out intArea);
                         }
                         //Else, check with the full material area
                         else
                         {
                             log.Debug($"Checking the full polygon..");
-                            polys = ClipperUtils.ClipPolygons(testLayer.ExposedPolygon, lc.Polygon, ClipType.Intersect, out intArea);
+                            polys = ClipperUtils.ClipPolygons(testLayer.ExposedPolygon, lc.Polygon, ClipType.ctIntersection, out intArea);
                         }
 
                         //There is some overlapping area between the layer and the exposed polygon
@@ -291,7 +291,7 @@ namespace ZenmeTec.Model
                                 log.Debug($"Check material layer is partially occluded.");
                                 //Get the portion of the drawn area that is not occluded by any other area in the polygon
                                 double nonOccArea = 0;
-                                var nonOccPoly = ClipperUtils.ClipPolygons(testLayer.ExposedPolygon, lc.Polygon, ClipType.Difference, out nonOccArea);
+                                var nonOccPoly = ClipperUtils.ClipPolygons(testLayer.ExposedPolygon, lc.Polygon, ClipType.ctDifference, out nonOccArea);
 
                                 lc.NonOccludedPolygon = nonOccPoly;
                                 lc.Status = LayeredMaterial.OcclusionStatus.PartiallyOccluded;
@@ -299,7 +299,7 @@ namespace ZenmeTec.Model
 
                             //Update the exposed polygon by clipping out the polygon overlapping between the two
                             double newClipArea = 0;
-                            var newClipPoly = ClipperUtils.ClipPolygons(testLayer.ExposedPolygon, polys, ClipType.Difference, out newClipArea);
+                            var newClipPoly = ClipperUtils.ClipPolygons(testLayer.ExposedPolygon, polys, ClipType.ctDifference, out newClipArea);
 
                             //Check if there is a single clipped polygon whose area does not exceed the intersecting area
                             if (newClipPoly.Count == 1 && newClipArea <= intArea)
@@ -348,7 +348,7 @@ namespace ZenmeTec.Model
 
         private static bool ValidateCategory(LayeredFace face)
         {
-            if (face.Material.Category == MaterialCategory.Unspecified ||
+            if (face.Material.Category == MaterialCategory.None ||
                 face.Material.Category == MaterialCategory.Excluded ||
                 face.Material.Category == MaterialCategory.Frame ||
                 face.Material.Category == MaterialCategory.Divider)

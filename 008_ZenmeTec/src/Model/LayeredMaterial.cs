@@ -185,6 +185,7 @@ namespace ZenmeTec.Model
         public enum OcclusionStatus : int
         {
             Unchecked = 0,          // Have not checked for overlapping faces yet
+            Unspecified = Unchecked,
             FullyOccluded,          // the surface is fully occluded - will have no sun exposure
             PartiallyOccluded,      // the surface is partially occluded
             FullyExposed            // the surface is fully exposed - will have sun exposure

@@ -2,7 +2,7 @@ using DorneVex.Model;
 using System.Collections.Generic;
 using ZenmeTec.Model;
 using LiteDB;
-using ZenmeTec.Model.Constants;
+using static ZenmeTec.Model.Constants;
 
 namespace ZenmeTec.Persistance
 {

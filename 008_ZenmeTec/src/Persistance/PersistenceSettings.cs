@@ -1,7 +1,5 @@
 using Autodesk.Revit.DB;
 
-using Common_Revit.ExternalResourcesUtils;
-
 using Microsoft.VisualBasic;
 
 using System;

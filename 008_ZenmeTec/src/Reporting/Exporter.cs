@@ -9,6 +9,7 @@ using System.Net.Http;
 using NLog;
 
 using ZenmeTec.Utils;
+using AppSettings = ZenmeTec.Utils.AppSettings;
 using ZenmeTec.Model;
 using static ZenmeTec.Model.Constants;
 using ZenmeTec.ViewModels;

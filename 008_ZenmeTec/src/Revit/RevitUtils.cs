@@ -8,7 +8,7 @@ using Common_Revit.Transactions;
 using DorneVex;
 using DorneVex.Utils;
 using ZenmeTec.Model;
-using ZenmeTec.Model.Constants;
+using static ZenmeTec.Model.Constants;
 using NLog;
 using System;
 using System.Collections;
@@ -506,12 +506,20 @@ namespace ZenmeTec.Revit
 
                 foreach (int handleId in RevitSelection.Instance.ResultHandles)
                 {
-                    var sfm = SpatialFieldManager.GetSpatialFieldManager(doc.GetElement(viewId) as View);
+                    var sfm = SpatialFieldManager.GetSpatialFieldManager(doc.GetElement(viewId) as Autodesk.Revit.DB.View);
                     sfm?.RemoveSpatialFieldPrimitive(handleId);
                 }
                 RevitSelection.Instance.ResultHandles.Clear();
                 uiApp.ActiveUIDocument.RefreshActiveView();
             }
+        }
+
+        /// <summary>
+        /// Coloured-surface settings of the zone display style; Revit's defaults serve every version.
+        /// </summary>
+        internal static AnalysisDisplayColoredSurfaceSettings GetColoredSurfaceSettings(string revitVersionNumber)
+        {
+            return new AnalysisDisplayColoredSurfaceSettings();
         }
 
         internal static void CreateAVF(Solid solid, Autodesk.Revit.DB.View activeView)

@@ -17,15 +17,14 @@ using DorneVex.Utils;
 using DorneVex.Utils.Attributes;
 using Common_Revit;
 using Common_Revit.Transactions;
-using ZenmeTec.CustomEventArgs;
 using ZenmeTec.Model;
-using ZenmeTec.Model.Constants;
+using static ZenmeTec.Model.Constants;
 using ZenmeTec.Persistance;
 using ZenmeTec.Reporting;
 using ZenmeTec.Revit;
 using ZenmeTec.Utils;
 using ZenmeTec.View;
-using ZenmeTec.ViewModels.Command;
+using DorneVex.Utils.Command;
 using NLog;
 using System;
 using System.Collections.Generic;
@@ -1278,7 +1277,7 @@ namespace ZenmeTec.ViewModels
             (_transMan as Main).Dispose();
             
             EnableRibbonButtons();                      
-            RevitSelection.Instance.Dispose();
+            Revit.RevitSelection.Instance.Dispose();
         }
 
         internal void EnableRibbonButtons()
