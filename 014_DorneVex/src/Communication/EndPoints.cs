@@ -2,7 +2,7 @@
  * The addresses of the web services. The host of each instance URL follows the EndPoint chosen in
  * the application settings cache (Production when nothing is cached). When the environment
  * variable DORNEVEX_SERVICES_URL is set (e.g. http://127.0.0.1:5080), it replaces the host of
- * every URL, static ones included, and the settings cache is not read.
+ * every URL, static ones included (those when first used), and the settings cache is not read.
  */
 using System;
 using DorneVex.Enums;
@@ -14,7 +14,7 @@ public class EndPoints
 {
     public const string HostVariable = "DORNEVEX_SERVICES_URL";
 
-    private static readonly string Override = Environment.GetEnvironmentVariable(HostVariable)?.TrimEnd('/');
+    private static string Override => Environment.GetEnvironmentVariable(HostVariable)?.TrimEnd('/');
 
     public static readonly string REPORT_BASE_URL = (Override ?? "https://platform.elroria.example") + "/reports/";
     public static readonly string VITRO_GLASS_ANALYTICS = (Override ?? "https://analytics.elroria.example") + "/glass-analytics?token=";
