@@ -1,8 +1,8 @@
 /*
  * Resets warnings on the building's mesh elements and levels, then finds check classes in this
- * assembly by reflection, runs them in category order and gathers their results. Warning ids come
- * from a counter that each AutomaticTest run restarts, so ids are unique only within one run.
- * GenerateWarningsText reduces a warning set to its highest level.
+ * assembly and in the add-in's assemblies by reflection, runs them in category order and gathers
+ * their results. Warning ids come from a counter that each AutomaticTest run restarts, so ids are
+ * unique only within one run. GenerateWarningsText reduces a warning set to its highest level.
  */
 using DorneVex.Extensions;
 using ElroRia.Model;
@@ -58,8 +58,11 @@ namespace ElroRia.Utils.BuildingTests
       // an earlier run.
       InitWarningsFromElements();
 
-      foreach (var type in asm.GetTypes()
-          .Where(i => i.Namespace == BUILDING_TESTS_NAMESPACE && i.GetCustomAttributes(false).OfType<WarningCategoryAttribute>().Any())
+      // The add-in's own checks (e.g. the energy model test of the Revit command base) run in the
+      // same sequence as the shared ones.
+      var assemblies = new[] { asm, DorneVex.Utils.NavigationService.Instance.GlobalAssembly, DorneVex.Utils.NavigationService.Instance.LocalAssembly };
+      foreach (var type in assemblies.Where(i => i != null).Distinct().SelectMany(i => i.GetTypes())
+          .Where(i => (i.Namespace == BUILDING_TESTS_NAMESPACE || i.Namespace?.EndsWith(".Utils.BuildingTests") == true) && i.GetCustomAttributes(false).OfType<WarningCategoryAttribute>().Any())
           .OrderBy(i => i.GetCustomAttributes(false).OfType<WarningCategoryAttribute>().First().Index))
       {
         if (Activator.CreateInstance(type) is TestBase test)
