@@ -59,7 +59,7 @@ namespace ElroRia.View.UserControls
                 // nothing to the view model.
                 if (selectedMesh == null) return;
 
-                if (selectedMesh.Tag is TagElementObjects.TagMeshInfoObject tmio)
+                if (selectedMesh.Tag is ElroRia.Utils.Objects.TagElementObjects.TagMeshInfoObject tmio)
                 {
                     MyDataContext.SelectedFromViewer(tmio.ElementUniqueId);
                 }
