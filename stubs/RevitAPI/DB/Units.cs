@@ -12,7 +12,7 @@ namespace Autodesk.Revit.DB
         public override int GetHashCode() => TypeId?.GetHashCode() ?? 0;
         public override string ToString() => TypeId;
 
-        /// <summary>How many display units make one internal unit.</summary>
+        // How many display units make one internal unit.
         internal double Factor { get; private set; } = 1;
 
         internal static ForgeTypeId Unit(string id, double factor) => new ForgeTypeId("autodesk.unit.unit:" + id) { Factor = factor };
@@ -38,8 +38,17 @@ namespace Autodesk.Revit.DB
             ForgeTypeId.Unit("britishThermalUnitsPerHourSquareFootDegreeFahrenheit", 1 / 5.678263337);
     }
 
+    public enum DisplayUnit { IMPERIAL, METRIC }
+
+    // The unit names of Revit 2021 and earlier.
+    public enum DisplayUnitType { DUT_BTUS_PER_SQUARE_FOOT_DEGREE_FAHRENHEIT }
+
     public static class UnitUtils
     {
+        // DisplayUnitType's one unit is BTU/(h·ft²·°F).
+        public static double ConvertFromInternalUnits(double value, DisplayUnitType displayUnit) =>
+            ConvertFromInternalUnits(value, UnitTypeId.BritishThermalUnitsPerHourSquareFootDegreeFahrenheit);
+
         public static double ConvertFromInternalUnits(double value, ForgeTypeId unitTypeId) => value * unitTypeId.Factor;
 
         public static double ConvertToInternalUnits(double value, ForgeTypeId unitTypeId) => value / unitTypeId.Factor;
