@@ -1,6 +1,4 @@
-using System.Collections.Generic;
 using System.Linq;
-using System.Windows.Media.Media3D;
 using HelixToolkit.Wpf.SharpDX;
 using SharpDX;
 using MediaColor = System.Windows.Media.Color;
@@ -12,16 +10,6 @@ namespace ZenmeTec.Utils;
 /// </summary>
 internal static class ViewerExtensions
 {
-    public static Vector3Collection ToVector3Collection(this IEnumerable<Point3D> points)
-    {
-        return new Vector3Collection(points.Select(p => new Vector3((float)p.X, (float)p.Y, (float)p.Z)));
-    }
-
-    public static IntCollection ToIntCollection(this IEnumerable<int> values)
-    {
-        return new IntCollection(values);
-    }
-
     /// <summary>
     /// Revit's Z-up coordinates to the viewer's Y-up ones: (x, y, z) becomes (x, z, -y).
     /// </summary>

@@ -1678,7 +1678,7 @@ namespace ZenmeTec.ViewModels
             // Constants.ModelName. The id is stored before Revit's selection changes, so
             // SelectGlazedUnitFromRevitId recognises the selection event that follows and ignores
             // it.
-            if (!_application.ActiveUIDocument.Document.IsFamilyDocument && _application.ActiveUIDocument.Document.Title == Constants.ModelName)
+            if (!_application.ActiveUIDocument.Document.IsFamilyDocument && _application.ActiveUIDocument.Document.Title == Model.Constants.ModelName)
             {
                 _selectedRevitElement = id;
                 OnPropertyChanged(nameof(SelectedUIRevitId));

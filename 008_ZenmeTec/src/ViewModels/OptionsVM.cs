@@ -57,7 +57,7 @@ namespace ZenmeTec.ViewModels
             get => Options.ShowCameraInformation;
             set
             {
-                Constants.SetCameraInfoDisplay(value);
+                Model.Constants.SetCameraInfoDisplay(value);
                 Options.ShowCameraInformation = value;
             }
         }

@@ -1,4 +1,5 @@
 using DorneVex.Base;
+using DorneVex.Extensions;
 using ZenmeTec.Model;
 using ZenmeTec.Revit;
 using ZenmeTec.Utils;
