@@ -40,7 +40,8 @@ namespace Autodesk.Revit.DB
         // The host's side: closes the document, telling the application first.
         public void Close() => Application.OnDocumentClosing();
 
-        internal IEnumerable<Element> Elements => _elements.Values;
+        // In the order of their ids, as Revit's collectors give them.
+        internal IEnumerable<Element> Elements => _elements.Values.OrderBy(e => e.Id);
 
         public View ActiveView { get; set; }
         public Application Application { get; }
