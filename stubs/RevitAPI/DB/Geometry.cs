@@ -250,7 +250,7 @@ namespace Autodesk.Revit.DB
         }
 
         // The loop's corners in order, each once (arcs tessellated).
-        internal List<XYZ> Points() => _curves.SelectMany(c => c.Tessellate().Take(c.Tessellate().Count - 1)).ToList();
+        internal List<XYZ> Points() => _curves.Select(c => c.Tessellate()).SelectMany(p => p.Take(p.Count - 1)).ToList();
 
         public IEnumerator<Curve> GetEnumerator() => _curves.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
@@ -434,12 +434,9 @@ namespace Autodesk.Revit.DB
         {
             var d = extrusionDir.Normalize();
             var offset = extrusionDist * d;
-            var loops = profileLoops.Select(l => l.Points()).ToList();
-            var outer = loops.OrderByDescending(l => Math.Abs(Geo.VectorArea(l).DotProduct(d))).First();
-            // Outer loop counter-clockwise about d, holes clockwise.
-            loops = loops.Select(l => (Geo.VectorArea(l).DotProduct(d) > 0) == (l == outer) ? l : Enumerable.Reverse(l).ToList()).ToList();
-            loops.Remove(outer);
-            loops.Insert(0, outer);
+            // The outer (largest) loop first and counter-clockwise about d, holes clockwise.
+            var loops = profileLoops.Select(l => l.Points()).OrderByDescending(l => Math.Abs(Geo.VectorArea(l).DotProduct(d)))
+                .Select((l, i) => (Geo.VectorArea(l).DotProduct(d) > 0) == (i == 0) ? l : Enumerable.Reverse(l).ToList()).ToList();
 
             var faces = new List<Face>
             {
