@@ -23,7 +23,7 @@ namespace Autodesk.Revit.DB
             Create = new Creation.Document(this);
             ProjectInformation = Add(new ProjectInfo());
             SiteLocation = Add(new SiteLocation());
-            ActiveView = Add(new View { Name = "{3D}" });
+            ActiveView = Add(new View3D { Name = "{3D}" });
             ActiveView.SunAndShadowSettings = Add(new SunAndShadowSettings());
         }
 
