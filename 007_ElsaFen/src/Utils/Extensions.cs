@@ -39,5 +39,10 @@ namespace ElsaFen.Utils
             element.Properties.VisualLightTransmittance = vltParam?.AsDouble() ?? 0;
             element.Properties.SolarHeatGainCoeff = shgcParam?.AsDouble() ?? 0;
         }
+
+        public static IEnumerable<FamilySymbol> GetFamilySymbols(this Document document, BuiltInCategory category)
+        {
+            return new FilteredElementCollector(document).OfClass(typeof(FamilySymbol)).OfCategory(category).Cast<FamilySymbol>();
+        }
     }
 }

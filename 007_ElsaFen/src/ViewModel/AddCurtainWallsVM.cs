@@ -158,6 +158,7 @@ namespace ElsaFen.ViewModel
 
         public void PanelAndMullionFamilyValidation(Document document)
         {
+            CreationUtils.VMErrors?.Clear();
             var panelFamilies = CreationUtils.GetPanelSpecifications(StaticRevitData.Document, Logger);
             var mullionFamilies = CreationUtils.GetMullionSpecifications(StaticRevitData.Document, Logger);
 
@@ -601,7 +602,8 @@ namespace ElsaFen.ViewModel
 
             if (!CanAddCurtainWalls)
             {
-                MessageBox.Show(Properties.Resources.NoPanelOrMullionFamiliesFound,
+                MessageBox.Show(Properties.Resources.NoPanelOrMullionFamiliesFound + "\n\n" +
+                                string.Concat(CreationUtils.VMErrors.Select(i => i.Title + "\n" + i.Message).Distinct()),
                     ElroRia.Properties.Resources.Warning, MessageBoxButton.OK,
                     MessageBoxImage.Warning);
                 return false;

@@ -9,9 +9,9 @@ using System.Linq;
 
 namespace ElsaFen.Utils.AddGlazingUtils
 {
-    internal class Vector3Utils
+    internal static class Vector3Utils
     {
-        public static Vector3 GetBottomLeftPoint(List<Vector3> points, Vector3 normal)
+        public static Vector3 GetBottomLeftPoint(this List<Vector3> points, Vector3 normal)
         {
             // 1. Calculate local axes (Up and Right) relative to the plane
             Vector3 localForward = -normal; // Assuming normal is outward, pointing "back" to 2D plane
