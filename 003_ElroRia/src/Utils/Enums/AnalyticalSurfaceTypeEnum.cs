@@ -21,7 +21,6 @@ namespace ElroRia.Utils.Enums
         SlabOnGrade,
         FreestandingColumn,
         EmbeddedColumn,
-        NoOfSurfaceTypes,
         Floor,
         SolidAirWall,
         Wall = ExteriorWall,
