@@ -14,6 +14,7 @@ using System.Linq;
 using MeasureUnits = ElroRia.Properties.Resources;
 using BoundingBox = SharpDX.BoundingBox;
 using Extensions = ElroRia.Utils.Extensions;
+using RevitBuiltInCategoryEnum = ElroRia.Utils.Enums.BuiltInCategoryEnum;
 using Point3D = System.Windows.Media.Media3D.Point3D;
 using DorneVex.Enums;
 

@@ -194,7 +194,7 @@ namespace ValviTro.Utils
                 {
                     double cillFinalValue = height + cillHeightSurface - _initialOpening.Positions.Max(i => i.Y);
                        
-                    return _initialOpening.CutMehGeometry(cillHeightSurface - cillFinalValue);
+                    return _initialOpening.CutMehGeometry(cillHeightSurface - cillFinalValue, double.NaN);
                 }
                 else if (creationPriority == GlazingCreationEnum.CillHeight)
                 {

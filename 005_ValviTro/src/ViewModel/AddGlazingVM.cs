@@ -14,7 +14,7 @@ using ElroRia;
 using ElroRia.Model;
 using ElroRia.Utils;
 using ElroRia.Utils.BuildingAnalyze;
-using ElroRia.Utils.Extensions;
+using static ElroRia.Utils.Extensions;
 using ElroRia.Utils.Objects;
 using ElroRia.ViewModel;
 using ValviTro.Utils;
@@ -29,6 +29,7 @@ using System.Linq;
 using System.Net;
 using System.Windows;
 using System.Windows.Input;
+using BuildingCalculator = ValviTro.Utils.BuildingAnalyze.BuildingCalculator;
 
 namespace ValviTro.ViewModel
 {

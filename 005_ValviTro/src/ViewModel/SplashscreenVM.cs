@@ -4,12 +4,12 @@ using ElroRia.Utils;
 using ElroRia.Utils.BuildingAnalyze;
 using ElroRia.Utils.Enums;
 using ValviTro.Utils.BuildingAnalyze;
-using ValviTro.View.Dialog;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Input;
+using BuildingCalculator = ValviTro.Utils.BuildingAnalyze.BuildingCalculator;
 
 namespace ValviTro.ViewModel
 {

@@ -1,5 +1,4 @@
 using DorneVex;
-using ValviTro.View.Page;
 using System;
 using System.Windows.Controls;
 using System.Windows.Media.Media3D;

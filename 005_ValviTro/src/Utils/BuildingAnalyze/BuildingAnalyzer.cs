@@ -1,5 +1,4 @@
 using ElroRia.Utils.BuildingAnalyze;
-using ElroRia.Utils.Manager.CompareConfiguration;
 using NLog;
 
 #pragma warning disable CS8618

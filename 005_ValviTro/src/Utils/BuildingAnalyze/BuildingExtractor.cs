@@ -10,7 +10,7 @@ using DorneVex.Extensions;
 using DorneVex.Model;
 using ElroRia.Model;
 using ElroRia.Utils;
-using ElroRia.Utils.Extensions;
+using static ElroRia.Utils.Extensions;
 using SharpDX;
 using OrientationEnum = DorneVex.Enums.OrientationEnum;
 

@@ -14,4 +14,9 @@ public enum GlazingCreationEnum
     /// Window/glazing size is the distance between the floor and the bottom of the glazing
     /// </summary>
     CillHeight,
+
+    /// <summary>
+    /// Window/glazing keeps the height the percentage asks for; the cill is lowered so that it fits under the top of the wall panel
+    /// </summary>
+    Height,
 }
