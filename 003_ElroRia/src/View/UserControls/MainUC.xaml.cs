@@ -93,7 +93,7 @@ namespace ElroRia.View.UserControls
             // RefreshType.
             if ((StaticInit.MainView as MainView).IsStandalone)
             {
-                hardRefreshUC.LoadItems(radius: 100);
+                hardRefreshUC.LoadItems(height: 100);
 
                 // A height of zero hides the progress area that is not in use.
                 softRefreshGrid.Height = 0;
@@ -103,7 +103,7 @@ namespace ElroRia.View.UserControls
                 switch (MyDataContext.RefreshType)
                 {
                     case RefreshTypeEnum.HardRefresh:
-                        hardRefreshUC.LoadItems(radius: 100);
+                        hardRefreshUC.LoadItems(height: 100);
 
                         softRefreshGrid.Height = 0;
                         break;
