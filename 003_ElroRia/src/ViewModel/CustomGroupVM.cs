@@ -364,8 +364,8 @@ namespace ElroRia.ViewModel
             // Looks across every header of the selected group, not just the target, for items that
             // also appear in the current selection.
             var intersectedSurfaces = SelectedCustomGroup.Headers
-                 .SelectMany(i => i.Surfaces)
-                 .Intersect(SelectedSurfaces)
+                 .SelectMany(i => i.Surfaces).Select(i => i.SurfaceId)
+                 .Intersect(SelectedSurfaces.OfType<FPAnalyticalSurfaceModel>().Select(i => i.Id.ElementId))
                  .ToList();
             if (intersectedSurfaces.Any())
             {
