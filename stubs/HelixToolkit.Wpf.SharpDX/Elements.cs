@@ -117,7 +117,11 @@ namespace HelixToolkit.Wpf.SharpDX
 
     public class GroupModel3D : GroupElement3D { }
 
-    public abstract class ScreenSpacedElement3D : GroupModel3D { }
+    public abstract class ScreenSpacedElement3D : GroupModel3D
+    {
+        public double RelativeScreenLocationX { get; set; }
+        public double RelativeScreenLocationY { get; set; }
+    }
 
     public abstract class GeometryModel3D : Element3D
     {

@@ -16,6 +16,9 @@ public partial class SurfaceTreeListUC : UserControl
     public static readonly DependencyProperty ItemsSourceProperty =
         DependencyProperty.Register(nameof(ItemsSource), typeof(IEnumerable), typeof(SurfaceTreeListUC), new PropertyMetadata(null));
 
+    public static readonly DependencyProperty ItemContentTemplateSelectorProperty =
+        DependencyProperty.Register(nameof(ItemContentTemplateSelector), typeof(DataTemplateSelector), typeof(SurfaceTreeListUC), new PropertyMetadata(null));
+
     public SurfaceTreeListUC()
     {
         InitializeComponent();
@@ -29,6 +32,15 @@ public partial class SurfaceTreeListUC : UserControl
     {
         get => (IEnumerable)GetValue(ItemsSourceProperty);
         set => SetValue(ItemsSourceProperty, value);
+    }
+
+    /// <summary>
+    /// Chooses the template of a data item's label beside its check box; without one the item's text is shown.
+    /// </summary>
+    public DataTemplateSelector ItemContentTemplateSelector
+    {
+        get => (DataTemplateSelector)GetValue(ItemContentTemplateSelectorProperty);
+        set => SetValue(ItemContentTemplateSelectorProperty, value);
     }
 
     /// <summary>
