@@ -158,6 +158,8 @@ namespace ElroRia.View.UserControls
             _orientationCube.RemoveFromViewer3D(viewportDX);
             if (!show) return;
 
+            _orientationCube.RelativeScreenLocationX = x;
+            _orientationCube.RelativeScreenLocationY = y;
             _orientationCube.AddToViewer3D(viewportDX);
         }
     }
