@@ -4,6 +4,11 @@ namespace Common_Revit.Enums
     {
         Deselection,
         SurfaceSelection,
-        FamilyInstanceSelection
+        FamilyInstanceSelection,
+
+        // As the callers name them.
+        NotSelected = Deselection,
+        Element = SurfaceSelection,
+        FamilyInstance = FamilyInstanceSelection
     }
 }

@@ -4,6 +4,15 @@ namespace Common_Revit.Enums
     {
         CanNotUpdate,
         NotInFile,
-        Success //means element is updated
+        Success, //means element is updated
+
+        // The same three outcomes as the callers name them.
+        Updated = Success,
+        Succeeded = Success,
+        SuccessAndRemoveFromJsonFile = Success,
+        NoChange = NotInFile,
+        DidNothing = NotInFile,
+        SuccessAndRequiredReload = NotInFile,
+        Fail = CanNotUpdate
     }
 }

@@ -10,6 +10,12 @@ namespace Common_Revit.Utils.TrialLicence
 {
     public class Trial
     {
+        /// <summary>
+        /// Asks whether to download the sample models; the trial refuses the model whatever the answer.
+        /// </summary>
+        public static Func<bool> OfferSampleModels { get; set; } = () =>
+            MessageBox.Show("Trial License is limited to the Sample Models provided. Do you wish to download the sample models?", "Download Sample Models", MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes;
+
         public static bool CheckForTrial(Logger log)
         {
             if (UserInfoUtility.Instance.LicenseData == null)
@@ -27,7 +33,7 @@ namespace Common_Revit.Utils.TrialLicence
             }
             else
             {
-                if (MessageBox.Show("Trial License is limited to the Sample Models provided. Do you wish to download the sample models?", "Download Sample Models", MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
+                if (OfferSampleModels())
                 {
                     System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo { FileName = UserInfoUtility.Instance.LicenseData.test_models.download_link, UseShellExecute = true });
                 }

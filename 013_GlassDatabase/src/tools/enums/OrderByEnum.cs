@@ -1,0 +1,11 @@
+namespace GlassDatabase.tools.enums
+{
+    public enum OrderByEnum
+    {
+        None,
+        Description,
+        UV,
+        SHGC,
+        VLT
+    }
+}

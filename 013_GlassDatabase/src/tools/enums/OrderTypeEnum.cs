@@ -1,0 +1,8 @@
+namespace GlassDatabase.tools.enums
+{
+    public enum OrderTypeEnum
+    {
+        Ascending,
+        Descending
+    }
+}

@@ -1,0 +1,11 @@
+namespace GlassDatabase.tools.enums
+{
+    public enum SearchByEnum
+    {
+        Anything,
+        Name,
+        Description,
+        Source,
+        Regions
+    }
+}
