@@ -13,6 +13,7 @@ using Common_Revit;
 using DorneVex.Utils.Attributes;
 using ZenmeTec.Persistance;
 using ZenmeTec.Revit;
+using RevitUtils = ZenmeTec.Revit.RevitUtils;
 using ZenmeTec.Utils; 
 using ZenmeTec.ViewModels;
 using NLog;

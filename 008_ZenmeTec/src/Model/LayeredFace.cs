@@ -372,7 +372,7 @@ namespace ZenmeTec.Model
                 {
                     foreach (Curve curve in edgeArray)
                     {
-                        var dist = RevitConvert.ConvertFromInternalUnits(curve.GetEndPoint(0).DistanceTo(curve.GetEndPoint(1)));
+                        var dist = RevitConvert.ConvertFromInternalUnits(curve.GetEndPoint(0).DistanceTo(curve.GetEndPoint(1)), RevitUnitType.Meters);
                         len += dist;
                     }
                 }

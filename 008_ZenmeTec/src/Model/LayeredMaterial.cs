@@ -5,6 +5,7 @@ namespace ZenmeTec.Model
     using Common_Revit;
     using DorneVex.Utils;
     using ZenmeTec.Revit;
+    using RevitUtils = ZenmeTec.Revit.RevitUtils;
     using ZenmeTec.Utils;
     using System;
     using System.Collections.Generic;

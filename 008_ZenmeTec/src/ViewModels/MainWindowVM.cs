@@ -22,6 +22,7 @@ using static ZenmeTec.Model.Constants;
 using ZenmeTec.Persistance;
 using ZenmeTec.Reporting;
 using ZenmeTec.Revit;
+using RevitUtils = ZenmeTec.Revit.RevitUtils;
 using ZenmeTec.Utils;
 using ZenmeTec.View;
 using DorneVex.Utils.Command;
