@@ -9,6 +9,7 @@
 using ElroRia.Utils;
 using ElroRia.ViewModel;
 using DorneVex.UserControls;
+using DorneVex.Utils;
 using DorneVex.UserControls.Helpers;
 using System.Windows;
 using System.Windows.Controls;
@@ -65,6 +66,11 @@ public partial class TabMenuUC : UserControl
     {
         if (MyDataContext == null) return;
 
+        if (addInTabs.TabItemsSource == null)
+        {
+            addInTabs.TabItemsSource = AddInTabs();
+            addInTabsItem.Visibility = addInTabs.TabItemsSource.Any() ? Visibility.Visible : Visibility.Collapsed;
+        }
         MyDataContext.NavigatorEvents.StartNavigating += NavigateTo;
         MyDataContext.OnboardingFinished += () =>
         {
@@ -145,6 +151,28 @@ public partial class TabMenuUC : UserControl
         Dispatcher.BeginInvoke(() => tabItemParent.IsSelected = true);
     }
 
+
+    /// <summary>
+    /// Tabs for the add-in's own screens: each XxxVM property of its tab menu whose XxxUC, found in the
+    /// add-in's navigation assemblies, this menu does not hold already; the control is bound to the property.
+    /// </summary>
+    private List<CustomTabItem> AddInTabs()
+    {
+        var held = this.FindLogicalChildren<UserControl>().Select(i => i.GetType().Name).ToList();
+        var views = new[] { NavigationService.Instance.LocalAssembly, NavigationService.Instance.GlobalAssembly }
+            .Where(i => i != null && i != GetType().Assembly).Distinct()
+            .SelectMany(i => i.GetTypes()).Where(i => typeof(UserControl).IsAssignableFrom(i)).ToList();
+
+        return MyDataContext!.GetType().GetProperties()
+            .Select(property => (property, view: views.FirstOrDefault(i => i.Name == property.PropertyType.Name.Replace("VM", "UC"))))
+            .Where(i => i.view != null && !held.Contains(i.view.Name))
+            .Select(i =>
+            {
+                var view = (UserControl)Activator.CreateInstance(i.view);
+                view.SetBinding(DataContextProperty, i.property.Name);
+                return new CustomTabItem { Header = i.property.Name, Content = view };
+            }).ToList();
+    }
 
     private List<TabItem> ChildrenMenuTabItems(DependencyObject parent)
     {
