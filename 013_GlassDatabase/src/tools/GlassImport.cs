@@ -69,7 +69,7 @@ namespace GlassDatabase.tools
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                CustomMessageBox.Show(ex.Message, "Error", CustomMessageBoxTypeEnum.Error);
                 _log.Error(ex);
 
                 return false;
