@@ -29,8 +29,8 @@ namespace GlassDatabase.tools
         {
             _log = log;
             var application = StaticRevitData.Application.Application;
-            _fileName = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), "Autodesk",
-                $"Revit {application.VersionNumber}", application.Language.ToLanguageCode(), "Constructions.xml");
+            _fileName = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Autodesk",
+                $"RVT {application.VersionNumber}", application.Language.ToLanguageCode(), "Constructions.xml");
         }
 
         public ConstructionsXML(string fileName)
