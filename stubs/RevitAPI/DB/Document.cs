@@ -51,6 +51,13 @@ namespace Autodesk.Revit.DB
         public string PathName { get; set; } = "";
         public ProjectInfo ProjectInformation { get; }
         public SiteLocation SiteLocation { get; }
+        public ProjectLocation ActiveProjectLocation { get; } = new ProjectLocation();
+
+        public bool LoadFamily(string filename, IFamilyLoadOptions options, out Family family)
+        {
+            family = System.IO.File.Exists(filename) ? Add(new Family { Name = System.IO.Path.GetFileNameWithoutExtension(filename) }) : null;
+            return family != null;
+        }
         public string Title { get; set; }
 
         // Deletes the element and the elements that depend on it (the instances it hosts).
