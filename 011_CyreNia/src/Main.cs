@@ -17,7 +17,6 @@ using DorneVex.Utils.Attributes;
 using DorneVex.Utils.CacheUtils;
 using Common_Revit;
 using Common_Revit.Enums;
-using Common_Revit.Exporter;
 using Common_Revit.Model;
 using Common_Revit.Transactions;
 using Common_Revit.Utils.TrialLicence;
@@ -44,8 +43,8 @@ namespace CyreNia
         protected LicenseUtils LicenseUtils;
 
 
-        private SplashscreenVM _splashscreen;
-        private MainVM _mainVM;
+        private ViewModel.SplashscreenVM _splashscreen;
+        private ViewModel.MainVM _mainVM;
 
         private List<ElementId> _selectionList = new List<ElementId>();
         protected virtual string TabName { get; } = "ElroRia";
@@ -128,7 +127,7 @@ namespace CyreNia
                 if (File.Exists(RefreshUtils.RefreshFileName))
                     File.Delete(RefreshUtils.RefreshFileName);
 
-                _splashscreen = NavigationService.Instance.Navigate<SplashscreenVM>(TransactionManager);
+                _splashscreen = NavigationService.Instance.Navigate<ViewModel.SplashscreenVM>(TransactionManager);
 
                 _splashscreen.Disposed += OnDisposed;
                 _splashscreen.ProcessDone += OnSplashscreenDone;
@@ -220,7 +219,7 @@ namespace CyreNia
             {
                 NavigationService.Instance.CurrentWindow.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    _mainVM = NavigationService.Instance.Navigate<MainVM>(TransactionManager);
+                    _mainVM = NavigationService.Instance.Navigate<ViewModel.MainVM>(TransactionManager);
                     _mainVM.Disposed += OnDisposed;
                     StaticBuildingData.OnBuildingCalculationStarted += OnCalculationStarted;
                     StaticBuildingData.OnBuildingCalculated += OnDataCalculated;

@@ -8,7 +8,6 @@ using ElroRia.Model;
 using ElroRia.Model.DX;
 using ElroRia.Utils;
 using ElroRia.Utils.BuildingAnalyze;
-using ElroRia.Utils.Calculations;
 using ElroRia.Utils.CacheUtils;
 using ElroRia.Utils.Enums;
 using ElroRia.ViewModel;
@@ -44,7 +43,7 @@ public class MainVM : ElroRia.ViewModel.MainVM
     {
         Transaction = transaction;
         Transaction.RibbonPanel.Enabled = false;
-        this._buildingCalculator = new BuildingCalculator(Logger);
+        this._buildingCalculator = new Utils.BuildingAnalyze.BuildingCalculator(Logger);
         RefreshUtils.RefreshAvailabilityChanged += OnRefreshAvailabilityChanged;
     }
 
@@ -176,7 +175,7 @@ public class MainVM : ElroRia.ViewModel.MainVM
     public override void Refresh(RefreshTypeEnum refreshType = RefreshTypeEnum.Automatic)
     {
         CalculationProgress = new CalculationProgressVM();
-        this.RefreshType = refreshType == RefreshTypeEnum.Automatic ? (_buildingCalculator as BuildingCalculator).RefreshType : refreshType;
+        this.RefreshType = refreshType == RefreshTypeEnum.Automatic ? (_buildingCalculator as Utils.BuildingAnalyze.BuildingCalculator).RefreshType : refreshType;
         RefreshStart?.Invoke();
         if(this.RefreshType == RefreshTypeEnum.LightWeightEnergyModel)
         {

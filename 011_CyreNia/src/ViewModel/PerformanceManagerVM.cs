@@ -1,6 +1,5 @@
 using DorneVex.Utils;
 using DorneVex.Utils.Command;
-using ElroRia.EnergyCal;
 using ElroRia.Utils;
 using ElroRia.ViewModel;
 using CyreNia.Utils.BuildingAnalyze;

@@ -6,7 +6,6 @@ using ElroRia.Model;
 using DorneVex.Extensions;
 using Common_Revit.Utils;
 using Common_Revit.Model;
-using ElroRia.Utils.Exceptions;
 using ElroRia.Utils.BuildingAnalyze;
 using ElroRia.Utils.Objects;
 using Autodesk.Revit.DB;
@@ -14,13 +13,9 @@ using System.Windows.Media.Media3D;
 using Autodesk.Revit.DB.Analysis;
 using System.Linq;
 using Autodesk.Revit.DB.Structure;
-using Utils;
-using CyreNia.Functions;
 using ElroRia.Utils.Objects.ApiObjects;
 using Document = Autodesk.Revit.DB.Document;
 using System.Windows;
-using ElroRia.Utils.Objects.ApiObjectsData;
-using ElroRia.Utils.SolarLoadsExportImport;
 
 namespace CyreNia.Utils.BuildingAnalyze
 {

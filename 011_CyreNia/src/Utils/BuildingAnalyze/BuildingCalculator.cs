@@ -7,7 +7,6 @@ using ElroRia.Utils.CacheUtils;
 using ElroRia.Utils.Enums;
 using ElroRia.Utils.Objects;
 using ElroRia.Utils.SessionLogging;
-using CyreNia.Utils.Parameters;
 using NLog;
 using System;
 using System.Collections.Generic;

@@ -10,10 +10,8 @@ using ElroRia.Model;
 using ElroRia.Properties;
 using ElroRia.Utils;
 using ElroRia.Utils.BuildingAnalyze;
-using ElroRia.Utils.Common.Algorithms;
 using ElroRia.Utils.Enums;
 using ElroRia.Utils.SessionLogging;
-using CyreNia.Utils.Parameters;
 using System.Windows;
 
 namespace CyreNia.Utils.BuildingAnalyze

@@ -312,7 +312,7 @@ namespace CyreNia.Utils.BuildingAnalyze
                     el.Properties = properties;
             }
 
-            if (element is HostObject hostObj && getChildren)
+            if (element is Autodesk.Revit.DB.HostObject hostObj && getChildren)
             {
                 var dependentElementIds = hostObj.GetDependentElements(null).Select(h => h.IntegerValue);
                 var dependentElementIdsArr = dependentElementIds as int[] ?? dependentElementIds.ToArray();

@@ -8,7 +8,6 @@ using Autodesk.Revit.DB.Analysis;
 using DorneVex.Extensions;
 using DorneVex.Model;
 using ElroRia.Model.DX;
-using ElroRia.Utils.Building.Analysis;
 using ElroRia.Utils.BuildingAnalyze;
 using ElroRia.Utils.Enums;
 using Common_Revit;

@@ -10,7 +10,6 @@ using ElroRia.Utils.Enums;
 using ElroRia.Utils.BuildingTests;
 using ElroRia.Utils.BuildingAnalyze;
 using ElroRia.Utils.Objects;
-using Utils;
 
 namespace CyreNia.Utils.BuildingTests
 {

@@ -1,0 +1,8 @@
+namespace CyreNia.Utils.Import;
+
+/// <summary>
+/// Holds the namespace, which project files import.
+/// </summary>
+internal static class NamespaceDoc
+{
+}
