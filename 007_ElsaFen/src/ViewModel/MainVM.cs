@@ -2,8 +2,6 @@ using System.Windows;
 using Autodesk.Revit.UI;
 using DorneVex.Utils.Command;
 using Common_Revit.Transactions;
-using ElroRia.Model.Events;
-using ElroRia.Utils.Events;
 using ElroRia.ViewModel;
 using CyreNia.ViewModel;
 

@@ -4,7 +4,6 @@ using DorneVex;
 using DorneVex.Utils.Command;
 using ElroRia.Model;
 using ElroRia.Utils.CacheUtils;
-using ElroRia.Utils.Repository;
 using Common_Revit.Transactions;
 using ElroRia.ViewModel;
 using CyreNia.Utils;

@@ -3,7 +3,7 @@ using DorneVex.Base;
 using DorneVex.Extensions;
 using DorneVex.Utils;
 using ElroRia.Model;
-using ElroRia.Utils.Extensions;
+using static ElroRia.Utils.Extensions;
 using NLog;
 using SharpDX;
 using System;
@@ -287,8 +287,8 @@ public class CalculatedCurtainWallData : BindableBase
             _surfaces.WeightedAverage(i => i.VerticalSkyAngle, j => j.Area),
             _maintenanceFactor,
             _surfaces.WeightedAverage(i => i.AreaOfInternalSurfaces, j => j.Area),
-            avgReflectance: 0.6,
-            floorGlazingFactor: 1);
+            averageReflectanceInternalSurfaces: 0.6,
+            frittingFactor: 1);
     }
 
     private double GetSolarLoad()

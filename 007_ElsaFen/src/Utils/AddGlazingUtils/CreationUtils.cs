@@ -89,7 +89,7 @@ namespace ElsaFen.Utils.AddGlazingUtils
         public LineBuilder ReturnNewSolid(NewRenvoLinOpeningInstance opening)
         {
             var normal = opening.Surface.Normal.ToVector3();
-            var bottomLeft = opening.Surface.Faces.First().Points.Select(i => i.ToVector3()).ToList().GetBottomLeftPoint(normal);
+            var bottomLeft = opening.Surface.Faces.First().Points.Select(Media3DExtension.ToVector3).ToList().GetBottomLeftPoint(normal);
             var insertion = new Vector3((float)opening.InsertionPoint.X, (float)opening.InsertionPoint.Y, (float)opening.InsertionPoint.Z);
 
             //Shift bottom left up to the z of insertion
