@@ -1,7 +1,7 @@
 using System.Net;
 using System.Runtime.Serialization;
-using DorneVex.Communication;
 using ElroRia.Utils.Objects.ApiObjects;
+using Tests.Helpers;
 using ValviTro.Utils;
 using Xunit;
 
@@ -11,23 +11,14 @@ namespace Tests.ValviTro;
 /// The auto-distribution of AddGlazingVM: the request's walls go to the glazing-distribution service
 /// through RestCommunication, whose address follows the services host setting.
 /// </summary>
+[Collection(WebServicesCollection.Name)]
 public class AutoDistributeGlazingTests
 {
-    static readonly WebServices.Server Server = Start();
-
-    static WebServices.Server Start()
-    {
-        var server = new WebServices.Server();
-        server.Start();
-        Environment.SetEnvironmentVariable(EndPoints.HostVariable, server.BaseUrl);
-        _ = RestCommunication.AutoDistributeGlazing.Instance;
-        return server;
-    }
+    public AutoDistributeGlazingTests(WebServicesFixture services) => services.Use();
 
     [Fact]
     public void EachWallGetsTheShareTheServiceGivesItsFacing()
     {
-        _ = Server;
         // The request model is filled from the building in its constructor, which needs the WPF
         // model types; here its walls are set directly.
         var request = (RestRequestModel)FormatterServices.GetUninitializedObject(typeof(RestRequestModel));
