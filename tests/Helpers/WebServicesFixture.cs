@@ -1,6 +1,10 @@
 using DorneVex.Communication;
 using Xunit;
 
+// The services host setting, AppInit.Instance and the caches are process-wide, so no two tests may run at
+// the same time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests.Helpers;
 
 /// <summary>
