@@ -11,10 +11,6 @@ using ElroRia.Utils.Objects;
 using ElroRia.Utils.Objects.ApiObjects;
 using Xunit;
 
-// The code keeps its configuration in process-wide statics (AppInit.Instance, StaticInit, FPConvert.IsMetric),
-// so the tests of this assembly must not run at the same time.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Tests.ElroRia;
 
 public class ElroRiaTests
