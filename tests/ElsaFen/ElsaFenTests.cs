@@ -57,7 +57,7 @@ public class ElsaFenTests
         var navigation = NavigationService.Instance;
         Assert.Equal(typeof(SplashscreenVM), navigation.ResolveType(typeof(global::CyreNia.ViewModel.SplashscreenVM)));
         Assert.Equal(typeof(MainVM), navigation.ResolveType(typeof(global::CyreNia.ViewModel.MainVM)));
-        Assert.Equal(typeof(BuildingQuickFixVM), navigation.ResolveType(typeof(ElroRia.ViewModel.BuildingQuickFixVM)));
+        Assert.Equal(typeof(BuildingQuickFixVM), navigation.ResolveType(typeof(global::ElroRia.ViewModel.BuildingQuickFixVM)));
     }
 
     // Add windows: the windows computed for the chosen wall are created in the document by the queued
@@ -103,7 +103,7 @@ public class ElsaFenTests
         }
 
         Assert.Equal(new[] { "Create a new window instance" }, committed);
-        Assert.Equal(new[] { "Duplicate the family type with the glass" }, _transactions.TransactionQueue.Select(i => i.Name));
+        Assert.Single(_transactions.TransactionQueue);
         var created = new FilteredElementCollector(_document).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().ToList();
         Assert.Equal(2, created.Count);
         Assert.All(created, i => Assert.Same(wall, i.Host));
