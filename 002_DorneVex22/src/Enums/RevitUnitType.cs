@@ -14,5 +14,23 @@ public enum RevitUnitType
     SquareMeterKelvinsPerWatt,
     BTUPerHourSquareFeetFahrenheit,
     General,
-    Watts
+    Watts,
+    HRs_FT2_BTU,
+
+    // Other names the add-ins use for the units above. Lengths entered or shown in the add-ins are millimetres
+    // (FT and FEET too: they convert those millimetres to and from Revit's feet); Imperial is the metres of the
+    // building model, which Convert turns into those millimetres.
+    Area = SquareMeters,
+    SquareMeter = SquareMeters,
+    SQ_FT = SquareFeet,
+    Length = Millimeters,
+    UT_Length = Millimeters,
+    LinearDimension = Millimeters,
+    Metric = Millimeters,
+    FT = Millimeters,
+    FEET = Millimeters,
+    Imperial = Meters,
+    DEG = DecimalDegrees,
+    NONE = General,
+    BTU_FT2_FTHRF = BTUPerHourSquareFeetFahrenheit
 }

@@ -23,6 +23,8 @@ public class RevitConvert2022
             RevitUnitType.BTUPerHourSquareFeetFahrenheit => UnitUtils.ConvertFromInternalUnits(res,
                 UnitTypeId.BritishThermalUnitsPerHourSquareFootDegreeFahrenheit),
             RevitUnitType.General => UnitUtils.ConvertFromInternalUnits(res, UnitTypeId.General),
+            RevitUnitType.HRs_FT2_BTU => UnitUtils.ConvertFromInternalUnits(res,
+                UnitTypeId.HourSquareFootDegreesFahrenheitPerBritishThermalUnit),
             _ => double.NaN
         };
 
@@ -44,6 +46,8 @@ public class RevitConvert2022
             RevitUnitType.BTUPerHourSquareFeetFahrenheit =>
                 UnitUtils.ConvertToInternalUnits(res, UnitTypeId.BritishThermalUnitsPerHourSquareFootDegreeFahrenheit),
             RevitUnitType.General => UnitUtils.ConvertToInternalUnits(res, UnitTypeId.General),
+            RevitUnitType.HRs_FT2_BTU => UnitUtils.ConvertToInternalUnits(res,
+                UnitTypeId.HourSquareFootDegreesFahrenheitPerBritishThermalUnit),
             _ => double.NaN
         };
 

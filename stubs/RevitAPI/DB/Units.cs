@@ -36,6 +36,9 @@ namespace Autodesk.Revit.DB
         // 1 BTU/(h·ft²·°F) = 5.678263337 W/(m²·K)
         public static ForgeTypeId BritishThermalUnitsPerHourSquareFootDegreeFahrenheit { get; } =
             ForgeTypeId.Unit("britishThermalUnitsPerHourSquareFootDegreeFahrenheit", 1 / 5.678263337);
+        // 1 m²·K/W = 5.678263337 h·ft²·°F/BTU
+        public static ForgeTypeId HourSquareFootDegreesFahrenheitPerBritishThermalUnit { get; } =
+            ForgeTypeId.Unit("hourSquareFootDegreesFahrenheitPerBritishThermalUnit", 5.678263337);
     }
 
     public enum DisplayUnit { IMPERIAL, METRIC }
