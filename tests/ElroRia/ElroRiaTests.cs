@@ -107,7 +107,8 @@ public class ElroRiaTests
     [Fact]
     public void CachedFileNamesGiveTheDocumentTitleAndEnergyModel()
     {
-        Assert.Equal(("Tower-A", 1234), ("C:\\cache\\Tower-A-1234.tornevio".ToFriendlyCachedFileName(), "C:\\cache\\Tower-A-1234.tornevio".GetEnergyModelFromFileName()));
+        var cached = Path.Combine("cache", "Tower-A-1234.tornevio");
+        Assert.Equal(("Tower-A", 1234), (cached.ToFriendlyCachedFileName(), cached.GetEnergyModelFromFileName()));
         Assert.Equal(("Tower", 0), ("Tower.tornevio".ToFriendlyCachedFileName(), "Tower.tornevio".GetEnergyModelFromFileName()));
     }
 
