@@ -18,11 +18,11 @@ public enum RevitUnitType
     HRs_FT2_BTU,
 
     // Other names the add-ins use for the units above. Lengths entered or shown in the add-ins are millimetres
-    // (FT and FEET too: they convert those millimetres to and from Revit's feet); Imperial is the metres of the
-    // building model, which Convert turns into those millimetres.
+    // and areas square metres (FT, FEET and SQ_FT too: they convert those to and from Revit's feet and square
+    // feet); Imperial is the metres of the building model, which Convert turns into those millimetres.
     Area = SquareMeters,
     SquareMeter = SquareMeters,
-    SQ_FT = SquareFeet,
+    SQ_FT = SquareMeters,
     Length = Millimeters,
     UT_Length = Millimeters,
     LinearDimension = Millimeters,

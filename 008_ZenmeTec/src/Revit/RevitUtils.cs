@@ -405,7 +405,7 @@ namespace ZenmeTec.Revit
             {
                 CurveLoop windowBoundriesCurveLoop = ExporterIFCUtils.GetInstanceCutoutFromWall(document, host as Wall, familyInstance, out wallFacingOrientation);
                 area = ExporterIFCUtils.ComputeAreaOfCurveLoops(new List<CurveLoop> { windowBoundriesCurveLoop });
-                area = RevitConvert.ConvertFromInternalUnits(area, DorneVex_22.Enums.RevitUnitType.SquareMeters);
+                area = RevitConvert.ConvertFromInternalUnits(area, DorneVex_22.Enums.RevitUnitType.SQ_FT);
             }
             catch (Exception ex)
             {
@@ -449,7 +449,7 @@ namespace ZenmeTec.Revit
 
             if (areaParam != null)
             {
-                area = RevitConvert.ConvertFromInternalUnits(areaParam.AsDouble(), DorneVex_22.Enums.RevitUnitType.SquareMeters);
+                area = RevitConvert.ConvertFromInternalUnits(areaParam.AsDouble(), DorneVex_22.Enums.RevitUnitType.SQ_FT);
             }
 
             if (widthParam != null)
@@ -835,7 +835,7 @@ namespace ZenmeTec.Revit
             var areaParam = e.get_Parameter(BuiltInParameter.HOST_AREA_COMPUTED);
             if (areaParam != null)
             {
-                areaValue = RevitConvert.ConvertFromInternalUnits(areaParam.AsDouble(), DorneVex_22.Enums.RevitUnitType.SquareMeters);
+                areaValue = RevitConvert.ConvertFromInternalUnits(areaParam.AsDouble(), DorneVex_22.Enums.RevitUnitType.SQ_FT);
             }
             return areaValue;
         }
