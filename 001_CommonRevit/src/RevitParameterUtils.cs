@@ -71,7 +71,7 @@ namespace Common_Revit
         /// </summary>
         public void SetAnalyticalData_DuplicateAndSetFamily(List<FamilyInstance> items, string glassName, RevitTransactionManager manager, Action<bool, List<FamilyInstance>> callback)
         {
-            manager.AddToTransactionQueue(new RevitTransaction("Duplicate the family type with the glass", app =>
+            manager.AddToTransactionQueue(new RevitTransaction("Duplicate family type for selected element", app =>
             {
                 var canSet = Run(() =>
                 {
@@ -97,7 +97,7 @@ namespace Common_Revit
 
         private void SetConstructionName(List<Element> items, string name, RevitTransactionManager manager, Action<bool> callback)
         {
-            manager.AddToTransactionQueue(new RevitTransaction("Set the analytical construction", app =>
+            manager.AddToTransactionQueue(new RevitTransaction("Edit RenvoLin analytical parameter for family", app =>
             {
                 var canSet = Run(() => items.Select(i => (i as FamilyInstance)?.Symbol ?? i).Distinct().ToList().All(i => SetConstruction(i, name)));
                 callback(canSet);
