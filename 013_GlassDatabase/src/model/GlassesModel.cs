@@ -12,14 +12,19 @@ namespace GlassDatabase.model
 
         /// <summary>
         /// Fetches the filter's page and raises OnItemsBinded with it; throws when the service does not
-        /// give it. The service is reached with the signed-in user's token.
+        /// give it. The service is reached with the signed-in user's token. On a UI thread the event comes
+        /// once the caller has returned, so a window opened over the caller can follow every page.
         /// </summary>
         public void GetData(GetDataModel filter, string token)
         {
             var service = GetGlassDatabase.Instance;
             var page = service.Send(filter)
                        ?? throw new Exception(service.CurrentStatus.ErrorMessage ?? "The glass database sent no glasses.");
-            OnItemsBinded?.Invoke(page);
+            var context = System.Threading.SynchronizationContext.Current;
+            if (context == null)
+                OnItemsBinded?.Invoke(page);
+            else
+                context.Post(_ => OnItemsBinded?.Invoke(page), null);
         }
     }
 }
