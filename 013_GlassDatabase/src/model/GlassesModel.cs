@@ -20,11 +20,10 @@ namespace GlassDatabase.model
             var service = GetGlassDatabase.Instance;
             var page = service.Send(filter)
                        ?? throw new Exception(service.CurrentStatus.ErrorMessage ?? "The glass database sent no glasses.");
-            var context = System.Threading.SynchronizationContext.Current;
-            if (context == null)
-                OnItemsBinded?.Invoke(page);
+            if (System.Threading.SynchronizationContext.Current is System.Windows.Threading.DispatcherSynchronizationContext ui)
+                ui.Post(_ => OnItemsBinded?.Invoke(page), null);
             else
-                context.Post(_ => OnItemsBinded?.Invoke(page), null);
+                OnItemsBinded?.Invoke(page);
         }
     }
 }
