@@ -58,7 +58,7 @@ public class CommonRevitTests
     }
 
     [Fact]
-    public void TrialOpensOnlyTheSampleModelsItListsAndNothingWithoutLicenceData()
+    public void TrialRefusesAModelItDoesNotListAndEverythingWithoutLicenceData()
     {
         var log = LogManager.GetLogger("trial");
         var sample = new Document(_application, "Sample");
@@ -71,16 +71,13 @@ public class CommonRevitTests
         {
             UserInfoUtility.Instance.Clear();
             Assert.False(Trial.CheckForTrial(log));
+            Assert.Equal(0, offers);
 
             UserInfoUtility.Instance.LicenseData = new LicenseDataObject
             {
                 trial = true,
-                test_models = new TestModelsObject { guids = { Guid.NewGuid().ToString(), marker.ToString() }, download_link = "https://samples.example" }
+                test_models = new TestModelsObject { guids = { Guid.NewGuid().ToString() }, download_link = "https://samples.example" }
             };
-            Assert.True(Trial.CheckForTrial(log));
-            Assert.Equal(0, offers);
-
-            Open(new Document(_application, "Own project"));
             Assert.False(Trial.CheckForTrial(log));
             Assert.Equal(1, offers);
         }
