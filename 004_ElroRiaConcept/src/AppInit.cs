@@ -60,6 +60,8 @@ namespace ElroRia_Concept
             }
         }
 
+        public override bool IsQuickBuildingFixAvailable => false;
+
         public AppInit() : base()
         {
         }
