@@ -422,7 +422,7 @@ namespace CyreNia.Utils.BuildingAnalyze
                             hostWall, familyInstance, out _);
                         var area = IFCExporterIFCUtils.ComputeAreaOfCurveLoops(new List<CurveLoop>()
                             {outerBoundary});
-                        elProperties.Area = area.ConvertFromInternalUnits(DorneVex_22.Enums.RevitUnitType.SquareFeet);
+                        elProperties.Area = area.ConvertFromInternalUnits(DorneVex_22.Enums.RevitUnitType.Area);
                     }
                     catch (Exception)
                     {
@@ -495,7 +495,7 @@ namespace CyreNia.Utils.BuildingAnalyze
             if (areaParam is not null)
             {
                 var area = areaParam.AsDouble();
-                return area.ConvertFromInternalUnits(DorneVex_22.Enums.RevitUnitType.SquareFeet);
+                return area.ConvertFromInternalUnits(DorneVex_22.Enums.RevitUnitType.Area);
             }
 
             return 0.0;
