@@ -8,7 +8,6 @@ using Common_Revit.Transactions;
 using ElroRia.ViewModel;
 using CyreNia.Utils;
 using SharpDX.Mathematics.Interop;
-using CyreNia.Utils.Import;
 using ElroRia.Model.DX;
 using ElroRia.Properties;
 using GlassDatabase;

@@ -1,8 +1,0 @@
-namespace CyreNia.Utils.Import;
-
-/// <summary>
-/// Holds the namespace, which project files import.
-/// </summary>
-internal static class NamespaceDoc
-{
-}
