@@ -11,6 +11,7 @@ namespace ElroRia.Utils.Enums
         Other,
         Foundation,
         PartOfVerticalCore,
-        Unknown
+        // The export's name for a wall that is neither interior nor exterior.
+        Unknown = Other
     }
 }
