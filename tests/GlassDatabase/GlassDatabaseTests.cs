@@ -74,6 +74,11 @@ public class GlassDatabaseTests
         linc.ChartVM.OnSelectItem += glass => marked = glass;
         linc.GlassVM.SelectedGlass = linc.GlassVM.Items.Single(i => i.uv == 0.6);
         Assert.Equal("Triple low-e 4-12-4-12-4 krypton", marked.name);
+
+        // Deselecting the dot clears the list's selection and leaves the chart nothing to mark.
+        linc.ChartVM.OnItemSelected(null);
+        Assert.Null(linc.GlassVM.SelectedGlass);
+        Assert.NotNull(marked);
     }
 
     [Fact]

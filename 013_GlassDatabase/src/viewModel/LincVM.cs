@@ -48,7 +48,8 @@ namespace GlassDatabase.viewModel
             {
                 if (e.PropertyName == nameof(GlassViewModel.Items)) ChartVM.SetList(GlassVM.Items);
             };
-            GlassVM.OnSelectedItem += ChartVM.SelectItem;
+            // The chart marks a glass; it has none to mark when the selection is cleared.
+            GlassVM.OnSelectedItem += glass => { if (glass != null) ChartVM.SelectItem(glass); };
             ChartVM.OnSelectedItem += glass => GlassVM.SelectedGlass = glass;
         }
 
