@@ -106,6 +106,7 @@ public partial class DataGridUC : UserControl {
         InitializeComponent();
 
         Loaded += DataGridUC_Loaded;
+        OrderBy += (orderType, orderBy) => (DataContext as GlassViewModel)?.Order(orderType, orderBy);
     }
 
     private void RegionsList_Loaded(object sender, RoutedEventArgs e) {
