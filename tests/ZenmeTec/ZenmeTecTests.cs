@@ -176,6 +176,29 @@ public class ZenmeTecTests
     }
 
     [Fact]
+    public void AZoneHasACentreAndAnEdgeBandAndItsEdgeOverridesAreReadBackForTheDocument()
+    {
+        // A 1 m x 2 m zone: its centre lies 63.5 mm inside the edges; the band around it is shared by 63.5 mm strips,
+        // the top and bottom ones as wide as the zone, the side ones between them (1.873 m).
+        var zone = new GAZone("Glass 1", 1, Rectangle(0, 0, 1000, 2000), null);
+        Assert.Equal(2.0, zone.Area, 9);
+        Assert.Equal(0.873 * 1.873, zone.AreaCOP, 9);
+        Assert.Equal((0.0635, 0.0635 * 1.873), (System.Math.Round(zone.EOPArea_Top, 9), System.Math.Round(zone.EOPArea_Left, 9)));
+        // Framed sides lose heat over their strip at the default edge U-value, and along their length at the default psi.
+        Assert.Equal(zone.AreaEOP * 5.678263, zone.GetEOPTotals(Log), 9);
+        Assert.Equal(6 * 0.1, zone.GetPsiResults(Log), 9);
+
+        zone.Boundary_Left.EdgeOfBoundary_UV_Internal = 3.2;
+        zone.Boundary_Left.PsiValue = 0.5;
+
+        var reopened = new GAZone("Glass 1", 1, Rectangle(0, 0, 1000, 2000), null);
+        reopened.UpdateZone(PersistenceUtils.LoadZones().Single(z => z.Id == reopened.Id));
+        Assert.Equal((3.2, 0.29), (reopened.Boundary_Left.EdgeOfBoundary_UV_Internal, reopened.Boundary_Left.PsiValue));
+        Assert.Equal(zone.AreaEOP * 5.678263 + zone.EOPArea_Left * (3.2 - 5.678263), reopened.GetEOPTotals(Log), 9);
+        Assert.Equal((1 + 1 + 2) * 0.1 + 2 * 0.29, reopened.GetPsiResults(Log), 9);
+    }
+
+    [Fact]
     public void AnOpeningAreaOverrideNoLargerThanTheOpeningIsRefused()
     {
         var opening = new OpeningDimension(1.5, 1.0, 1.5, "Type B");
