@@ -6,10 +6,9 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
     {
         private static readonly Dictionary<Guid, Schema> Schemas = new Dictionary<Guid, Schema>();
 
-        internal Schema(Guid guid, string name) { GUID = guid; SchemaName = name; Schemas[guid] = this; }
+        internal Schema(Guid guid) { GUID = guid; Schemas[guid] = this; }
 
         internal Guid GUID { get; }
-        internal string SchemaName { get; }
 
         public static Schema Lookup(Guid g) => Schemas.TryGetValue(g, out var s) ? s : null;
 
@@ -19,19 +18,14 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
     public class SchemaBuilder : IDisposable
     {
         private readonly Guid _guid;
-        private string _name;
 
         public SchemaBuilder(Guid g) { _guid = g; }
 
-        public SchemaBuilder SetSchemaName(string n)
-        {
-            _name = n;
-            return this;
-        }
+        public SchemaBuilder SetSchemaName(string n) => this;
 
         public FieldBuilder AddSimpleField(string name, Type t) => new FieldBuilder();
 
-        public Schema Finish() => new Schema(_guid, _name);
+        public Schema Finish() => new Schema(_guid);
 
         public void Dispose() { }
     }

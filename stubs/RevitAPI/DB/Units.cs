@@ -21,7 +21,6 @@ namespace Autodesk.Revit.DB
     public static class UnitTypeId
     {
         public static ForgeTypeId General { get; } = ForgeTypeId.Unit("general", 1);
-        public static ForgeTypeId Feet { get; } = ForgeTypeId.Unit("feet", 1);
         public static ForgeTypeId Meters { get; } = ForgeTypeId.Unit("meters", 0.3048);
         public static ForgeTypeId Millimeters { get; } = ForgeTypeId.Unit("millimeters", 304.8);
         public static ForgeTypeId SquareFeet { get; } = ForgeTypeId.Unit("squareFeet", 1);

@@ -50,10 +50,7 @@ namespace Autodesk.Revit.UI
 
         public bool CanPostCommand(RevitCommandId id) => id != null;
 
-        public void PostCommand(RevitCommandId id) => PostedCommands.Add(id);
-
-        // The host's side: the commands posted, to run once the add-in returns.
-        public List<RevitCommandId> PostedCommands { get; } = new List<RevitCommandId>();
+        public void PostCommand(RevitCommandId id) { }
 
         public void Dispose() { }
     }
@@ -154,8 +151,6 @@ namespace Autodesk.Revit.UI
 
     public abstract class RibbonItem
     {
-        private ContextualHelp _help;
-
         private protected RibbonItem(string name, string text) { Name = name; ItemText = text; }
 
         public string Name { get; }
@@ -163,8 +158,7 @@ namespace Autodesk.Revit.UI
         public string ToolTip { get; set; }
         public string LongDescription { get; set; }
 
-        public void SetContextualHelp(ContextualHelp h) => _help = h;
-        public ContextualHelp GetContextualHelp() => _help;
+        public void SetContextualHelp(ContextualHelp h) { }
     }
 
     public abstract class RibbonButton : RibbonItem
@@ -193,10 +187,7 @@ namespace Autodesk.Revit.UI
 
     public class ContextualHelp
     {
-        public ContextualHelp(ContextualHelpType t, string helpPath) { HelpType = t; HelpPath = helpPath; }
-
-        public ContextualHelpType HelpType { get; }
-        public string HelpPath { get; }
+        public ContextualHelp(ContextualHelpType t, string helpPath) { }
     }
 }
 
