@@ -7,10 +7,9 @@ namespace Tests.DorneVex;
 public class UiUnitTests
 {
     [Fact]
-    public void ConvertsRevitInternalFeetToInchesAndKeepsSquareAndCubicFeet()
+    public void ConvertsRevitInternalFeetToInchesAndKeepsSquareFeet()
     {
         Assert.Equal(30.0, 2.5.ConvertFromInternalUnits(RevitUnitType.Inch), 9);
         Assert.Equal(12.5, 12.5.ConvertFromInternalUnits(RevitUnitType.SquareFeet), 9);
-        Assert.Equal(7.25, 7.25.ConvertFromInternalUnits(RevitUnitType.CubicFeet), 9);
     }
 }

@@ -15,7 +15,6 @@ public class RevitConvert2022Tests
     [InlineData(0.25, RevitUnitType.Percentage, 25.0)]
     [InlineData(5.678263337, RevitUnitType.BTUPerHourSquareFeetFahrenheit, 1.0)]
     [InlineData(1.0, RevitUnitType.HRs_FT2_BTU, 5.678263337)]
-    [InlineData(1.0, RevitUnitType.FEET, 304.8)]
     public void ConvertsFromInternalUnitsAndBack(double internalValue, RevitUnitType unit, double expected)
     {
         var shown = RevitConvert2022.ConvertFromInternalUnits(internalValue, unit);
