@@ -8,13 +8,14 @@ using DorneVex.Communication;
 using DorneVex.UserManagement;
 using DorneVex.Utils;
 using NLog;
+using Tests.Helpers;
 using Xunit;
 
 namespace Tests.DorneVex;
 
 /// <summary>
-/// A web service on a free loopback port for the life of the test process; the services' host
-/// (DORNEVEX_SERVICES_URL) points at it. Each path answers with the handler given for it.
+/// A web service on a free loopback port for the life of the test process. Each path answers with
+/// the handler given for it.
 /// </summary>
 public static class LocalService
 {
@@ -23,13 +24,21 @@ public static class LocalService
 
     public static readonly string Url = Start();
 
-    private static string Start()
+    /// <summary>A loopback address where nothing listens.</summary>
+    public static readonly string ClosedUrl = FreeUrl();
+
+    private static string FreeUrl()
     {
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
         var url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}";
         probe.Stop();
+        return url;
+    }
 
+    private static string Start()
+    {
+        var url = FreeUrl();
         Listener.Prefixes.Add(url + "/");
         Listener.Start();
         Task.Run(async () =>
@@ -43,7 +52,6 @@ public static class LocalService
                 (handler ?? (c => Answer(c, 404, "{}")))(context);
             }
         });
-        Environment.SetEnvironmentVariable(EndPoints.HostVariable, url);
         return url;
     }
 
@@ -69,6 +77,7 @@ public static class LocalService
     }
 }
 
+[Collection(WebServicesCollection.Name)]
 public class UtilsServiceTests
 {
     class TestAppInit : AppInit
@@ -94,25 +103,36 @@ public class UtilsServiceTests
         public FailingService() => _client = new HttpClient { BaseAddress = new Uri(LocalService.Url + "/fail") };
     }
 
+    public class UnreachableService : HttpCommunicationBase<UnreachableService, Echo>
+    {
+        public UnreachableService() => _client = new HttpClient { BaseAddress = new Uri(LocalService.ClosedUrl + "/echo") };
+    }
+
     class RecordingLicenseUtils : LicenseUtils
     {
         public readonly List<string> Told = [];
         protected override void Notify(string message) => Told.Add(message);
     }
 
-    public UtilsServiceTests()
+    private readonly WebServicesFixture _services;
+
+    public UtilsServiceTests(WebServicesFixture services)
     {
+        _services = services;
         AppInit.Instance = new TestAppInit();
-        _ = LocalService.Url;
+        Directory.CreateDirectory(AppInit.Instance.CachePath);
+        File.WriteAllText($"{AppInit.Instance.CachePath}\\FPToken", "user-token");
     }
 
     [Fact]
     public async Task WebServiceClientSendsJsonAndQueryAndReadsTheAnswer()
     {
+        string json = null, authorization = null;
         LocalService.On("/echo", c =>
         {
+            authorization = c.Request.Headers["Authorization"];
             var body = c.Request.HttpMethod == "POST"
-                ? LocalService.Body(c)
+                ? json = LocalService.Body(c)
                 : $"{{\"name\":\"{c.Request.QueryString["name"]}\",\"lat\":{c.Request.QueryString["lat"]}}}";
             LocalService.Answer(c, 200, body);
         });
@@ -121,14 +141,16 @@ public class UtilsServiceTests
         var queried = EchoService.Instance.Send(new KeyValuePair<string, object>("name", "wall"), new KeyValuePair<string, object>("lat", 51.25));
         var sent = await EchoService.Instance.SendAsync(new Echo { name = "floor" });
 
-        Assert.Equal(("roof", 1.5, null), (posted.name, posted.lat, posted.secret));
+        Assert.Equal(("roof", 1.5), (posted.name, posted.lat));
+        Assert.DoesNotContain("secret", json);
+        Assert.Equal("user-token", authorization);
         Assert.Equal(("wall", 51.25), (queried.name, queried.lat));
         Assert.Equal("floor", sent.name);
         Assert.Equal(HttpStatusCode.OK, EchoService.Instance.CurrentStatus.StatusCode);
     }
 
     [Fact]
-    public void WebServiceClientReturnsDefaultAndTheServiceErrorOnAnErrorStatus()
+    public void WebServiceClientReturnsDefaultAndTheServiceErrorOnAnErrorStatusAndThrowsWithoutAnAnswer()
     {
         LocalService.On("/fail", c => LocalService.Answer(c, 422, "{\"message\":\"Latitude out of range\"}"));
 
@@ -137,32 +159,35 @@ public class UtilsServiceTests
         Assert.Null(answer);
         Assert.Equal((HttpStatusCode)422, FailingService.Instance.CurrentStatus.StatusCode);
         Assert.Equal("Latitude out of range", FailingService.Instance.CurrentStatus.ErrorMessage);
+
+        Assert.ThrowsAny<HttpRequestException>(() => UnreachableService.Instance.Send(new Echo()));
+        Assert.Equal(HttpStatusCode.ServiceUnavailable, UnreachableService.Instance.CurrentStatus.StatusCode);
     }
 
     [Theory]
-    [InlineData(false)]
-    [InlineData(true)]
-    public void LicenceGateRefusesWhenTheServiceRefusesOrDoesNotAnswer(bool answers)
+    [InlineData("refused", "grants no licence")]
+    [InlineData("unreachable", "could not be reached")]
+    [InlineData("not valid", "Trial expired")]
+    public void LicenceGateRefusesWhenTheServiceRefusesIsUnreachableOrGrantsNoValidLicence(string service, string told)
     {
         string authorization = null;
-        LocalService.On(new Uri(new EndPoints().URL_LICENSE).AbsolutePath, c =>
+        LocalService.On("/license", c =>
         {
             authorization = c.Request.Headers["Authorization"];
-            if (answers)
-                LocalService.Answer(c, 403, "{\"message\":\"No licence for this user\"}");
-            else
-                c.Response.Abort();
+            LocalService.Answer(c, 200, "{\"valid\":false,\"message\":\"Trial expired\"}");
         });
-        Directory.CreateDirectory(AppInit.Instance.CachePath);
-        File.WriteAllText($"{AppInit.Instance.CachePath}\\FPToken", "user-token");
+        // The local replacement of the services, which always refuses; no service; this test's own service.
+        if (service == "refused")
+            _services.Use();
+        else
+            Environment.SetEnvironmentVariable(EndPoints.HostVariable, service == "unreachable" ? LocalService.ClosedUrl : LocalService.Url);
         var gate = new RecordingLicenseUtils();
 
         Assert.False(gate.CheckForLicense("20230308_1635(x64)", LogManager.GetLogger("licence")));
 
-        Assert.Equal("user-token", authorization);
         Assert.Null(UserInfoUtility.Instance.LicenseData);
-        Assert.Single(gate.Told);
-        if (answers)
-            Assert.Contains("No licence for this user", gate.Told[0]);
+        Assert.Contains(told, Assert.Single(gate.Told));
+        if (service == "not valid")
+            Assert.Equal("user-token", authorization);
     }
 }
