@@ -154,12 +154,14 @@ public partial class TabMenuUC : UserControl
 
     /// <summary>
     /// Tabs for the add-in's own screens: each XxxVM property of its tab menu whose XxxUC, found in the
-    /// add-in's navigation assemblies, this menu does not hold already; the control is bound to the property.
+    /// add-in's navigation assemblies or beside the view model, this menu does not hold already; the
+    /// control is bound to the property.
     /// </summary>
     private List<CustomTabItem> AddInTabs()
     {
         var held = this.FindLogicalChildren<UserControl>().Select(i => i.GetType().Name).ToList();
         var views = new[] { NavigationService.Instance.LocalAssembly, NavigationService.Instance.GlobalAssembly }
+            .Concat(MyDataContext!.GetType().GetProperties().Where(i => i.PropertyType.Name.EndsWith("VM")).Select(i => i.PropertyType.Assembly))
             .Where(i => i != null && i != GetType().Assembly).Distinct()
             .SelectMany(i => i.GetTypes()).Where(i => typeof(UserControl).IsAssignableFrom(i)).ToList();
 
