@@ -7,9 +7,10 @@ namespace Tests.DorneVex;
 public class UiUnitTests
 {
     [Fact]
-    public void ConvertsRevitInternalFeetToInchesAndKeepsSquareFeet()
+    public void ConvertsRevitInternalUnitsToTheModelsMetricUnits()
     {
-        Assert.Equal(30.0, 2.5.ConvertFromInternalUnits(RevitUnitType.Inch), 9);
-        Assert.Equal(12.5, 12.5.ConvertFromInternalUnits(RevitUnitType.SquareFeet), 9);
+        Assert.Equal(3.048, 10.0.ConvertFromInternalUnits(RevitUnitType.Inch), 9);
+        Assert.Equal(9.290304, 100.0.ConvertFromInternalUnits(RevitUnitType.SquareFeet), 9);
+        Assert.Equal(0.028316846592, 1.0.ConvertFromInternalUnits(RevitUnitType.CubicFeet), 12);
     }
 }

@@ -1,7 +1,7 @@
 namespace DorneVex.UI.Enums;
 
 /// <summary>
-/// Units a Revit value is converted to from Revit's internal units (feet, square feet, cubic feet).
+/// The kind of a Revit value converted from Revit's internal units (feet, square feet, cubic feet) to the model's metric units.
 /// </summary>
 public enum RevitUnitType
 {
