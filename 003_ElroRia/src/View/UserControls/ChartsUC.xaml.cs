@@ -151,7 +151,7 @@ namespace ElroRia.View.UserControls
             
             if (sender is TabControl tabControl && tabControl.SelectedItem is TabItem tab)
             {
-                // The markup gives the tabs Tags 0 to 3, and these numbers are cast straight to
+                // The markup gives the tabs Tags 1 to 4, and these numbers are cast straight to
                 // SelectionDisplayEnum, so the tab order must match the enum values.
                 string number = tab.Tag.ToString();
                 if (number != null) MyDataContext.SelectionDisplay = (Utils.Enums.SelectionDisplayEnum)int.Parse(number);
