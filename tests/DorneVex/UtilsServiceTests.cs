@@ -5,8 +5,11 @@ using System.Net.Sockets;
 using System.Text;
 using DorneVex;
 using DorneVex.Communication;
+using DorneVex.Enums;
 using DorneVex.UserManagement;
 using DorneVex.Utils;
+using DorneVex.Utils.SessionLogging;
+using Newtonsoft.Json.Linq;
 using NLog;
 using Tests.Helpers;
 using Xunit;
@@ -162,6 +165,28 @@ public class UtilsServiceTests
 
         Assert.ThrowsAny<HttpRequestException>(() => UnreachableService.Instance.Send(new Echo()));
         Assert.Equal(HttpStatusCode.ServiceUnavailable, UnreachableService.Instance.CurrentStatus.StatusCode);
+    }
+
+    [Fact]
+    public void SessionLogKeepsOneProjectIdPerDocumentAndWritesAndSendsTheRecordWithItsOperations()
+    {
+        _services.Use();
+        var log = SessionLog.Instance;
+        var tower = log.GetProjectId("Tower");
+        Assert.NotEqual(tower, log.GetProjectId("Annex"));
+        Assert.Equal(tower, log.GetProjectId("Tower"));
+        Assert.True(log.LogInitialState());
+        log.AddOperation(SessionOperation.SnapshotCreate);
+
+        log.LogSession();
+
+        var written = JObject.Parse(File.ReadAllText($"{AppInit.Instance.CachePath}\\SessionLog.json"));
+        Assert.Equal(tower, (string)written["project_id"]);
+        Assert.Equal("SnapshotCreate", (string)Assert.Single(written["operations"])["name"]);
+        bool Sent() => _services.Server.SessionLogs.Values.Any(i => (string)JObject.Parse(i)["project_id"] == tower);
+        for (var i = 0; i < 100 && !Sent(); i++)
+            Thread.Sleep(50);
+        Assert.True(Sent());
     }
 
     [Theory]
