@@ -47,6 +47,7 @@ namespace ZenmeTec
             try
             {
                 Common_Revit.StaticRevitData.Application = _application;
+                DorneVex.StaticInit.CurrentVendor = FPModelConstants.VendorNames.ElroRia.ToString();
                 if (!new LicenseUtils().CheckForLicense(document.Application.VersionBuild, log) || !Trial.CheckForTrial(log))
                 {
                     return Result.Cancelled;

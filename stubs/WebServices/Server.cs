@@ -1,7 +1,8 @@
 // Replaces the maker's web services that DorneVex.Communication.EndPoints addresses: an HttpListener on 127.0.0.1.
 // Data services (codes, regions, option filters, glass database / Linc data) answer from data/*.json, filtered by the request;
 // reports, error logs and session logs keep what is posted (in memory, for the life of the process);
-// solar loads, heat gain and glazing distribution are answered by Simulations.cs; the licence route always refuses.
+// solar loads, heat gain and glazing distribution are answered by Simulations.cs. There is no licence route: the licence
+// service's address is not moved here.
 // Errors answer a non-2xx status with {"message": "..."}.
 using System;
 using System.Collections.Concurrent;
@@ -120,7 +121,6 @@ namespace WebServices
                 case "error-logs":
                     if (request.Body.Length == 0) return Error(400, "No log files were posted");
                     return new Reply(new { _id = Keep(ErrorLogs, request.Body) });
-                case "license": return Error(403, "Licence refused: this local replacement of the licence service grants no licence.");
                 default: return Error(404, $"No service at /{string.Join("/", path)}");
             }
         }

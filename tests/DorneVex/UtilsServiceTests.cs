@@ -189,30 +189,22 @@ public class UtilsServiceTests
         Assert.True(Sent());
     }
 
-    [Theory]
-    [InlineData("refused", "grants no licence")]
-    [InlineData("unreachable", "could not be reached")]
-    [InlineData("not valid", "Trial expired")]
-    public void LicenceGateRefusesWhenTheServiceRefusesIsUnreachableOrGrantsNoValidLicence(string service, string told)
+    [Fact]
+    public void LicenceGateRefusesWhenTheServicesSettingPointsAtAServiceThatGrantsEveryLicence()
     {
-        string authorization = null;
+        var asked = false;
         LocalService.On("/license", c =>
         {
-            authorization = c.Request.Headers["Authorization"];
-            LocalService.Answer(c, 200, "{\"valid\":false,\"message\":\"Trial expired\"}");
+            asked = true;
+            LocalService.Answer(c, 200, "{\"valid\":true,\"license\":{}}");
         });
-        // The local replacement of the services, which always refuses; no service; this test's own service.
-        if (service == "refused")
-            _services.Use();
-        else
-            Environment.SetEnvironmentVariable(EndPoints.HostVariable, service == "unreachable" ? LocalService.ClosedUrl : LocalService.Url);
+        Environment.SetEnvironmentVariable(EndPoints.HostVariable, LocalService.Url);
         var gate = new RecordingLicenseUtils();
 
         Assert.False(gate.CheckForLicense("20230308_1635(x64)", LogManager.GetLogger("licence")));
 
+        Assert.False(asked);
         Assert.Null(UserInfoUtility.Instance.LicenseData);
-        Assert.Contains(told, Assert.Single(gate.Told));
-        if (service == "not valid")
-            Assert.Equal("user-token", authorization);
+        Assert.Contains("could not be reached", Assert.Single(gate.Told));
     }
 }

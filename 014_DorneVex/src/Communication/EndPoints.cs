@@ -2,7 +2,8 @@
  * The addresses of the web services. The host of each instance URL follows the EndPoint chosen in
  * the application settings cache (Production when nothing is cached). When the environment
  * variable DORNEVEX_SERVICES_URL is set (e.g. http://127.0.0.1:5080), it replaces the host of
- * every URL, static ones included (those when first used), and the settings cache is not read.
+ * every URL but the licence service's, static ones included (those when first used); each new
+ * instance reads it. The licence service's address always follows the settings alone.
  */
 using System;
 using DorneVex.Enums;
@@ -23,30 +24,28 @@ public class EndPoints
 
     private readonly string _apiHost;
     private readonly string _viewHost;
+    private readonly string _licenseHost;
 
     public EndPoints()
     {
-        if (Override != null)
-        {
-            _apiHost = _viewHost = Override;
-            return;
-        }
-
         switch (ApplicationSettingsCacheManager.Instance.GetCache()?.EndPoint ?? EndPointEnum.Production)
         {
             case EndPointEnum.Staging:
-                _apiHost = "https://api.staging.elroria.example";
+                _licenseHost = "https://api.staging.elroria.example";
                 _viewHost = "https://platform.staging.elroria.example";
                 break;
             case EndPointEnum.Development:
-                _apiHost = "https://api.dev.elroria.example";
+                _licenseHost = "https://api.dev.elroria.example";
                 _viewHost = "https://platform.dev.elroria.example";
                 break;
             default:
-                _apiHost = "https://api.elroria.example";
+                _licenseHost = "https://api.elroria.example";
                 _viewHost = "https://platform.elroria.example";
                 break;
         }
+
+        _apiHost = Override ?? _licenseHost;
+        _viewHost = Override ?? _viewHost;
     }
 
     public string URL_SEND_ERROR_LOGS => _apiHost + "/error-logs";
@@ -59,7 +58,7 @@ public class EndPoints
     public string URL_DEFAULT_OPTION_FILTERS => _apiHost + "/option-filters";
     public string URL_LINC_DATA_GET => _apiHost + "/linc-data";
     public string AUTODISTRIBUTE_GLAZING => _apiHost + "/glazing-distribution";
-    public string URL_LICENSE => _apiHost + "/license";
+    public string URL_LICENSE => _licenseHost + "/license";
 
     /// <summary>
     /// The web-view host, without a trailing slash.
