@@ -6,7 +6,9 @@
 // - Heat gain, month m: solar load * area * percentageGlazed / 100 * solarTransmittance * shadingFactor[m].
 // - Daylighting: percentageGlazed * diffuseTransmittance * maintenanceFactor, at most 100.
 // - Glazing distribution: percentageGlazed = 60 - 40 * facing (locked surfaces keep theirs).
-// Series have 12 monthly values then their mean; peaks are 1.5 x the monthly value at 12:00 on the 21st, then the highest.
+// Series have 12 monthly values then their mean; peaks are 1.5 x the monthly value at 12:00 on the 20th, then the highest.
+// Solar-load items are at 12:00 on the 20th too, a day the caller keeps for its sun positions (Extensions.ToDates
+// takes days 10, 20 and 30 only).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,7 +26,7 @@ namespace WebServices
             {
                 monthly_solar_data = Series(monthly),
                 monthly_solar_data_peaks = Peaks(monthly),
-                data = monthly.Select((value, m) => new { month = m + 1, day = 21, hour = 12, value })
+                data = monthly.Select((value, m) => new { month = m + 1, day = 20, hour = 12, value })
             };
         }
 
@@ -78,7 +80,7 @@ namespace WebServices
 
         private static List<object> Peaks(List<double> monthly)
         {
-            var peaks = monthly.Select((v, m) => new { hour = 12, day = 21, month = m + 1, value = Math.Round(1.5 * v, 2) }).ToList();
+            var peaks = monthly.Select((v, m) => new { hour = 12, day = 20, month = m + 1, value = Math.Round(1.5 * v, 2) }).ToList();
             return peaks.Concat(new[] { peaks.OrderByDescending(p => p.value).First() }).Cast<object>().ToList();
         }
     }

@@ -67,6 +67,9 @@ public class ViewsServicesTests
         // twelve months and their average, as SolarLoadsCalculator stores them on the surfaces
         Assert.Equal(13, response.monthly_solar_data.Count);
         Assert.Equal(12, response.data.Count);
+        // the sun positions are taken at the items' dates, which Extensions.ToDates keeps only on days 10, 20 and 30
+        // (ToDates itself cannot load here: its class's lambdas include WPF types)
+        Assert.All(response.data, item => Assert.Equal(0, item.day % 10));
 
         Assert.Null(client.Send((object)null));
         Assert.Equal(HttpStatusCode.BadRequest, client.CurrentStatus.StatusCode);
