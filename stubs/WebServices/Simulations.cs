@@ -3,7 +3,8 @@
 // own data, not with a physical result.
 // - Facing: (1 + cos(angle to north - equator bearing)) / 2, i.e. 1 for a surface facing the equator, 0 facing the pole.
 // - Solar load (W/m2), month m: (100 + 400 * facing) * (0.75 + 0.25 * cos(2pi (m - summer month) / 12)).
-// - Heat gain, month m: solar load * area * percentageGlazed / 100 * solarTransmittance * shadingFactor[m].
+// - Heat gain (W/m2 of the surface's perimeter zone), month m: solar load * area * percentageGlazed / 100
+//   * solarTransmittance * shadingFactor[m] / perimeterZone; 0 where the request gives no perimeter zone.
 // - Daylighting: percentageGlazed * diffuseTransmittance * maintenanceFactor, at most 100.
 // - Glazing distribution: percentageGlazed = 60 - 40 * facing (locked surfaces keep theirs).
 // Series have 12 monthly values then their mean; peaks are 1.5 x the monthly value at 12:00 on the 20th, then the highest.
@@ -37,7 +38,8 @@ namespace WebServices
             if (solar == null || solar.Count < 12)
                 solar = SolarLoad(Number(surface, "angleToNorth"), latitude);
             var shading = (surface["shadingFactor"] as JArray)?.Values<double>().ToList() ?? new List<double>();
-            var glazing = Number(surface, "area") * Number(surface, "percentageGlazed") / 100 * Number(surface, "solarTransmittance");
+            var perimeterZone = Number(surface, "perimeterZone");
+            var glazing = perimeterZone > 0 ? Number(surface, "area") * Number(surface, "percentageGlazed") / 100 * Number(surface, "solarTransmittance") / perimeterZone : 0;
             var monthly = solar.Select((s, m) => Math.Round(s * glazing * (m < shading.Count ? shading[m] : 1), 2)).ToList();
 
             surface["heatGain"] = JArray.FromObject(Series(monthly));

@@ -82,7 +82,8 @@ public class ViewsServicesTests
         request.latitude = 51.5;
         request.surfaces = new List<SurfaceTransient>
         {
-            new() { id = 7, angleToNorth = 180, area = 20, percentageGlazed = 40, solarTransmittance = 0.5, diffuseTransmittance = 0.7, maintenanceFactor = 0.9 }
+            new() { id = 7, angleToNorth = 180, area = 20, percentageGlazed = 40, solarTransmittance = 0.5, diffuseTransmittance = 0.7, maintenanceFactor = 0.9,
+                solarLoad = Enumerable.Repeat(100.0, 13).ToList(), perimeterZone = 16 }
         };
 
         var client = SurfaceHeatGain.Instance;
@@ -91,6 +92,8 @@ public class ViewsServicesTests
         // BuildingAnalyzer matches the results to the surfaces by id
         Assert.Equal(7, result.id);
         Assert.Equal(13, result.heatGain.Count);
+        // W/m2 of the perimeter zone, as the dashboard's bands read it: 100 W/m2 through 20 m2 x 40 % x 0.5 over 16 m2
+        Assert.Equal(25, result.heatGain[12]);
         Assert.True(result.daylighting > 0);
 
         Assert.Null(client.Send((object)null));
