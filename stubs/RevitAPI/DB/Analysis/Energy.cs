@@ -84,6 +84,8 @@ namespace Autodesk.Revit.DB.Analysis
 
     public class EnergyAnalysisOpening : Element
     {
+        internal override Category DefaultCategory => new Category(BuiltInCategory.OST_GbXML_Opening);
+
         public EnergyAnalysisOpeningType OpeningType { get; set; }
 
         // The host's side: the surface the opening is in.
