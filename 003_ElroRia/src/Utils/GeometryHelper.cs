@@ -24,7 +24,13 @@ public class GeometryHelper
     /// </summary>
     private Point3D _lowestPoint;
     private Point3D _highestPoint;
-    public void InitWallSurface(FPWallSurfaceModel surfaceElement) => _surface = surfaceElement;
+    public void InitWallSurface(FPWallSurfaceModel surfaceElement)
+    {
+        _surface = surfaceElement;
+        var points = surfaceElement.Faces.SelectMany(i => i.Points).ToList();
+        _lowestPoint = points.OrderBy(i => i.Y).FirstOrDefault();
+        _highestPoint = points.OrderByDescending(i => i.Y).FirstOrDefault();
+    }
 
     public double GetCillHeight()
     {
