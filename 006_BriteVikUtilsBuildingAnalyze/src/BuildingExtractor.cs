@@ -167,8 +167,6 @@ namespace BriteVik.Utils.BuildingAnalyze
 
             foreach (var group in surfaces.Where(i => i.Surface.Space != null).OrderBy(i => i.Surface.Id.ElementId).GroupBy(i => new ValueTuple<int, OrientationEnum>(i.Surface.Space.Id.ElementId, i.Surface.Orientation.Number)))
             {
-                _surfaceCounter++;
-
                 var space = _analyticalSpaces.FirstOrDefault(i => i.Element.Id.ElementId == group.First().Surface.Space.Id.ElementId);
 
                 var faces = group.Select(i =>
@@ -213,6 +211,8 @@ namespace BriteVik.Utils.BuildingAnalyze
                 wall.Faces = faces;
 
                 wallAnalyticalSurfaces.Add(wall);
+
+                _surfaceCounter++;
             }
             return wallAnalyticalSurfaces;
         }
