@@ -3,8 +3,8 @@
  * Setting IsExpanded animates the control's own width between 0 and 210 over 300 ms, and
  * ExpandStateChanged reports the final state once that animation finishes.
  * GroupsAndFiltersExpanded likewise animates the groups-and-filters section's height between 28
- * and 150. Element search, view-type switching and tree check changes are passed on to the view
- * model.
+ * and 150. Element search, view-type switching, tree check changes and hovering over the tree are
+ * passed on to the view model.
  */
 using System;
 using System.Collections.Generic;
@@ -158,6 +158,26 @@ namespace ElroRia.View.UserControls
         private void SurfaceTree_ItemsCheckChanged(IEnumerable<object> checkedItems)
         {
             MyDataContext.SetCheckedItems(checkedItems);
+        }
+        /// <summary>
+        /// Hovering a tree item or a group header highlights it in the viewer: an item passes
+        /// itself (its data context), a header the group its Tag holds.
+        /// </summary>
+        private void SurfaceTreeItem_OnMouseEnter(object sender, MouseEventArgs e)
+        {
+            MyDataContext.SurfaceTreeItemMouseEnter.Execute(((FrameworkElement)sender).DataContext);
+        }
+        private void SurfaceTreeItem_OnMouseLeave(object sender, MouseEventArgs e)
+        {
+            MyDataContext.SurfaceTreeItemMouseLeave.Execute(((FrameworkElement)sender).DataContext);
+        }
+        private void SurfaceTreeHeader_OnMouseEnter(object sender, MouseEventArgs e)
+        {
+            MyDataContext.SurfaceTreeHeaderMouseEnter.Execute(((FrameworkElement)sender).Tag);
+        }
+        private void SurfaceTreeHeader_OnMouseLeave(object sender, MouseEventArgs e)
+        {
+            MyDataContext.SurfaceTreeHeaderMouseLeave.Execute(((FrameworkElement)sender).Tag);
         }
         /// <summary>
         /// Sets the view type before regenerating the list; the elements border does the same with
