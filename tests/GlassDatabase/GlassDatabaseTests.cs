@@ -98,13 +98,14 @@ public class GlassDatabaseTests
         list.SearchText = "clear";
         Assert.Equal(new[] { "1", "4" }, list.Items.Select(i => i._id));
 
+        // Setting a range, or the EPD filter, filters the list at once.
         list.UValueTo = 3;
-        list.Filter();
         Assert.Equal(new[] { "1" }, list.Items.Select(i => i._id));
 
         list.SearchText = null;
         list.IsEpdFiltered = true;
         list.EPD = true;
+        Assert.Equal(new[] { "2", "3" }, list.Items.Select(i => i._id));
         list.SelectedRegions = new List<string> { "Europe" };
         Assert.Equal(new[] { "2" }, list.Items.Select(i => i._id));
 

@@ -29,6 +29,14 @@ namespace GlassDatabase.viewModel
         private SearchByEnum _searchBy;
         private OrderByEnum _orderBy;
         private OrderTypeEnum _orderType;
+        private bool _isEpdFiltered;
+        private bool _epd;
+        private double _uValueFrom;
+        private double _uValueTo = 7;
+        private double _shgcFrom;
+        private double _shgcTo = 1;
+        private double _vltFrom;
+        private double _vltTo = 1;
 
         public List<GlassModel> AllGlasses { get; } = new List<GlassModel>();
 
@@ -109,8 +117,27 @@ namespace GlassDatabase.viewModel
             }
         }
 
-        public bool IsEpdFiltered { get; set; }
-        public bool EPD { get; set; }
+        public bool IsEpdFiltered
+        {
+            get => _isEpdFiltered;
+            set
+            {
+                _isEpdFiltered = value;
+                OnPropertyChanged(() => IsEpdFiltered);
+                Filter();
+            }
+        }
+
+        public bool EPD
+        {
+            get => _epd;
+            set
+            {
+                _epd = value;
+                OnPropertyChanged(() => EPD);
+                Filter();
+            }
+        }
 
         #region ranges
         public int MinUvalue { get; set; }
@@ -120,12 +147,71 @@ namespace GlassDatabase.viewModel
         public int MinVLT { get; set; }
         public int MaxVLT { get; set; } = 1;
 
-        public double UValueFrom { get; set; }
-        public double UValueTo { get; set; } = 7;
-        public double SHGCfrom { get; set; }
-        public double SHGCto { get; set; } = 1;
-        public double VLTfrom { get; set; }
-        public double VLTto { get; set; } = 1;
+        public double UValueFrom
+        {
+            get => _uValueFrom;
+            set
+            {
+                _uValueFrom = value;
+                OnPropertyChanged(() => UValueFrom);
+                Filter();
+            }
+        }
+
+        public double UValueTo
+        {
+            get => _uValueTo;
+            set
+            {
+                _uValueTo = value;
+                OnPropertyChanged(() => UValueTo);
+                Filter();
+            }
+        }
+
+        public double SHGCfrom
+        {
+            get => _shgcFrom;
+            set
+            {
+                _shgcFrom = value;
+                OnPropertyChanged(() => SHGCfrom);
+                Filter();
+            }
+        }
+
+        public double SHGCto
+        {
+            get => _shgcTo;
+            set
+            {
+                _shgcTo = value;
+                OnPropertyChanged(() => SHGCto);
+                Filter();
+            }
+        }
+
+        public double VLTfrom
+        {
+            get => _vltFrom;
+            set
+            {
+                _vltFrom = value;
+                OnPropertyChanged(() => VLTfrom);
+                Filter();
+            }
+        }
+
+        public double VLTto
+        {
+            get => _vltTo;
+            set
+            {
+                _vltTo = value;
+                OnPropertyChanged(() => VLTto);
+                Filter();
+            }
+        }
         #endregion
 
         public void AddGlasses(IEnumerable<GlassModel> glasses)
