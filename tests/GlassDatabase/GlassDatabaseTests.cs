@@ -79,6 +79,10 @@ public class GlassDatabaseTests
         linc.ChartVM.OnItemSelected(null);
         Assert.Null(linc.GlassVM.SelectedGlass);
         Assert.NotNull(marked);
+
+        // With its pagination on, the chart shows the last page the service gave (here the one page of all five).
+        linc.ChartVM.ChartPagination = true;
+        Assert.Equal(5, linc.ChartVM.Items.Count);
     }
 
     [Fact]

@@ -13,7 +13,8 @@ namespace GlassDatabase.viewModel
 {
     /// <summary>
     /// The glass catalogue: loads the glass database page by page into the glass list, which the
-    /// chart follows; a glass selected in one is selected in the other.
+    /// chart follows (or, with its pagination on, the last page loaded); a glass selected in one is
+    /// selected in the other.
     /// </summary>
     public class LincVM : ViewModelBase
     {
@@ -129,7 +130,9 @@ namespace GlassDatabase.viewModel
 
         protected virtual void Model_OnItemsBinded(PaginatedGlass data)
         {
-            GlassVM.AddGlasses(data.data ?? new List<GlassModel>());
+            var page = data.data ?? new List<GlassModel>();
+            GlassVM.AddGlasses(page);
+            ChartVM.PageItemsBinded(page);
 
             if (_filter.Page < data.pageCount)
             {
