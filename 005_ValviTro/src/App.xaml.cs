@@ -72,6 +72,7 @@ namespace ValviTro
 			// ShowDialog blocks until the splash closes, so the main window is set up only after
 			// that.
 			_splashScreen.ShowDialog();
+			if (_mainWindow == null) return;
 			OpenMainWindow();
 		}
 
