@@ -97,12 +97,12 @@ namespace ElroRia.ViewModel
             // OnActivated runs before IsActive turns true, and IsActive turns false before
             // OnDeactivated; each branch requires the opposite state, so navigating to the same
             // type again does not subscribe twice.
-            if (vmType == GetType() && !IsActive)
+            if (vmType.IsAssignableFrom(GetType()) && !IsActive)
             {
                 OnActivated();
                 IsActive = true;
             }
-            else if (vmType != GetType() && IsActive)
+            else if (!vmType.IsAssignableFrom(GetType()) && IsActive)
             {
                 IsActive = false;
                 OnDeactivated();
