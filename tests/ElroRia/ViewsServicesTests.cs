@@ -133,6 +133,9 @@ public class ViewsServicesTests
         var screen = new ApplicationSettingsVM();
 
         Assert.Equal(WindowSettingsEnum.PinToTop, screen.WindowSettings);
+        // cached by number, "Always on top" keeps its 3 and is the Public that ChangeWindowSettings pins on top
+        Assert.Contains("\"WindowSettings\":3", File.ReadAllText(ApplicationSettingsCacheManager.Instance.CacheFileName));
+        Assert.Equal(WindowSettingsEnum.Public, screen.WindowSettings);
         Assert.Equal(Resources.Imperial, screen.SelectedUnit);
         Assert.Equal(3.5f, screen.BoundingBoxesTolerance);
         // an unset count falls back to the default

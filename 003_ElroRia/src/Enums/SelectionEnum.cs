@@ -10,6 +10,7 @@ namespace ElroRia.Enums
         Single,
         Multiple,
         Building,
-        Surface
+        // The name the charts' header tests for one selected surface.
+        Surface = Single
     }
 }

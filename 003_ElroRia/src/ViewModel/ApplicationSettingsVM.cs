@@ -260,9 +260,9 @@ namespace ElroRia.ViewModel
         }
 
         /// <summary>
-        /// Ignores any parameter that is not a WindowSettingsEnum. Only Public acts on the main
-        /// window at once, by setting Topmost; other values leave Topmost as it is, and the choice
-        /// is persisted only by Save.
+        /// Ignores any parameter that is not a WindowSettingsEnum. Only Public (the same value as
+        /// PinToTop) acts on the main window at once, by setting Topmost; other values leave Topmost
+        /// as it is, and the choice is persisted only by Save.
         /// </summary>
         private void ChangeWindowSettings(object obj)
         {
