@@ -16,7 +16,7 @@ public class Mesh3DUtils
 
     /// <summary>
     /// A round marker (sphere) at the centre, coloured by the material; its opacity percentage
-    /// is the transparency.
+    /// is the transparency. It is tagged with the material's name, by which it can be found again.
     /// </summary>
     public MeshGeometryModel3D CreateEllipse(Vector3 center, double radius, FPMaterialModel material)
     {
@@ -27,6 +27,7 @@ public class Mesh3DUtils
         return new MeshGeometryModel3D
         {
             Geometry = builder.ToMeshGeometry3D(),
+            Tag = material.MaterialName,
             Material = new PhongMaterial
             {
                 DiffuseColor = new Color4(color.R / 255f, color.G / 255f, color.B / 255f, 1 - material.MaterialOpacity / 100f)
