@@ -140,6 +140,18 @@ namespace HelixToolkit.Wpf.SharpDX
         public global::SharpDX.Direct3D11.CullMode CullMode { get; set; }
     }
 
+    public class LineGeometryModel3D : GeometryModel3D
+    {
+        public System.Windows.Media.Color Color { get; set; }
+        public double Thickness { get; set; }
+    }
+
+    /// <summary>Casts the shadows of the scene's light while it is in the scene; nothing is rendered here.</summary>
+    public class ShadowMap3D : Element3D
+    {
+        public double Bias { get; set; }
+    }
+
     public class AxisPlaneGridModel3D : Element3D { }
 
     public abstract class Camera : DependencyObject { }
@@ -152,6 +164,8 @@ namespace HelixToolkit.Wpf.SharpDX
     }
 
     public class OrthographicCamera : ProjectionCamera { }
+
+    public class PerspectiveCamera : ProjectionCamera { }
 
     public static class CameraExtensions
     {

@@ -1,8 +1,10 @@
 /*
  * The building's 3D view, the view of BuildingViewer3DVM. Each mesh element of the view model
  * becomes one mesh of the DorneVex viewport, tagged with its element so a click in the viewer can
- * be traced back; the selected and highlighted elements are drawn again in the highlight layer.
- * The lists are redrawn whenever the view model publishes new ones or recolours the surfaces.
+ * be traced back; the selected and highlighted elements are drawn again in the highlight layer, in
+ * one selection colour. The line elements are drawn as lines, the selected ones again in the
+ * highlight layer. The lists are redrawn whenever the view model publishes new ones or recolours
+ * the surfaces; its camera type and shadow switch go to the viewport.
  */
 using System.ComponentModel;
 using System.Windows;
@@ -13,6 +15,7 @@ using DorneVex;
 using DorneVex.UserControls._3DViewport;
 using ElroRia.Model;
 using ElroRia.Utils;
+using ElroRia.Utils.Enums;
 using ElroRia.Utils.Objects.TagElementObjects;
 using ElroRia.View.Element3D;
 using ElroRia.ViewModel;
@@ -24,7 +27,10 @@ namespace ElroRia.View.UserControls
 {
     public partial class BuildingViewer3DUC : UserControl
     {
+        private static readonly Color SelectionColor = Colors.Orange;
+
         private readonly Dictionary<string, MeshGeometryModel3D> _meshes = new();
+        private readonly List<LineGeometryModel3D> _lines = new();
         private readonly CustomOrientationCube _orientationCube = new();
         private readonly ZeroLevel3dGrid _zeroLevelGrid = new();
 
@@ -55,6 +61,9 @@ namespace ElroRia.View.UserControls
             MyDataContext.SurfacesStyleChanged += LoadMeshes;
             MyDataContext.OnReset += ZoomExtents;
             LoadMeshes();
+            LoadLines();
+            viewportDX.IsOrthographic = MyDataContext.CameraType == CameraTypeEnum.Orthographic;
+            viewportDX.ShadowMapping = MyDataContext.ShadowMapping;
         }
 
         private void ViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -66,7 +75,17 @@ namespace ElroRia.View.UserControls
                     break;
                 case nameof(BuildingViewer3DVM.SelectedBuildingMeshElements):
                 case nameof(BuildingViewer3DVM.HighlightedBuildingMeshElements):
+                case nameof(BuildingViewer3DVM.SelectedBuildingLineElements):
                     LoadHighlights();
+                    break;
+                case nameof(BuildingViewer3DVM.BuildingLineElements):
+                    LoadLines();
+                    break;
+                case nameof(BuildingViewer3DVM.CameraType):
+                    viewportDX.IsOrthographic = MyDataContext.CameraType == CameraTypeEnum.Orthographic;
+                    break;
+                case nameof(BuildingViewer3DVM.ShadowMapping):
+                    viewportDX.ShadowMapping = MyDataContext.ShadowMapping;
                     break;
                 case nameof(BuildingViewer3DVM.ShowZeroLevelGrid):
                     _zeroLevelGrid.Show3DGrid = MyDataContext.ShowZeroLevelGrid;
@@ -92,7 +111,8 @@ namespace ElroRia.View.UserControls
                     ElementUniqueId = element.Id.UniqueId,
                     CategoryId = element.CategoryId,
                     MaterialId = element.Faces.First().Material?.MaterialId ?? 0,
-                    SelectionColor = element.SelectionColor
+                    SelectionColor = element.SelectionColor,
+                    IsInteractive = true
                 };
                 _meshes[element.Id.UniqueId] = mesh;
                 viewportDX.AddMeshChild(mesh);
@@ -108,9 +128,47 @@ namespace ElroRia.View.UserControls
                 .Union(MyDataContext?.HighlightedBuildingMeshElements ?? new List<FPMeshElementModel>());
             foreach (var element in highlighted)
             {
-                var mesh = CreateMesh(element, element.SelectionColor ?? Colors.Orange, 0);
+                var mesh = CreateMesh(element, SelectionColor, 0);
                 if (mesh != null) viewportDX.AddHighlightedMeshChild(mesh);
             }
+
+            foreach (var element in MyDataContext?.SelectedBuildingLineElements ?? new List<FPLineElementModel>())
+            {
+                var line = CreateLine(element);
+                if (line != null) viewportDX.AddLineChild(line, true);
+            }
+        }
+
+        private void LoadLines()
+        {
+            foreach (var line in _lines) viewportDX.DeleteChild(line);
+            _lines.Clear();
+
+            foreach (var element in MyDataContext?.BuildingLineElements ?? new List<FPLineElementModel>())
+            {
+                var line = CreateLine(element);
+                if (line == null) continue;
+
+                _lines.Add(line);
+                viewportDX.AddLineChild(line);
+            }
+        }
+
+        /// <summary>
+        /// The element's lines in its colour and thickness (the renderer's default of 1 when it has
+        /// none), scaled like the meshes.
+        /// </summary>
+        private static LineGeometryModel3D CreateLine(FPLineElementModel element)
+        {
+            if (element.Line == null) return null;
+
+            return new LineGeometryModel3D
+            {
+                Geometry = element.Line.ToLineGeometry3D(),
+                Color = element.SelectionColor,
+                Thickness = element.LineThickness > 0 ? element.LineThickness : 1,
+                Transform = new ScaleTransform3D(StaticInit.ScaleModel3D, StaticInit.ScaleModel3D, StaticInit.ScaleModel3D)
+            };
         }
 
         /// <summary>

@@ -7,6 +7,8 @@ using DorneVex.Enums;
 using DorneVex.Model;
 using DorneVex.Utils.CacheUtils;
 using HelixToolkit.Wpf.SharpDX;
+using OrthographicCamera = HelixToolkit.Wpf.SharpDX.OrthographicCamera;
+using PerspectiveCamera = HelixToolkit.Wpf.SharpDX.PerspectiveCamera;
 using ProjectionCamera = HelixToolkit.Wpf.SharpDX.ProjectionCamera;
 using SharpDX.Direct3D11;
 
@@ -15,7 +17,8 @@ namespace DorneVex.UserControls._3DViewport;
 public delegate void ViewerUpdatedHandler(ViewportDXUC viewport);
 
 /// <summary>
-/// The 3D viewer: mesh children, a separate layer of highlighted meshes, camera and light.
+/// The 3D viewer: mesh and line children, a separate layer of highlighted meshes and lines, camera,
+/// light and shadows.
 /// ViewerUpdated is raised once each time a re-render is complete, that is after MinimumRenderCount
 /// frames have been rendered since the scene, the camera or the light last changed, or since a
 /// handler subscribed (so a handler that subscribes the next one awaits the next re-render).
@@ -29,6 +32,7 @@ public partial class ViewportDXUC : UserControl
     private bool _cullModeBack;
     private Vector3D _lightDirection = new(-1, -1, -1);
     private DispatcherTimer _lightTimer;
+    private readonly ShadowMap3D _shadowMap = new();
 
     public ViewportDXUC()
     {
@@ -70,6 +74,47 @@ public partial class ViewportDXUC : UserControl
 
     public double ShadowBias { get; set; }
 
+    /// <summary>Shadows are cast while true: the shadow map, with ShadowBias, is in the scene.</summary>
+    public bool ShadowMapping
+    {
+        get => viewport.Items.Contains(_shadowMap);
+        set
+        {
+            if (value == ShadowMapping) return;
+
+            if (value)
+            {
+                _shadowMap.Bias = ShadowBias;
+                viewport.Items.Add(_shadowMap);
+            }
+            else
+            {
+                viewport.Items.Remove(_shadowMap);
+            }
+        }
+    }
+
+    /// <summary>
+    /// An orthographic camera when true, a perspective one when false; the new camera takes the
+    /// place and direction of the old one and is fitted to the scene.
+    /// </summary>
+    public bool IsOrthographic
+    {
+        get => viewport.Camera is OrthographicCamera;
+        set
+        {
+            if (value == IsOrthographic || viewport.Camera is not ProjectionCamera current) return;
+
+            ProjectionCamera camera = value ? new OrthographicCamera() : new PerspectiveCamera();
+            camera.Position = current.Position;
+            camera.LookDirection = current.LookDirection;
+            camera.UpDirection = current.UpDirection;
+            viewport.Camera = camera;
+            viewport.ZoomExtents(0);
+            SceneChanged();
+        }
+    }
+
     /// <summary>Frames to render after a change before ViewerUpdated is raised.</summary>
     public int MinimumRenderCount
     {
@@ -100,6 +145,12 @@ public partial class ViewportDXUC : UserControl
     public void AddHighlightedMeshChild(MeshGeometryModel3D model)
     {
         highlightGroup.Children.Add(model);
+    }
+
+    /// <summary>Adds the lines to the scene, or to the highlight layer when highlighted.</summary>
+    public void AddLineChild(LineGeometryModel3D model, bool highlighted = false)
+    {
+        (highlighted ? highlightGroup : meshGroup).Children.Add(model);
     }
 
     public void ClearHighlightMeshChildren()
