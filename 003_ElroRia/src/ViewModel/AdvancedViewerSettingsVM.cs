@@ -3,9 +3,10 @@
  * at once. One settings model, read from the cache or built from defaults, is copied into a backup
  * at construction, and Model_PropertyChanged then pushes every model property change into the live
  * viewer. Cancel writes the backup values back and Reset writes defaults, both through that same
- * handler, while only Save writes to the cache. The ModelCanceling, ModelReseting and
- * InternalFpsInfoSet flags keep the FPS-related prompt from appearing during those bulk writes and
- * during its own revert.
+ * handler, while only Save writes to the cache. ApplySettings runs that handler for every setting,
+ * so the viewer takes the saved settings when it loads. The ModelCanceling, ModelReseting,
+ * ModelApplying and InternalFpsInfoSet flags keep the FPS-related prompt from appearing during
+ * those bulk writes and during its own revert.
  */
 using DorneVex;
 using DorneVex.Base;
@@ -45,6 +46,7 @@ namespace ElroRia.ViewModel
         private FPViewerSettingsCacheModel ModelBackup { get; }
         private bool ModelReseting { get; set; }
         private bool ModelCanceling { get; set; }
+        private bool ModelApplying { get; set; }
         /// <summary>
         /// Set just before the handler reverts ShowFpsInfo itself, so the re-entrant change this
         /// causes is skipped once instead of prompting again.
@@ -349,7 +351,7 @@ namespace ElroRia.ViewModel
                     // first. Yes turns D2D on, and that change updates the viewport and
                     // IsRenderDocEnabled. No or Cancel sets ShowFpsInfo back to false under the
                     // guard flag and stops.
-                    if (!SettingsModel.EnableD2DRendering && !ModelReseting && !ModelCanceling)
+                    if (!SettingsModel.EnableD2DRendering && !ModelReseting && !ModelCanceling && !ModelApplying)
                     {
                         if (MessageBox.Show(Resources.DoYouWantToEnableD2Drendering, Resources.Question, MessageBoxButton.YesNoCancel) == MessageBoxResult.Yes)
                         {
@@ -380,6 +382,25 @@ namespace ElroRia.ViewModel
         #endregion
 
         #region Commands
+
+        /// <summary>
+        /// Applies every setting of the model to the viewer through the handler of a change, without
+        /// the FPS prompt. SimplifyGeometryTolerance is not applied on its own: the SimplifyGeometry
+        /// case simplifies with it when simplification is on.
+        /// </summary>
+        public void ApplySettings()
+        {
+            ModelApplying = true;
+
+            foreach (var setting in Enum.GetNames(typeof(ViewerSettingsEnum)))
+            {
+                if (setting == nameof(ViewerSettingsEnum.SimplifyGeometryTolerance)) continue;
+
+                Model_PropertyChanged(SettingsModel, new PropertyChangedEventArgs(setting));
+            }
+
+            ModelApplying = false;
+        }
 
         public void CancelSettings()
         {

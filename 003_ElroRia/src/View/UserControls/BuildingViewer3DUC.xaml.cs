@@ -4,7 +4,8 @@
  * be traced back; the selected and highlighted elements are drawn again in the highlight layer, in
  * one selection colour. The line elements are drawn as lines, the selected ones again in the
  * highlight layer. The lists are redrawn whenever the view model publishes new ones or recolours
- * the surfaces; its camera type and shadow switch go to the viewport.
+ * the surfaces; its camera type and shadow switch go to the viewport. When the viewer first loads,
+ * the saved advanced viewer settings are applied to it.
  */
 using System.ComponentModel;
 using System.Windows;
@@ -44,6 +45,20 @@ namespace ElroRia.View.UserControls
             _zeroLevelGrid.AddToViewer3D(viewportDX);
             _orientationCube.AddToViewer3D(viewportDX);
             DataContextChanged += BuildingViewer3DUC_DataContextChanged;
+            Loaded += BuildingViewer3DUC_Loaded;
+        }
+
+        /// <summary>
+        /// Applies the saved viewer settings once, through the settings screen's own handler of a
+        /// change, which acts on the main window's building viewer.
+        /// </summary>
+        private void BuildingViewer3DUC_Loaded(object sender, RoutedEventArgs e)
+        {
+            Loaded -= BuildingViewer3DUC_Loaded;
+            if ((StaticInit.MainView as MainView)?.BuildingViewer != this) return;
+
+            using var settings = new AdvancedViewerSettingsVM();
+            settings.ApplySettings();
         }
 
         private void BuildingViewer3DUC_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
