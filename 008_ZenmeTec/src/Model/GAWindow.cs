@@ -619,6 +619,7 @@ namespace ZenmeTec.Model
             OnPropertyChanged("TotalExposedArea_Imperial");
             OnPropertyChanged("TotalPercentageFrame");
             OnPropertyChanged("OverallUValue");
+            OnPropertyChanged("OverallUValue_Imperial");
 
         }
 
