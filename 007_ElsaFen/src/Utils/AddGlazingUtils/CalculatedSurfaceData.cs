@@ -188,7 +188,7 @@ public class CalculatedSurfaceData : ViewModelBase
     public void SetWindowsSpread()
     {
         var newSpacing = (UsableSurfaceWidth - (NumberOfWindows * CreationModel.Width)) / (NumberOfWindows + 1);
-        SetWindowSeparation(newSpacing);
+        SetWindowSeparation(FPConvert.IsMetric ? newSpacing : FPConvert.Millimetres_To_Feet(newSpacing));
     }
 
     private void ValidateInitialWindowSize(double glazedArea)
