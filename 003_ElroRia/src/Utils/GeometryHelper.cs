@@ -44,8 +44,8 @@ public class GeometryHelper
         if (!glazings.Any()) return 0.9;
 
         // Heights are measured only when every glazing has category id -2000014. The lowest Y of
-        // each glazing is averaged, scaled by space height over the stored vertical range and
-        // rounded to three places; otherwise the fixed 0.9 applies.
+        // each glazing is averaged, taken above the surface's lowest point, scaled by space height
+        // over the stored vertical range and rounded to three places; otherwise the fixed 0.9 applies.
         if (glazings.All(i => i.CategoryId == -2000014))
         {
             var heights = new List<double>();
@@ -54,7 +54,7 @@ public class GeometryHelper
                 heights.Add(glazing.Faces.SelectMany(i => i.Points).Min(i => i.Y));
             }
 
-            return Math.Round(heights.Average() * _surface.Space.Height / Math.Abs(_highestPoint.Y - _lowestPoint.Y), 3);
+            return Math.Round((heights.Average() - _lowestPoint.Y) * _surface.Space.Height / Math.Abs(_highestPoint.Y - _lowestPoint.Y), 3);
         }
 
         return 0.9;
@@ -78,7 +78,7 @@ public class GeometryHelper
                 heights.Add(glazing.Faces.SelectMany(i => i.Points).Max(i => i.Y));
             }
 
-            return Math.Round(heights.Average() * _surface.Space.Height / Math.Abs(_highestPoint.Y - _lowestPoint.Y), 3);
+            return Math.Round((heights.Average() - _lowestPoint.Y) * _surface.Space.Height / Math.Abs(_highestPoint.Y - _lowestPoint.Y), 3);
         }
 
         return 2.1;
