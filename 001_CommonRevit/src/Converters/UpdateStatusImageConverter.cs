@@ -15,13 +15,13 @@ namespace Common_Revit.Converters
             {
                 case UpdateRevitEnum.Success:
                     return new BitmapImage(
-                        new Uri("pack://application:,,/Common_Revit;component/Images/status-OK.png"));
+                        new Uri("pack://application:,,,/Common_Revit;component/Images/status-OK.png"));
                 case UpdateRevitEnum.NotInFile:
                     return new BitmapImage(
-                        new Uri("pack://application:,,/Common_Revit;component/Images/status-WARNING.png"));
+                        new Uri("pack://application:,,,/Common_Revit;component/Images/status-WARNING.png"));
                 case UpdateRevitEnum.CanNotUpdate:
                     return new BitmapImage(
-                        new Uri("pack://application:,,/Common_Revit;component/Images/status-ERROR.png"));
+                        new Uri("pack://application:,,,/Common_Revit;component/Images/status-ERROR.png"));
 
             }
             return null;
