@@ -247,6 +247,7 @@ namespace Common_Revit.Model.ConstructionsModel
 
             private string costTypeField;
 
+            [System.Xml.Serialization.XmlTextAttribute()]
             public double CostValue
             {
                 get
