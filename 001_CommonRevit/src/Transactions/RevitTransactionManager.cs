@@ -66,7 +66,7 @@ namespace Common_Revit.Transactions
             }
             finally
             {
-                if (transaction.HasEnded())
+                if (transaction.HasEnded() || !transaction.HasStarted())
                 {
                     transaction.Dispose();
                 }
