@@ -15,6 +15,7 @@ public class RevitConvert2022Tests
     [InlineData(0.25, RevitUnitType.Percentage, 25.0)]
     [InlineData(5.678263337, RevitUnitType.BTUPerHourSquareFeetFahrenheit, 1.0)]
     [InlineData(1.0, RevitUnitType.HRs_FT2_BTU, 5.678263337)]
+    [InlineData(10.763910417, RevitUnitType.Watts, 1.0)]
     public void ConvertsFromInternalUnitsAndBack(double internalValue, RevitUnitType unit, double expected)
     {
         var shown = RevitConvert2022.ConvertFromInternalUnits(internalValue, unit);
@@ -30,6 +31,5 @@ public class RevitConvert2022Tests
         Assert.Equal(10.763910417, RevitConvert2022.Convert(1.0, RevitUnitType.SquareMeters, RevitUnitType.SquareFeet), 9);
         Assert.Equal(Math.PI / 2, RevitConvert2022.Convert(90.0, RevitUnitType.DecimalDegrees, RevitUnitType.Radians), 12);
         Assert.True(double.IsNaN(RevitConvert2022.Convert(1.0, RevitUnitType.Millimeters, RevitUnitType.Meters)));
-        Assert.True(double.IsNaN(RevitConvert2022.ConvertFromInternalUnits(1.0, RevitUnitType.Watts)));
     }
 }

@@ -23,6 +23,7 @@ public class RevitConvert2022
             RevitUnitType.BTUPerHourSquareFeetFahrenheit => UnitUtils.ConvertFromInternalUnits(res,
                 UnitTypeId.BritishThermalUnitsPerHourSquareFootDegreeFahrenheit),
             RevitUnitType.General => UnitUtils.ConvertFromInternalUnits(res, UnitTypeId.General),
+            RevitUnitType.Watts => UnitUtils.ConvertFromInternalUnits(res, UnitTypeId.Watts),
             RevitUnitType.HRs_FT2_BTU => UnitUtils.ConvertFromInternalUnits(res,
                 UnitTypeId.HourSquareFootDegreesFahrenheitPerBritishThermalUnit),
             _ => double.NaN
@@ -46,6 +47,7 @@ public class RevitConvert2022
             RevitUnitType.BTUPerHourSquareFeetFahrenheit =>
                 UnitUtils.ConvertToInternalUnits(res, UnitTypeId.BritishThermalUnitsPerHourSquareFootDegreeFahrenheit),
             RevitUnitType.General => UnitUtils.ConvertToInternalUnits(res, UnitTypeId.General),
+            RevitUnitType.Watts => UnitUtils.ConvertToInternalUnits(res, UnitTypeId.Watts),
             RevitUnitType.HRs_FT2_BTU => UnitUtils.ConvertToInternalUnits(res,
                 UnitTypeId.HourSquareFootDegreesFahrenheitPerBritishThermalUnit),
             _ => double.NaN

@@ -32,6 +32,8 @@ namespace Autodesk.Revit.DB
         // Heat transfer and thermal resistance: Revit's internal unit equals the SI unit.
         public static ForgeTypeId WattsPerSquareMeterKelvin { get; } = ForgeTypeId.Unit("wattsPerSquareMeterKelvin", 1);
         public static ForgeTypeId SquareMeterKelvinsPerWatt { get; } = ForgeTypeId.Unit("squareMeterKelvinsPerWatt", 1);
+        // Power: Revit's internal unit is kg·ft²/s³, so one watt is 1 / 0.3048² of it.
+        public static ForgeTypeId Watts { get; } = ForgeTypeId.Unit("watts", 0.3048 * 0.3048);
         // 1 BTU/(h·ft²·°F) = 5.678263337 W/(m²·K)
         public static ForgeTypeId BritishThermalUnitsPerHourSquareFootDegreeFahrenheit { get; } =
             ForgeTypeId.Unit("britishThermalUnitsPerHourSquareFootDegreeFahrenheit", 1 / 5.678263337);
