@@ -20,7 +20,8 @@ namespace ElroRia.Utils
         public double ResultsForSurface(Bitmap bmp, BitmapSurfaceMapObject surface)
         {
             // The clone is what gets locked, so the caller's bitmap is left untouched.
-            LockBitmap localbmp = new LockBitmap(bmp.Clone() as Bitmap);
+            Bitmap clone = bmp.Clone() as Bitmap;
+            LockBitmap localbmp = new LockBitmap(clone);
             localbmp.LockBits();
 
             int condensedDiv = 0;
@@ -40,6 +41,7 @@ namespace ElroRia.Utils
                     condensedDiv++;
             }
             localbmp.UnlockBits();
+            clone.Dispose();
             // A surface listing one or no points returns 0 even when that point is non-white.
             if (surface.Indexes.Count <= 1 || total == 0)
                 return 0;
@@ -49,7 +51,8 @@ namespace ElroRia.Utils
         }
         public BitmapBrightnessStateEnum BitmapSurfaceResultState(Bitmap bmp)
         {
-            LockBitmap localbmp = new LockBitmap(bmp.Clone() as Bitmap);
+            Bitmap clone = bmp.Clone() as Bitmap;
+            LockBitmap localbmp = new LockBitmap(clone);
             localbmp.LockBits();
 
             int nonWhite = 0;
@@ -71,6 +74,7 @@ namespace ElroRia.Utils
                 }
             }
             localbmp.UnlockBits();
+            clone.Dispose();
 
             // Fewer than five non-white pixels are too few to rate.
             if (nonWhite < 5)
@@ -88,7 +92,8 @@ namespace ElroRia.Utils
 
         public BitmapBrightnessStateEnum FacadeResultState(int facadeId, Bitmap bmp)
         {
-            LockBitmap localbmp = new LockBitmap(bmp.Clone() as Bitmap);
+            Bitmap clone = bmp.Clone() as Bitmap;
+            LockBitmap localbmp = new LockBitmap(clone);
             localbmp.LockBits();
 
             int nonWhite = 0;
@@ -110,6 +115,7 @@ namespace ElroRia.Utils
                 }
             }
             localbmp.UnlockBits();
+            clone.Dispose();
 
             if (nonWhite < 5)
                 return BitmapBrightnessStateEnum.NotSpecified;
