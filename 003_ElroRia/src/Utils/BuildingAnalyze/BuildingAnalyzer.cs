@@ -155,15 +155,22 @@ namespace ElroRia.Utils.BuildingAnalyze
         private void OnVsaCaluclationDone(List<BitmapCalculatorObject> vsaResults)
         {
             _vsaCalculator.DataCalculated -= OnVsaCaluclationDone;
-            PopulateVsaToSurfaces(vsaResults);
-            // Shading runs only when it was requested and solar dates are set. Otherwise heat gain
-            // is fetched now and the run is signalled complete.
-            if (_calculateShading && StaticBuildingData.Building.BuildingManager.SolarDates != null)
-                GetShading();
-            else
+            try
             {
-                GetHeatGainAndDaylighting();
-                StaticBuildingData.OnBuildingCalculated?.Invoke(true);
+                PopulateVsaToSurfaces(vsaResults);
+                // Shading runs only when it was requested and solar dates are set. Otherwise heat
+                // gain is fetched now and the run is signalled complete.
+                if (_calculateShading && StaticBuildingData.Building.BuildingManager.SolarDates != null)
+                    GetShading();
+                else
+                {
+                    GetHeatGainAndDaylighting();
+                    StaticBuildingData.OnBuildingCalculated?.Invoke(true);
+                }
+            }
+            catch (Exception)
+            {
+                StaticBuildingData.OnBuildingCalculated?.Invoke(false);
             }
         }
 
@@ -183,9 +190,16 @@ namespace ElroRia.Utils.BuildingAnalyze
         private void OnShadingCalculationDone(List<BitmapCalculatorObject> shadingResults)
         {
             _shadingCalculator.DataCalculated -= OnShadingCalculationDone;
-            PopulateShadingToSurfaces(shadingResults);
-            GetHeatGainAndDaylighting();
-            StaticBuildingData.OnBuildingCalculated?.Invoke(true);
+            try
+            {
+                PopulateShadingToSurfaces(shadingResults);
+                GetHeatGainAndDaylighting();
+                StaticBuildingData.OnBuildingCalculated?.Invoke(true);
+            }
+            catch (Exception)
+            {
+                StaticBuildingData.OnBuildingCalculated?.Invoke(false);
+            }
         }
 
         private void PopulateVsaToSurfaces(List<BitmapCalculatorObject> vsaResults)
