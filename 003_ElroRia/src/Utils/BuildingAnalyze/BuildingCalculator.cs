@@ -146,7 +146,7 @@ namespace ElroRia.Utils.BuildingAnalyze {
                 && StaticBuildingData.Building.BuildingManager.CalculateShading;
 
             // reset shading
-            var walls = StaticBuildingData.Building.AnalyticalSurfaces.OfType<FPWallSurfaceModel>().ToList();
+            var walls = StaticBuildingData.Building?.AnalyticalSurfaces.OfType<FPWallSurfaceModel>().ToList() ?? new List<FPWallSurfaceModel>();
                 // Clearing every wall's ShadingPercentage keeps values from an earlier run from
                 // outliving a run that skips shading.
                 if (walls.Any(i => i.ShadingPercentage != null)) {
