@@ -161,8 +161,8 @@ namespace ElroRia.Utils.BuildingAnalyze
 			// attempts that return null.
 			if (_visualize)
 			{
-				NegativePointSphere = CreateSphere(roofRay.Position, 2, GenerateMaterial_Elements(!res));
-				PositivePointSphere = CreateSphere(floorRay.Position, 2, GenerateMaterial_Elements(res));
+				NegativePointSphere = CreateSphere(floorRay.Position, 2, GenerateMaterial_Elements(!res));
+				PositivePointSphere = CreateSphere(roofRay.Position, 2, GenerateMaterial_Elements(res));
 
 				NegativeIntersectedTriangles =
 					CreateTriangles(new List<Tuple<Vector3, Vector3, Vector3>> { floorRes2, roofRes2 },
@@ -434,12 +434,14 @@ namespace ElroRia.Utils.BuildingAnalyze
 
 			var positiveColor = new Color()
 			{
+				A = byte.MaxValue,
 				R = byte.MaxValue,
 				G = byte.MinValue,
 				B = byte.MinValue
 			};
 			var negativeColor = new Color()
 			{
+				A = byte.MaxValue,
 				R = byte.MinValue,
 				G = byte.MaxValue,
 				B = byte.MinValue
@@ -463,12 +465,14 @@ namespace ElroRia.Utils.BuildingAnalyze
 
 			var negativeColor = new Color()
 			{
+				A = byte.MaxValue,
 				R = byte.MaxValue,
 				G = byte.MaxValue - 135,
 				B = byte.MaxValue - 135
 			};
 			var positiveColor = new Color()
 			{
+				A = byte.MaxValue,
 				R = byte.MinValue,
 				G = byte.MaxValue - 135,
 				B = byte.MaxValue - 135
