@@ -431,7 +431,7 @@ namespace ElroRia.Utils.BuildingTests
                         WarningLevel = WarningLevelEnum.YellowWarning,
                         WarningSubCategory = WarningSubCategoryEnum.RoomBounding,
                         WarningHeader = Resources.RoomBoundings,
-                        WarningDescription = $"Wall Id: {element.Id.ElementId}"
+                        WarningDescription = $"{(element.CategoryId == -2000035 ? "Roof" : element.CategoryId == -2000032 ? "Floor" : "Wall")} Id: {element.Id.ElementId}"
                     };
                     result.Warnings.Add(warning);
                     // The element's list ends with the base entry followed by this warning, while
