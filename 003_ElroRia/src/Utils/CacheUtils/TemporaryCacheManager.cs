@@ -56,8 +56,9 @@ namespace ElroRia.Utils.CacheUtils
 
         /// <summary>
         /// Returns true when the cache folder is missing. Otherwise it deletes .bin files whose
-        /// path contains the document title, except the permanent cache file and any path
-        /// containing the current energy model id, which spares this manager's own file.
+        /// name is the document title, a dash and an energy model id, except the permanent cache
+        /// file and any path containing the current energy model id, which spares this manager's
+        /// own file.
         /// </summary>
         public bool CleanUpCache()
         {
@@ -67,7 +68,7 @@ namespace ElroRia.Utils.CacheUtils
             }
 
             var removableFiles = System.IO.Directory.GetFiles(AppInit.Instance.CachePath).Where(i => System.IO.Path.GetExtension(i) == ".bin")
-                .ToList().Where(i => i.Contains(StaticInit.DocumentTitle) && i != PermamentCacheManager.Instance.CacheFileName)
+                .ToList().Where(i => System.IO.Path.GetFileNameWithoutExtension(i) == $"{StaticInit.DocumentTitle}-{i.GetEnergyModelFromFileName()}" && i != PermamentCacheManager.Instance.CacheFileName)
                 .Where(i => !i.Contains(StaticInit.EnergyModelID.ToString())).ToList();
 
             try
