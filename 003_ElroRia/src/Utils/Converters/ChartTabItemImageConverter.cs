@@ -30,7 +30,7 @@ public class ChartTabItemImageConverter : IValueConverter
         var extension = Path.GetExtension(valueString);
         // The folder part is found by removing the file name from the full string, so the result
         // keeps the original directory text.
-        var path = valueString.Replace(initialFileName, string.Empty);
+        var path = valueString.Substring(0, valueString.Length - initialFileName.Length);
         // For example, the value Images/chart.png with parameter 2 gives Images/chart_2.png.
         var completeNewFileName = $"{path}{initialFileNameWithOutExtension}_{parameter}{extension}";
         return completeNewFileName;
