@@ -383,7 +383,7 @@ namespace ElroRia.Utils
         /// </summary>
         public static Bitmap AddLogo(this Bitmap bitmap, string hintText = "")
         {
-            var logo = GetLogo();
+            using var logo = GetLogo();
             Bitmap showChart = new(bitmap.Width, bitmap.Height);
             using (Graphics graph = Graphics.FromImage(showChart))
             {
@@ -396,8 +396,9 @@ namespace ElroRia.Utils
                 if (!string.IsNullOrEmpty(hintText))
                 {
                     graph.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
-                    graph.DrawString(hintText, new System.Drawing.Font(System.Drawing.FontFamily.GenericSerif,
-                        14, System.Drawing.FontStyle.Bold), System.Drawing.Brushes.Gray, 2f, showChart.Height - 70);
+                    using var hintFont = new System.Drawing.Font(System.Drawing.FontFamily.GenericSerif,
+                        14, System.Drawing.FontStyle.Bold);
+                    graph.DrawString(hintText, hintFont, System.Drawing.Brushes.Gray, 2f, showChart.Height - 70);
                 }
             }
             return showChart;
