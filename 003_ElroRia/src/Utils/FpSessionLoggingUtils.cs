@@ -269,6 +269,8 @@ namespace ElroRia.Utils
                 .DistinctByItem(sp => sp.Space.Id)
                 .Sum(a => a.PerimeterZone);
 
+            if (perimeterZoneArea == 0) return yearlySolarLoad;
+
             yearlySolarLoad = solarLoad
                 .Sum(surf => (surf.PerimeterZone / perimeterZoneArea) * surf.HeatGain.YearlyAverage);
 
