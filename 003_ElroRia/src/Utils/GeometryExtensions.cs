@@ -524,6 +524,8 @@ namespace ElroRia.Utils
             // The remaining wall points are triangulated with no hole list, so the opening affects
             // only which corners survive.
             var sh = difference.ToGeometry(new List<SharpDX.Vector3>(), normal);
+            if (sh == null)
+                return face;
 
             // Points are read from the new mesh's flat triangle list, which matches the
             // three-per-triangle layout that GetTriangles reads.
@@ -550,6 +552,8 @@ namespace ElroRia.Utils
             var normal = face.CalculateNormal();
 
             var sh = difference.ToGeometry(new List<SharpDX.Vector3>(), normal);
+            if (sh == null)
+                return face;
 
             var newFace = new FaceObject()
             {
