@@ -42,7 +42,7 @@ public class ThreeViewWarningsGenerator
         // first element of each group.
         foreach (var group in testObjects.GroupBy(i => i.WarningCategory))
         {
-            var warningItemObjects = group.SelectMany(i => i.Warnings).ToArray();
+            var warningItemObjects = group.SelectMany(i => i.Warnings ?? Enumerable.Empty<WarningItemObject>()).ToArray();
             // An empty category falls back to literal 0, which the switch below treats as
             // NoWarning and so gives an empty summary text.
             var maxWarning = warningItemObjects.Any() ? warningItemObjects.Max(i => i.WarningLevel) : 0;
@@ -130,7 +130,7 @@ public class ThreeViewWarningsGenerator
         {
             // Joins the pieces with single spaces and adds no trailing space after the last word,
             // turning the example into "Wall Insulation".
-            result += word != words.Last() ? word + " " : word;
+            result += result.Length > 0 ? " " + word : word;
         }
 
         return result;
