@@ -567,8 +567,8 @@ namespace ElroRia.Utils
             // Example: a yearly average of 12 lands in the too-low band, 20 in the optimal band
             // and 30 in the too-high band.
             var heatLow = list.Where(i => i.HeatGain != null && i.HeatGain.YearlyAverage <= 15).ToList();
-            var heatIdeal = list.Where(i => i.HeatGain != null && i.HeatGain.YearlyAverage >= 15 && i.HeatGain.YearlyAverage < 25).ToList();
-            var heatHigh = list.Where(i => i.HeatGain != null && i.HeatGain.YearlyAverage > 25).ToList();
+            var heatIdeal = list.Where(i => i.HeatGain != null && i.HeatGain.YearlyAverage > 15 && i.HeatGain.YearlyAverage < 25).ToList();
+            var heatHigh = list.Where(i => i.HeatGain != null && i.HeatGain.YearlyAverage >= 25).ToList();
             // This band collects surfaces with no HeatGain at all, or with a NaN or infinite
             // yearly average. NaN fails every numeric comparison above, so a NaN surface appears
             // only here.
@@ -675,8 +675,8 @@ namespace ElroRia.Utils
             // Daylighting is a plain double read with no null check. Example: 1 goes to the
             // too-low band, 5 to the optimal band and 9 to the too-high band.
             var lightLow = list.Where(i => i.Daylighting <= 2).ToList();
-            var lightIdeal = list.Where(i => i.Daylighting >= 2 && i.Daylighting < 8).ToList();
-            var lightHigh = list.Where(i => i.Daylighting > 8).ToList();
+            var lightIdeal = list.Where(i => i.Daylighting > 2 && i.Daylighting < 8).ToList();
+            var lightHigh = list.Where(i => i.Daylighting >= 8).ToList();
             // NaN fails all three comparisons above, so NaN surfaces appear only in this no-value
             // node.
             var lightNoValues = list.Where(i => double.IsNaN(i.Daylighting) || double.IsInfinity(i.Daylighting)).ToList();
@@ -815,11 +815,11 @@ namespace ElroRia.Utils
                 case SurfacesTreeFilterEnum.Orientation:
                     // Orientation matching compares only Number, so the selected orientation need
                     // not be the same object as a surface's orientation.
-                    return analyticalSurfaces.Where(i => i.Orientation.Number == filter.SelectedOrientation.Number).ToList();
+                    return analyticalSurfaces.Where(i => i.Orientation != null && i.Orientation.Number == filter.SelectedOrientation.Number).ToList();
                 case SurfacesTreeFilterEnum.Level:
                     // Level matching compares the UniqueId values of the level ids, so the level
                     // objects themselves need not be the same instances.
-                    return analyticalSurfaces.Where(i => i.Level.Id.UniqueId == filter.SelectedLevel.Id.UniqueId).ToList();
+                    return analyticalSurfaces.Where(i => i.Level != null && i.Level.Id.UniqueId == filter.SelectedLevel.Id.UniqueId).ToList();
             }
             // Reached after a break from an ignored range or when the filter type has no case
             // above.
