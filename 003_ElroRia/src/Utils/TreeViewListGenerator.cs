@@ -102,11 +102,13 @@ public class TreeViewListGenerator
                     .OfType<FPWallSurfaceModel>().ToList())
             });
             // Only entries of items that are FPMeshElementModel count here. The surfaces node
-            // added above is a SurfaceTreeItemsObject, so the space header takes its level from
-            // these entries and not from that node's header.
+            // added above is a SurfaceTreeItemsObject, so its header level is taken in separately
+            // below.
             var elements = items.OfType<FPMeshElementModel>().ToList();
             var warning = elements.SelectMany(i => i.Warnings).ToList();
             var maxWarningLevelWall = warning.Any() ? warning.Max(i => i.WarningLevel) : WarningLevelEnum.NoWarning;
+            if (maxWarningLevel > maxWarningLevelWall)
+                maxWarningLevelWall = maxWarningLevel;
 
             list.Add(new SurfaceTreeItemsObject
             {
