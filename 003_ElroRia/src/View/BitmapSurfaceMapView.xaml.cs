@@ -79,6 +79,16 @@ namespace ElroRia.View
 
             Loaded += BitmapsCalculatorView_Loaded;
             DataContextChanged += BitmapSurfaceMapView_DataContextChanged;
+            Closed += BitmapSurfaceMapView_Closed;
+        }
+
+        private void BitmapSurfaceMapView_Closed(object sender, EventArgs e)
+        {
+            if (_parentWindow != null)
+            {
+                _parentWindow.LocationChanged -= ParentWindow_LocationChanged;
+                _parentWindow.Closed -= ParentWindow_Closed;
+            }
         }
 
         private void BitmapsCalculatorView_Loaded(object sender, RoutedEventArgs e)
@@ -206,10 +216,10 @@ namespace ElroRia.View
             // id.
             var id = isFacade ? _facades[_facadeCounter] : _surfaces[_surfaceCounter].Id.ElementId;
 
-            var bmp = DorneVex.Utils.CaptureWindow.PrintWindow(_handle);
+            using var bmp = DorneVex.Utils.CaptureWindow.PrintWindow(_handle);
             // Same crop as the calculator: 10 px off the left and right, 40 px off the top and 10
             // px off the bottom.
-            var crp = bmp.Clone(new Rectangle(10, 40, bmp.Width - 20, bmp.Height - 50),
+            using var crp = bmp.Clone(new Rectangle(10, 40, bmp.Width - 20, bmp.Height - 50),
                 System.Drawing.Imaging.PixelFormat.Format32bppArgb);
 
             var path = $"{MyDataContext.FolderPath}\\{(isFacade ? "facade" : "surface")}{id}.bmp";
