@@ -190,6 +190,11 @@ namespace ElroRia.View
             if (_facadeIterationIndex == _sunPositions.Count)
             {
                 MyDataContext.DataCalculated?.Invoke(_results);
+                if (_parentWindow != null)
+                {
+                    _parentWindow.LocationChanged -= ParentWindow_LocationChanged;
+                    _parentWindow.Closed -= ParentWindow_Closed;
+                }
                 Dispatcher.BeginInvoke(Close);
                 return;
             }
@@ -238,7 +243,10 @@ namespace ElroRia.View
                 {
                     // The image is captured and analysed before the index changes, so both the
                     // file name and the results carry the direction just rendered.
-                    AnalyzePercentage(CaptureSelectedFacade());
+                    using (var capture = CaptureSelectedFacade())
+                    {
+                        AnalyzePercentage(capture);
+                    }
 
                     _calculationProgress += 1;
                     MyDataContext.OnProgressChanged(_calculationProgress);
@@ -272,6 +280,7 @@ namespace ElroRia.View
             // bottom; for an 800×800 capture it keeps 780×750 pixels starting at (10, 40).
             Bitmap crp = bmp.Clone(new System.Drawing.Rectangle(10, 40, bmp.Width - 20, bmp.Height - 50),
                 PixelFormat.Format32bppArgb);
+            bmp.Dispose();
 
             // Named by facade id and sun index, for example facade3-0.bmp for the first direction
             // of facade 3.
