@@ -122,7 +122,8 @@ public class CustomOrientationCube : ScreenSpacedElement3D, IElement3D
         var lowerTrimForWhite = new MeshGeometryModel3D
         {
             Geometry = lowerTrimModelBuilderForWhite.ToMesh(),
-            Material = lowerTrimMaterialForWhite
+            Material = lowerTrimMaterialForWhite,
+            SceneNode = { RenderType = RenderType.ScreenSpaced }
         };
 
         returnValue.Add(lowerTrimForWhite);
