@@ -30,6 +30,9 @@ namespace ElroRia.View.UserControls
 
         private void BuildingManagerUC_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            if (MyDataContext == null)
+                return;
+
             // The combo boxes bind only ItemsSource, so the selection is matched by value here;
             // FirstOrDefault gives null when nothing matches, which leaves the box empty.
             terratinTipeCb.SelectedItem = MyDataContext.TerrainTypes.FirstOrDefault(i => i.TerrainType ==
