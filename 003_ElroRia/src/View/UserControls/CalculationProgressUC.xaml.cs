@@ -67,6 +67,15 @@ namespace ElroRia.View.UserControls
         public void LoadItems(double height)
         {
             _height = height;
+            SizeChanged -= CalculationProgressUC_SizeChanged;
+            if (ActualHeight == _height)
+            {
+                // No resize will follow, so the callback is queued as the resize would be, after
+                // the caller has set it
+                Height = _height;
+                Dispatcher.BeginInvoke(() => MyDataContext?.Loaded?.Invoke());
+                return;
+            }
             SizeChanged += CalculationProgressUC_SizeChanged;
             Height = _height;
         }
