@@ -65,15 +65,19 @@ namespace ElroRia.View.UserControls
 
         private void ChartsUC_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            if (e.OldValue is ChartsVM oldContext) oldContext.ChartUpdated -= OnChartUpdated;
+            if (MyDataContext == null) return;
             // The panel draws straight away only when the view model already holds its items;
             // otherwise the first draw waits for ChartUpdated.
             if (MyDataContext.ItemsInitialized) SetItems(MyDataContext.CurrentSurfaceSelection);
-            MyDataContext.ChartUpdated += selectionState =>
-            {
-                // The redraw is queued on this control's dispatcher, so the chart controls are
-                // only updated on their own thread, whichever thread raises the event.
-                Dispatcher.BeginInvoke((() => SetItems(selectionState)));
-            };
+            MyDataContext.ChartUpdated += OnChartUpdated;
+        }
+
+        private void OnChartUpdated(SelectionEnum selectionState)
+        {
+            // The redraw is queued on this control's dispatcher, so the chart controls are
+            // only updated on their own thread, whichever thread raises the event.
+            Dispatcher.BeginInvoke((() => SetItems(selectionState)));
         }
 
         private void SetItems(SelectionEnum selectionState)
