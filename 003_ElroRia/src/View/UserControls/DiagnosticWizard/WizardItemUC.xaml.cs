@@ -51,6 +51,7 @@ namespace ElroRia.View.UserControls.DiagnosticWizard {
 
         private void WizardItemUC_Unloaded(object sender, RoutedEventArgs e) {
             _heightAnimation.Completed -= _heightAnimation_Completed;
+            _currentWizardItemObject = null;
         }
 
         private void WizardItemUC_Loaded(object sender, RoutedEventArgs e) {
@@ -87,7 +88,9 @@ namespace ElroRia.View.UserControls.DiagnosticWizard {
 			// still moving.
 			_heightAnimation.From = progressBorder.ActualHeight;
 			// For example, a list 300 high with 6 steps and 2 selected gives 300 / 6 * 2 = 100.
-			_heightAnimation.To   = itemsList.ActualHeight / MyDataContext.StepItems.Count * itemsList.SelectedItems.Count;
+			_heightAnimation.To   = MyDataContext.StepItems.Count == 0
+				? 0
+				: itemsList.ActualHeight / MyDataContext.StepItems.Count * itemsList.SelectedItems.Count;
 			progressBorder.BeginAnimation(HeightProperty, _heightAnimation);
 		}
 	}
