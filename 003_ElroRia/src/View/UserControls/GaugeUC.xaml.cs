@@ -281,7 +281,7 @@ public partial class GaugeUC
 
             var tempPie = new Arc
             {
-                ArcThickness = ArcThickness > 0 ? ArcThickness : Width / 10,
+                ArcThickness = ArcThickness > 0 ? ArcThickness : (double.IsNaN(Width) ? ActualWidth : Width) / 10,
                 StartAngle = FindPoint(item.StartValue),
                 EndAngle = FindPoint(valueEnd),
 
@@ -344,7 +344,7 @@ public partial class GaugeUC
                     Name = "backgroundArc",
                     StartValue = CurrentValue,
                     EndValue = Maximum,
-                    ItemColor = Background.ToString(),
+                    ItemColor = (Background ?? Brushes.Transparent).ToString(),
                     ItemWarning = string.Empty
                 }
             ];
@@ -437,8 +437,8 @@ public partial class GaugeUC
 
     private double FindPoint(double value)
     {
-        // The lowest range start and the value 0 both map straight to StartAngle.
-        if (value == Items.Min(i => i.StartValue) || value == 0)
+        // The lowest range start maps straight to StartAngle.
+        if (value == Items.Min(i => i.StartValue))
             return StartAngle;
 
         // When the start angle is the larger one, the sweep wraps past 360: 230 and 130 give |360
