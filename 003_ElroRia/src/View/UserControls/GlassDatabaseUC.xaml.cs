@@ -24,9 +24,11 @@ public partial class GlassDatabaseUC
 
     private void GlassDatabaseUC_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
     {
-        // The new data context must be a GlassDatabaseVM here, since its event is attached without
-        // a type check; each change adds a further subscription.
-        MyDataContext!.DeactivateSurfaceFix += OnDeactivateSurfaceFix;
+        // Detach from the previous GlassDatabaseVM, if any, and attach to the new one, if any.
+        if (e.OldValue is GlassDatabaseVM oldVm)
+            oldVm.DeactivateSurfaceFix -= OnDeactivateSurfaceFix;
+        if (e.NewValue is GlassDatabaseVM newVm)
+            newVm.DeactivateSurfaceFix += OnDeactivateSurfaceFix;
     }
 
     private void OnDeactivateSurfaceFix()
