@@ -49,7 +49,7 @@ public partial class SliderImagesListUC : UserControl
         // Disposal unhooks each old control's timer first, so the cleared controls cannot raise
         // goodbye events.
         mainGrid.Children.Clear();
-        _currentItemIndex = 0;
+        _currentItemIndex = -1;
         CreateNewItem();
     }
 
