@@ -44,37 +44,53 @@ namespace ElroRia.View.UserControls
 
         private void LincUC_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            var oldContext = e.OldValue as LincBaseVM;
+            if (oldContext != null)
+            {
+                oldContext.OnGlazingAnalyticsOpen -= MyDataContext_OnGlazingAnalyticsOpen;
+                oldContext.OnGlassDetailsOpen -= MyDataContext_OnGlassDetailsOpen;
+                oldContext.OnProductUrlSelected -= MyDataContext_OnProductUrlSelected;
+            }
+
             // The cast yields null when the new context is absent or is not a LincBaseVM, so no
             // handlers are attached.
             if (MyDataContext == null)
                 return;
 
-            MyDataContext.OnGlazingAnalyticsOpen += () =>
-            {
-                Dispatcher.BeginInvoke(new Action(() =>
-                {
-                    gaPopup.Load();
-                    gaPopup.IsOpen = true;
-                }));
-            };
+            MyDataContext.OnGlazingAnalyticsOpen -= MyDataContext_OnGlazingAnalyticsOpen;
+            MyDataContext.OnGlassDetailsOpen -= MyDataContext_OnGlassDetailsOpen;
+            MyDataContext.OnProductUrlSelected -= MyDataContext_OnProductUrlSelected;
 
-            MyDataContext.OnGlassDetailsOpen += () =>
-            {
-                Dispatcher.BeginInvoke(new Action(() =>
-                {
-                    wwwPopup.Load();
-                    wwwPopup.IsOpen = true;
-                }));
-            };
+            MyDataContext.OnGlazingAnalyticsOpen += MyDataContext_OnGlazingAnalyticsOpen;
+            MyDataContext.OnGlassDetailsOpen += MyDataContext_OnGlassDetailsOpen;
+            MyDataContext.OnProductUrlSelected += MyDataContext_OnProductUrlSelected;
+        }
 
-            // This handler only closes the details pop-up; the analytics pop-up stays as it is.
-            MyDataContext.OnProductUrlSelected += () =>
+        private void MyDataContext_OnGlazingAnalyticsOpen()
+        {
+            Dispatcher.BeginInvoke(new Action(() =>
             {
-                Dispatcher.BeginInvoke(new Action(() =>
-                {
-                    wwwPopup.IsOpen = false;
-                }));
-            };
+                gaPopup.Load();
+                gaPopup.IsOpen = true;
+            }));
+        }
+
+        private void MyDataContext_OnGlassDetailsOpen()
+        {
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                wwwPopup.Load();
+                wwwPopup.IsOpen = true;
+            }));
+        }
+
+        // This handler only closes the details pop-up; the analytics pop-up stays as it is.
+        private void MyDataContext_OnProductUrlSelected()
+        {
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                wwwPopup.IsOpen = false;
+            }));
         }
     }
 }
