@@ -53,6 +53,13 @@ namespace ElroRia.View.UserControls
 
         private void ShadingAnimationUC_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            if (e.OldValue is ShadingAnimationVM oldContext)
+            {
+                oldContext.AnimationStarted -= OnSetLightDirection;
+                oldContext.LightDirectionChanged -= OnSetLightDirection;
+                oldContext.Activated -= OnActivated;
+            }
+
             if (MydataContext is null) return;
 
             MydataContext.AnimationStarted += OnSetLightDirection;
@@ -136,7 +143,7 @@ namespace ElroRia.View.UserControls
         /// <param name="e"></param>
         private void XSlider_OnValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            if (!MydataContext.CustomDateTime) return;
+            if (!MydataContext.CustomDateTime || _viewer is null) return;
 
             // Only one component is replaced. For example, with a current direction of (0.2, -0.5,
             // 0.8) and the X slider at 0.6, the new direction is (0.6, -0.5, 0.8).
@@ -149,7 +156,7 @@ namespace ElroRia.View.UserControls
 
         private void YSlider_OnValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            if (!MydataContext.CustomDateTime) return;
+            if (!MydataContext.CustomDateTime || _viewer is null) return;
 
             var current = _viewer.GetLightDirection();
 
@@ -160,7 +167,7 @@ namespace ElroRia.View.UserControls
 
         private void ZSlider_OnValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            if (!MydataContext.CustomDateTime) return;
+            if (!MydataContext.CustomDateTime || _viewer is null) return;
 
             var current = _viewer.GetLightDirection();
 
