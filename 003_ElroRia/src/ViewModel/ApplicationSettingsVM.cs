@@ -326,23 +326,35 @@ namespace ElroRia.ViewModel
         /// </summary>
         private async void SendReport()
         {
-            var result = await Upload();
+            try
+            {
+                var result = await Upload();
 
-            if (result.IsSuccessStatusCode)
-            {
-                MessageBox.Show(Properties.Resources.ReportSent, Properties.Resources.Info, MessageBoxButton.OK,
-                    MessageBoxImage.Information);
+                if (result.IsSuccessStatusCode)
+                {
+                    MessageBox.Show(Properties.Resources.ReportSent, Properties.Resources.Info, MessageBoxButton.OK,
+                        MessageBoxImage.Information);
+                }
+                else
+                {
+                    MessageBox.Show(Properties.Resources.ErrorSendingReport, Properties.Resources.Error,
+                        MessageBoxButton.OK,
+                        MessageBoxImage.Error);
+                }
             }
-            else
+            catch (Exception e)
             {
+                Logger.Error(e);
                 MessageBox.Show(Properties.Resources.ErrorSendingReport, Properties.Resources.Error,
                     MessageBoxButton.OK,
                     MessageBoxImage.Error);
             }
-
-            // MessageBox.Show is modal, so this line runs only after the user has dismissed the
-            // result message.
-            SendingReport = false;
+            finally
+            {
+                // MessageBox.Show is modal, so this line runs only after the user has dismissed the
+                // result message.
+                SendingReport = false;
+            }
         }
 
         private void ChangeOrientationFixType(object obj)
@@ -379,13 +391,20 @@ namespace ElroRia.ViewModel
                         try
                         {
                             // A file created today is zipped from a copy with a -copy.log suffix
-                            // in the same folder, which overwrites any earlier copy; the archive
+                            // in the same folder, which is deleted once zipped; the archive
                             // entry keeps the original file name. Older files are zipped directly.
                             if (logFile.CreationTime.Date == DateTime.Now.Date)
                             {
                                 string newFilePath = logFile.FullName.Replace(".log", "") + "-copy.log";
                                 File.Copy(logFile.FullName, newFilePath, true);
-                                zip.CreateEntryFromFile(newFilePath, logFile.Name, CompressionLevel.Optimal);
+                                try
+                                {
+                                    zip.CreateEntryFromFile(newFilePath, logFile.Name, CompressionLevel.Optimal);
+                                }
+                                finally
+                                {
+                                    File.Delete(newFilePath);
+                                }
                             }
                             else
                             {
