@@ -153,6 +153,8 @@ namespace ElroRia.ViewModel
         {
             BuildingManagerVM buildingManagerVM = new BuildingManagerVM();
             buildingManagerVM.AnalyzeBuilding();
+            BuildingManagerVM = buildingManagerVM;
+            callback?.Invoke();
         }
 
         /// <summary>
