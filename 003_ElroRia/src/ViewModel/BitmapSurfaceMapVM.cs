@@ -55,7 +55,8 @@ namespace ElroRia.ViewModel
                 CameraLocation = _cameraObjects.First(i => i.Key == surfaceId).Value
             };
 
-            var lockBitmap = new LockBitmap(GetBitmapFromFile(surfaceId));
+            var bitmap = GetBitmapFromFile(surfaceId);
+            var lockBitmap = new LockBitmap(bitmap);
             lockBitmap.LockBits();
 
             for (int i = 0; i < lockBitmap.Width; i++)
@@ -68,6 +69,9 @@ namespace ElroRia.ViewModel
                     }
                 }
             }
+
+            lockBitmap.UnlockBits();
+            bitmap.Dispose();
 
             return mappedSurface;
         }
