@@ -294,7 +294,7 @@ namespace ElroRia.ViewModel
          // The "to" values go first: TimeFrom's setter rejects anything not below TimeTo, which
          // still holds 0, and DateFrom's setter rejects anything after DateTo, which still holds
          // DateTime.MinValue.
-         TimeTo = BuildingManager.BuildingInUseToDate.Hour;
+         TimeTo = (int)Math.Ceiling(BuildingManager.BuildingInUseToDate.TimeOfDay.TotalHours);
          DateTo = BuildingManager.BuildingInUseToDate;
          TimeFrom = BuildingManager.BuildingInUseFromDate.Hour;
          DateFrom = BuildingManager.BuildingInUseFromDate;
@@ -337,7 +337,7 @@ namespace ElroRia.ViewModel
          // day picked while TimeFrom is 7 becomes that day at 07:00.
          BuildingManager.BuildingInUseFromDate = new DateTime(dt.Year, dt.Month, dt.Day, TimeFrom, 0, 0);
          dt = BuildingManager.BuildingInUseToDate;
-         BuildingManager.BuildingInUseToDate = new DateTime(dt.Year, dt.Month, dt.Day, TimeTo, 0, 0);
+         BuildingManager.BuildingInUseToDate = TimeTo == 24 ? dt.Date.AddDays(1).AddTicks(-1) : new DateTime(dt.Year, dt.Month, dt.Day, TimeTo, 0, 0);
          Utils.BuildingAnalyze.StaticBuildingData.Building.BuildingManager = BuildingManager;
          // The handler removes itself in ShadingCalculationDone, so repeated runs do not stack
          // subscriptions.

@@ -237,7 +237,7 @@ namespace ElroRia.ViewModel
             FPBuildingManagerModel fpBuildingManagerModel = Building.BuildingManager;
             BuildingManagerSnapshotsObject buildingManager = new BuildingManagerSnapshotsObject()
             {
-                time = new int[] { fpBuildingManagerModel.BuildingInUseFromDate.Hour - 1, fpBuildingManagerModel.BuildingInUseToDate.Hour - 1 },
+                time = new int[] { fpBuildingManagerModel.BuildingInUseFromDate.Hour - 1, (int)Math.Ceiling(fpBuildingManagerModel.BuildingInUseToDate.TimeOfDay.TotalHours) - 1 },
                 days = new List<bool>() { true, true, true, true, true, !fpBuildingManagerModel.IsFiveDays, !fpBuildingManagerModel.IsFiveDays },
                 months = new int[] { fpBuildingManagerModel.BuildingInUseFromDate.Month - 1, fpBuildingManagerModel.BuildingInUseToDate.Month - 1 },
                 lat = Building.Project.Latitude,
