@@ -209,6 +209,8 @@ namespace ElroRia.ViewModel
             CalculatingShading = false;
             CalculatingShadingProgress = 0;
 
+            CurrentCalculationStep = 0;
+
             _buildingCalculator.MapSurfacesStarted += MapSurfacesStarted;
             _buildingCalculator.MapSurfacesProgressChanged += MapSurfaceProgressChanged;
             _buildingCalculator.MapSurfacesDone += MapSurfacesDone;
