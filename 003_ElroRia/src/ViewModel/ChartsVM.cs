@@ -275,7 +275,7 @@ public class ChartsVM : FPViewModelBase
             // 60% give (200 + 1800) / 40 = 50%. Object holds the whole group, so picking the bar
             // selects every wall of that facade.
             FacadeGlazingValues = surfaces.GroupBy(s => s.FacadeNumber).Select(s => new ChartItemObject { Name = s.First().FacadeFriendlyName, Value = s.WeightedAverage(i => i.PercentageGlazing, j => j.Area), Object = s }).ToList();
-            FacadeHeatGainValues = surfaces.GroupBy(s => s.FacadeNumber).Select(s => new ChartItemObject { Name = s.First().FacadeFriendlyName, Value = s.WeightedAverage(i => HeatGainPeaks ? i.HeatGain!.YearlyPeak : i.HeatGain!.YearlyAverage, j => j.Area), Object = s }).ToList();
+            FacadeHeatGainValues = surfaces.Where(i => i.HeatGain != null).GroupBy(s => s.FacadeNumber).Select(s => new ChartItemObject { Name = s.First().FacadeFriendlyName, Value = s.WeightedAverage(i => HeatGainPeaks ? i.HeatGain!.YearlyPeak : i.HeatGain!.YearlyAverage, j => j.Area), Object = s }).ToList();
             FacadeDaylightValues = surfaces.GroupBy(s => s.FacadeNumber).Select(s => new ChartItemObject { Name = s.First().FacadeFriendlyName, Value = s.WeightedAverage(i => i.Daylighting, j => j.Area), Object = s }).ToList();
             // Walls without shading data are dropped before grouping, so a facade with none of it
             // gets no shading bar.
