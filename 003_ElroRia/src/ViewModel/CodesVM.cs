@@ -142,8 +142,9 @@ namespace ElroRia.ViewModel
                 // On failure Codes is not reassigned, so the previous list and selection stay as
                 // they were.
                 Logger.Error(ex);
+                return;
             }
-            // The "updated" message appears after a refresh even when the request threw.
+            // The "updated" message appears only after a refresh whose request succeeded.
             if (refreshing)
             {
                 MessageBox.Show(Resources.CodeListUpdated, Resources.Info, MessageBoxButton.OK, MessageBoxImage.Information);
