@@ -2,7 +2,7 @@
  * Holds the two glass database panels, Linc and SurfaceFix, both built on the shared project. Each
  * panel's data is loaded only once. IsSurfaceFixEnabled follows the selection and is true only
  * when some checked wall carries a glazing element. DeactivateSurfaceFix is fired when that
- * becomes true while the surface fix panel is the current one.
+ * becomes false while the surface fix panel is the current one.
  */
 using DorneVex.Base;
 using ElroRia.Model;
@@ -53,9 +53,9 @@ namespace ElroRia.ViewModel
                 _isSurfaceFixEnabled = value;
                 OnPropertyChanged(() => IsSurfaceFixEnabled);
 
-                // Disabling never fires the callback; only a change to enabled while the surface
+                // Enabling never fires the callback; only a change to disabled while the surface
                 // fix panel is current does.
-                if (value && IsSurfaceFixActive)
+                if (!value && IsSurfaceFixActive)
                 {
                     DeactivateSurfaceFix?.Invoke();
                 }
