@@ -321,9 +321,9 @@ namespace ElroRia.ViewModel
             {
                 OnGlassDetailsOpen?.Invoke();
             }
-            else
+            else if (GlassVM.SelectedGlass.product_url.Count == 1)
             {
-                // Reached with zero or one link, so product_url must not be empty or First throws.
+                // Reached with exactly one link; with none there is nothing to open.
                 var psi3 = new ProcessStartInfo
                 {
                     FileName = GlassVM.SelectedGlass.product_url.First().url,
