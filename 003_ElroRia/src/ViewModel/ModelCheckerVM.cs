@@ -468,7 +468,7 @@ namespace ElroRia.ViewModel
             if (IsQuickFixAvailable && MessageBox.Show(Resources.ModelContainsElementsWithoutProperties, Resources.UseQuickFix, MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
             {
                 QucikFix();
-                return true;
+                return _buildingQuickFix != null;
             }
             return false;
         }
