@@ -1024,12 +1024,14 @@ namespace ElroRia.ViewModel
             NoGlazingValue = PerformanceManager.OverallGlazingUvalue <= 0 
                              && PerformanceManager.SelectedGlazingUvalue <= 0;
 
-            // Building.Code is dereferenced directly here, unlike the selected-value lines above,
-            // which check it for null.
-            TooHighRoofPerformance = IsTooHighPerformance(PerformanceManager.SelectedRoofsPerformance, Building.Code.RoofPerformance);
-            TooHighGroundFloorPerformance = IsTooHighPerformance(PerformanceManager.SelectedGroundFloorsPerformance, Building.Code.FloorPerformance);
-            TooHighExteriorWallPerformance = IsTooHighPerformance(PerformanceManager.SelectedExteriorWallsPerformance, Building.Code.WallPerformance);
-            TooHighGlazingPerformance = IsTooHighPerformance(PerformanceManager.SelectedGlazingUvalue, Building.Code.GlassPerformance);
+            // Building.Code is checked for null here, as in the selected-value lines above.
+            if (Building.Code != null)
+            {
+                TooHighRoofPerformance = IsTooHighPerformance(PerformanceManager.SelectedRoofsPerformance, Building.Code.RoofPerformance);
+                TooHighGroundFloorPerformance = IsTooHighPerformance(PerformanceManager.SelectedGroundFloorsPerformance, Building.Code.FloorPerformance);
+                TooHighExteriorWallPerformance = IsTooHighPerformance(PerformanceManager.SelectedExteriorWallsPerformance, Building.Code.WallPerformance);
+                TooHighGlazingPerformance = IsTooHighPerformance(PerformanceManager.SelectedGlazingUvalue, Building.Code.GlassPerformance);
+            }
         }
 
         /// <summary>
@@ -1066,14 +1068,14 @@ namespace ElroRia.ViewModel
 
         /// <summary>
         /// Cache mode follows previewValue. The no-value flag needs the average, the stored
-        /// selection and the preview all to be zero or less. The too-high flag is taken from the
-        /// stored SelectedGlazingUvalue.
+        /// selection and the preview all to be zero or less. The too-high flag is taken from
+        /// previewValue.
         /// </summary>
         public void GlazingPerformancePreview(double previewValue)
         {
             GlazingCacheMode = previewValue > 0;
             NoGlazingValue = PerformanceManager.OverallGlazingUvalue <= 0 && PerformanceManager.SelectedGlazingUvalue <= 0 && previewValue <= 0;
-            TooHighGlazingPerformance = IsTooHighPerformance(PerformanceManager.SelectedGlazingUvalue, Building.Code.GlassPerformance);
+            TooHighGlazingPerformance = IsTooHighPerformance(previewValue, Building.Code.GlassPerformance);
         }
 
         /// <summary>
