@@ -30,7 +30,7 @@ public class RecentlyOpenedFilesVM : ViewModelBase
     {
         _selectedDocument = value;
         OnPropertyChanged(() => SelectedDocument);
-        DocumentSelected?.Invoke(_selectedDocument.FullPath);
+        if(_selectedDocument != null) DocumentSelected?.Invoke(_selectedDocument.FullPath);
     }}
 
     public Action<string> DocumentSelected { get; set; }
@@ -57,11 +57,12 @@ public class RecentlyOpenedFilesVM : ViewModelBase
         
         var newModel = new RecentlyOpenedFilesModel{DocumentType = enumDocType, Name = fileName, FullPath = filePath};
         
-        // Only the copy is handed to the cache, and RecentlyOpenedDocuments itself keeps its old
-        // contents.
+        // A copy is extended and handed to the cache, and RecentlyOpenedDocuments is replaced by
+        // that copy.
         var newList = RecentlyOpenedDocuments.ToList();
         
         newList.Add(newModel);
+        RecentlyOpenedDocuments = newList;
         
         return ApplicationSavesCacheManager.Instance.SetCacheModel(newList);
     }
