@@ -102,10 +102,9 @@ namespace ElroRia.ViewModel
         }
 
         /// <summary>
-        /// Runs as an async void command handler. Everything from the send through the logging sits
-        /// inside the try, so a failure there becomes status text instead of an unhandled
-        /// exception. CreateModel catches its own errors and returns the blank model it started
-        /// with.
+        /// Runs as an async void command handler. Everything from model creation through the logging
+        /// sits inside the try, so a failure there becomes status text instead of an unhandled
+        /// exception. CreateModel reports its own errors and rethrows them, so nothing is sent.
         /// </summary>
         private async void ExportSnapshots()
         {
@@ -113,12 +112,12 @@ namespace ElroRia.ViewModel
             // Set before the await so the view shows progress while the request is in flight.
             StatusMessage = Properties.Resources.SendingRequest;
 
-            Model = CreateModel();
-
-            var snapshotsModel = GetExportModel(Model);
-
             try
             {
+                Model = CreateModel();
+
+                var snapshotsModel = GetExportModel(Model);
+
                 var viewModel = await DorneVex.Communication.HttpCommunicationBase<Reports, ReportResponse>.Instance.SendAsync(snapshotsModel);
                 // The status comes from the shared instance rather than from the returned value,
                 // so it is read only after SendAsync has completed.
@@ -198,8 +197,8 @@ namespace ElroRia.ViewModel
 
         private SnapshotsModel CreateModel()
         {
-            // Kept as the return value if building the full model throws, so the caller always
-            // gets a non-null model.
+            // Replaced below by the full model; if building it throws, the error is reported and
+            // rethrown to the caller.
             SnapshotsModel exportSnapshotsModel = new SnapshotsModel();
 
             try
@@ -224,6 +223,7 @@ namespace ElroRia.ViewModel
                 // The status shows the internal-error label with the exception text.
                 StatusDescription = StatusDescription = Properties.Resources.StatusCode + " " + Properties.Resources.InternalError;
                 StatusMessage = e.Message;
+                throw;
             }
 
             return exportSnapshotsModel;
@@ -353,8 +353,8 @@ namespace ElroRia.ViewModel
                     solarLoad = surface.SolarLoad.SolarLoadResults.MonthlyAverages,
                     solarLoadPeaks = surface.SolarLoad.SolarLoadResults.MonthlyPeaks,
                     shadingPercentage = GetShading(surface),
-                    heatGain = surface.HeatGain.MonthlyAverages,
-                    heatGainPeaks = surface.HeatGain.MonthlyPeaks,
+                    heatGain = surface.HeatGain?.MonthlyAverages,
+                    heatGainPeaks = surface.HeatGain?.MonthlyPeaks,
                     openings = openings.Select(i => i.dbId).ToList(),
                     opening_objects = openings,
                     id = surface.Id.ElementId.ToString(),
@@ -416,7 +416,7 @@ namespace ElroRia.ViewModel
             return surface.ShadingPercentage != null ? surface.ShadingPercentage
                                                             .GroupBy(i => i.Key.Month)
                                                             .Select(s => s.Average(t => (double?)t.Value)).ToList()
-                   : new List<double?>() { null, null, null, null, null, null, null, null, null, null, null, null, null };
+                   : new List<double?>() { null, null, null, null, null, null, null, null, null, null, null, null };
         }
 
         private IEnumerable<OpeningSnapshotObject> GetSurfaceOpenings(FPWallSurfaceModel surface)
@@ -495,7 +495,7 @@ namespace ElroRia.ViewModel
             // Collects wall elements across all surfaces and deduplicates them by UniqueId, so a
             // wall hosting several surfaces is sent once. Elements that are not FPWallElementModel
             // are dropped.
-            var walls = surfaces.SelectMany(i => i.Walls).Select(w => w.Element).DistinctByItem(i => i.Id.UniqueId).OfType<FPWallElementModel>();
+            var walls = surfaces.Where(i => i.Walls != null).SelectMany(i => i.Walls).Select(w => w.Element).DistinctByItem(i => i.Id.UniqueId).OfType<FPWallElementModel>();
 
             foreach (var element in walls)
             {
