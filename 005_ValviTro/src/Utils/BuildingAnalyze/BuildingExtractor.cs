@@ -81,6 +81,7 @@ namespace ValviTro.Utils.BuildingAnalyze
             catch (Exception e)
             {
                 _log.Error(e);
+                callback?.Invoke(false);
             }
         }
 
@@ -158,7 +159,7 @@ namespace ValviTro.Utils.BuildingAnalyze
                     Orientation = surfaces.First().Orientation + StaticBuildingData.Building.Project.TrueNorthRotationAngle,
                     Faces = faces,
                     ComponentSurfacesIds = surfaces.Select(i => i.Id.ElementId).ToList(),
-                    AnalyticalOpenings = surfaces.Select(i => StaticBuildingData.Building.AnalyticalOpenings.FirstOrDefault(o => o.SurfaceId.ElementId == i.Id.ElementId)).Where(i => i != null).ToList(),
+                    AnalyticalOpenings = surfaces.SelectMany(i => StaticBuildingData.Building.AnalyticalOpenings.Where(o => o.SurfaceId.ElementId == i.Id.ElementId)).Where(i => i != null).ToList(),
                     Normal = surfaces.First().Normal,
                     Space = surfaces.First().Space,
                     Level = surfaces.First().Space?.Level ?? new FPLevelModel()
