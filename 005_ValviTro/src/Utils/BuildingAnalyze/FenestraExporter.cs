@@ -167,7 +167,6 @@ namespace ValviTro.Utils.BuildingAnalyze
                 }
 
                 result.Add(FpElementToDxElement(element));
-                OnElementExported?.Invoke(1);
             }
 
             return result;
