@@ -29,6 +29,11 @@ namespace ValviTro.View.UserControls
 
 		private void AddGlazingUC_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
 		{
+			if (e.OldValue is AddGlazingVM oldVm)
+			{
+				oldVm.OnSelectionChanged -= OnSurfacesSelectionChanged;
+				oldVm.OnCancel -= OnCancel;
+			}
 			if (MyDataContext == null) return;
 
 			glazingSldr.Value = MyDataContext.PercentageGlazing;
