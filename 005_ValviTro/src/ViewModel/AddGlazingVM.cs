@@ -426,8 +426,9 @@ namespace ValviTro.ViewModel
 
             // Each wall is routed by two facts, whether it already has openings and whether its
             // percentage is zero. A wall with no openings and a percentage of 25 gets a new
-            // opening. A wall with openings and a percentage of 0 has them removed. Every other
-            // case goes to ModifyExistingOpening.
+            // opening. A wall with openings and a percentage of 0 has them removed. A wall with
+            // openings and a non-zero percentage goes to ModifyExistingOpening; a wall with neither
+            // openings nor a percentage is left as it is.
             foreach (var surface in surfaces)
             {
                 var insert = surface.AnalyticalOpenings!=null && surface.AnalyticalOpenings.Any();
@@ -439,7 +440,7 @@ namespace ValviTro.ViewModel
                 {
                     this.RemoveExistingOpening(surface);
                 }
-                else
+                else if (insert)
                 {
                     this.ModifyExistingOpening(surface, creationPriority);
                 }
