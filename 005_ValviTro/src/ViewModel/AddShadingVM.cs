@@ -288,7 +288,7 @@ namespace ValviTro.ViewModel
 
             foreach (var wallsSurface in wallsSurfaces)
             {
-                var glassElement = wallsSurface.SurfaceElements.OfType<FPGlazingElementModel>().FirstOrDefault();
+                var glassElement = wallsSurface.SurfaceElements?.OfType<FPGlazingElementModel>().FirstOrDefault();
                 // Walls without glazing get no creator and so no fin.
                 if (glassElement == null) continue;
                 _shadingCreators.Add(
@@ -323,7 +323,7 @@ namespace ValviTro.ViewModel
                 var hostWall = analyticalWall.Walls.FirstOrDefault()?.Element as FPWallElementModel;
                 var wallElement = hostWall ?? Building.BuildingElements
                     .OfType<FPWallElementModel>()
-                    .FirstOrDefault(i => i.Id.ElementId == hostWall!.Id.ElementId);
+                    .FirstOrDefault(i => i.Id.ElementId == hostWall?.Id.ElementId);
                 if (wallElement == null) continue;
                 if (wallElement.Children == null) { wallElement.Children = []; }
                 wallElement.Children.Add(shadingDevice);
@@ -386,7 +386,7 @@ namespace ValviTro.ViewModel
 
                     var wallElement =
                         hostWall ?? Building.BuildingElements.OfType<FPWallElementModel>()
-                            .FirstOrDefault(i => i.Id.ElementId == hostWall!.Id.ElementId);
+                            .FirstOrDefault(i => i.Id.ElementId == hostWall?.Id.ElementId);
 
                     if (wallElement == null) continue;
                     if (wallElement.Children == null) continue;
@@ -471,6 +471,7 @@ namespace ValviTro.ViewModel
             calculator.VsaCalculationDone += (_ =>
             {
                 VsaCalculating = false;
+                if (TotalCalculationSteps == 2) CalculationInProgress = false;
             });
 
             calculator.ShadingCalculationStarted += (_ =>
