@@ -64,18 +64,18 @@ namespace ValviTro.ViewModel
 
         protected override void BuildingCalculated(bool successs)
         {
-            // After the base handling, both the 3D model and the tree list are rebuilt from the
-            // new results.
+            // After the base handling, the 3D model and, when a tree exists, the tree list are
+            // rebuilt from the new results.
             base.BuildingCalculated(successs);
             BuildingViewer.GenerateModel();
-            BuildingTree.GenerateList();
+            BuildingTree?.GenerateList();
         }
 
         public override void Refresh(RefreshTypeEnum refreshType = RefreshTypeEnum.Default)
         {
             // The callback is assigned before Load, so it is in place when the progress view calls
-            // it; it refreshes the building with Default.
-            CalculationProgress.Loaded = () => _buildingCalculator.RefreshBuilding(RefreshTypeEnum.Default);
+            // it; it refreshes the building with the requested type.
+            CalculationProgress.Loaded = () => _buildingCalculator.RefreshBuilding(refreshType);
             CalculationProgress.Load(_buildingCalculator);
         }
 
