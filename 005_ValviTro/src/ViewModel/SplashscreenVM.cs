@@ -99,7 +99,7 @@ namespace ValviTro.ViewModel
             _buildingCalculator.GetCachedBuilding((bool success) => 
             {
                 BuildingExtracting = false;
-                DocumentOpened?.Invoke(DocumentOpenStatusEnum.Open);
+                DocumentOpened?.Invoke(success ? DocumentOpenStatusEnum.Open : DocumentOpenStatusEnum.CanNotReadDocument);
             });
         }
 
