@@ -158,6 +158,8 @@ namespace ValviTro.ViewModel
 
 
 
+        private bool _modelCheckerHooked, _codesHooked, _performanceManagerHooked, _buildingManagerHooked;
+
         public TabMenuVM(MainVM mainVM) : base(mainVM) { }
 
         /// <summary>
@@ -220,15 +222,23 @@ namespace ValviTro.ViewModel
         {
             Onboarding = true;
             Activate<ElroRia.ViewModel.ModelCheckerVM>();
+            if (_modelCheckerHooked) return;
+            _modelCheckerHooked = true;
             ModelChecker.OnContinueSetup += () =>
             {
                 Activate<ElroRia.ViewModel.CodesVM>();
+                if (_codesHooked) return;
+                _codesHooked = true;
                 Codes.OnContinueSetup += (code) =>
                 {
                     Activate<ElroRia.ViewModel.PerformanceManagerVM>();
+                    if (_performanceManagerHooked) return;
+                    _performanceManagerHooked = true;
                     PerformanceManager.OnContinueSetup += () =>
                     {
                         Activate<BuildingManagerVM>();
+                        if (_buildingManagerHooked) return;
+                        _buildingManagerHooked = true;
                         BuildingManager.ContinueSetup += () =>
                         {
                             StaticInit.MainView.Dispatcher.BeginInvoke(() =>
