@@ -429,7 +429,7 @@ namespace BriteVik.Utils.BuildingAnalyze
                         fpBuildingElement.AnalyticalSpaces.Add(analyticalSpace);
                 }
 
-                var glass = _analyticalSpaces.FirstOrDefault(i => i.Element.Id.ElementId == (surface.Element as FPWallSurfaceModel).Space.Id.ElementId);
+                var glass = _analyticalSpaces.FirstOrDefault(i => i.Element.Id.ElementId == (surface.Element as FPWallSurfaceModel)?.Space?.Id.ElementId);
 
                 if (glass == null)
                     continue;
@@ -446,7 +446,7 @@ namespace BriteVik.Utils.BuildingAnalyze
                 if (element.Element is not FPBuildingElementModel fpBuildingElement)
                     continue;
 
-                fpBuildingElement.AnalyticalSurfaces.DistinctByItem(i => i.Id.ElementId).ToList();
+                fpBuildingElement.AnalyticalSurfaces = fpBuildingElement.AnalyticalSurfaces.DistinctByItem(i => i.Id.ElementId).ToList();
             }
 
             foreach (var element in _analyticalSpaces.Where(i => (i.Element as FPAnalyticalSpaceModel) is { AnalyticalSurfaces: not null } &&
@@ -455,7 +455,7 @@ namespace BriteVik.Utils.BuildingAnalyze
                 if (element.Element is not FPAnalyticalSpaceModel fpAnalyticalSpace)
                     continue;
 
-                fpAnalyticalSpace.AnalyticalSurfaces.DistinctByItem(i => i.Id.ElementId).ToList();
+                fpAnalyticalSpace.AnalyticalSurfaces = fpAnalyticalSpace.AnalyticalSurfaces.DistinctByItem(i => i.Id.ElementId).ToList();
             }
         }
 
