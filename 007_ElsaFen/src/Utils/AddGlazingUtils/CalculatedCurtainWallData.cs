@@ -339,10 +339,10 @@ public class CalculatedCurtainWallData : BindableBase
             : 2;
         
         var numHorizontalGrids = CreationModel.CreateInternalGrids
-            ? Math.Truncate(CreationModel.HeadHeight / CreationModel.HorizontalGridDistance)
+            ? Math.Truncate(CreationModel.Height / CreationModel.HorizontalGridDistance)
             : 2;
         
-        perimeter += numVerticalGrids * CreationModel.HeadHeight;
+        perimeter += numVerticalGrids * CreationModel.Height;
         perimeter += numHorizontalGrids * CreationModel.Width;
 
         return CreationModel.SelectedMullionSpecification.Width * perimeter;
@@ -463,7 +463,7 @@ public class CalculatedCurtainWallData : BindableBase
                 }
                 else
                 {
-                    ValidateGridHeight(ref gridHeightsDictionary, positionAboveSurfaceGroup, true);
+                    ValidateGridHeight(ref gridHeightsDictionary, heightWhereNextSolidPanelStarts, true);
                     positionAboveSurfaceGroup = heightWhereNextSolidPanelStarts;
                 }
             }
