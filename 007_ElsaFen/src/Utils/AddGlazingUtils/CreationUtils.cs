@@ -271,7 +271,7 @@ namespace ElsaFen.Utils.AddGlazingUtils
             double e4 = 0.01;
 
             // a1 -> the angle of the obstruction against the horizon in Radians between the sill height and the centre of the opening
-            double middleOfOpeningFromSill = (creationModel.Height - creationModel.CillHeight) / 2;
+            double middleOfOpeningFromSill = creationModel.Height / 2;
             double a1 = Math.Atan((e1 - creationModel.CillHeight + middleOfOpeningFromSill + altitude) / (e2 + e4));
             // a2 -> is the angle subtended by the unobstructed view in Radians
             double a2 = Math.Atan((e4 + e3) / middleOfOpeningFromSill);
