@@ -167,7 +167,7 @@ namespace ElsaFen.Utils.AddGlazingUtils
                         //distribute CW filling the group height with head adjustment up or down
                         var headAdjustment = rCWArea / CreationModel.Width;
                         CreationModel.HeadHeight += headAdjustment;
-                        CreationModel.Height = prelimCwHeight + headAdjustment;
+                        CreationModel.Height = height + headAdjustment;
                     }
                     else
                     {
@@ -307,7 +307,7 @@ namespace ElsaFen.Utils.AddGlazingUtils
                     {
                         //distribute CW filling the group height with head adjustment up or down
                         var headAdjustment = remainingArea / CreationModel.Width;
-                        CreationModel.Height = prelimCwHeight + headAdjustment;
+                        CreationModel.Height = height + headAdjustment;
                         CreationModel.HeadHeight += headAdjustment;
                     }
                     else
@@ -368,7 +368,7 @@ namespace ElsaFen.Utils.AddGlazingUtils
             var maxCWArea = CreationModel.MaxCurtainWallWidth * SurfaceGroupHeight;
 
             //get the shading percentage
-            var shadingPercentage = Surfaces.Any(i => i.ShadingPercentage != null) ? Surfaces.WeightedAverage(i => i.ShadingPercentage.Average(s => s.Value), j => j.Area) : 0;
+            var shadingPercentage = Surfaces.Any(i => i.ShadingPercentage != null) ? Surfaces.Where(i => i.ShadingPercentage != null).WeightedAverage(i => i.ShadingPercentage.Average(s => s.Value), j => j.Area) : 0;
 
             //calcalate the percentage of glazing affected by shading
             var percShading = 1 - shadingPercentage / 100;
@@ -431,7 +431,7 @@ namespace ElsaFen.Utils.AddGlazingUtils
                 var remainingArea = targetArea - glazedArea;
 
                 var allowableCillAdjustment = preliminaryCWWidth * CreationModel.CillHeight;
-                var allowableHeadAdjustment = preliminaryCWWidth * CreationModel.HeadHeight;
+                var allowableHeadAdjustment = preliminaryCWWidth * (GetTopSurfaceHeight() - CreationModel.HeadHeight);
 
                 //If the remaining area required can fit inside the cill need for full width
                 if (allowableCillAdjustment > remainingArea)
@@ -447,16 +447,17 @@ namespace ElsaFen.Utils.AddGlazingUtils
                         CreationModel.CreateInternalGrids,
                         true);
 
-                    preliminaryCWHeight += requiredFrameWidth;
+                    preliminaryCWHeight += requiredFrameWidth + cillAdjustment;
 
-                    CreationModel.CillHeight = CreationModel.CillHeight > 0
-                        ? CreationModel.CillHeight
+                    CreationModel.CillHeight = CreationModel.CillHeight - cillAdjustment > 0
+                        ? CreationModel.CillHeight - cillAdjustment
                         : 0;
                     CreationModel.MaxCillHeight = CreationModel.CillHeight;
                 }
                 //If the remaining area requires the full cill and head need for full width
                 else if (allowableCillAdjustment + allowableHeadAdjustment > remainingArea)
                 {
+                    preliminaryCWHeight += CreationModel.CillHeight;
                     CreationModel.CillHeight = 0;
                     CreationModel.MaxCillHeight = CreationModel.CillHeight;
                     var headAdjustment = (remainingArea - allowableCillAdjustment) / preliminaryCWWidth;
