@@ -239,6 +239,8 @@ namespace ElsaFen.Utils.AddGlazingUtils
                 Centroid = Centroid,
                 BottomLevelId = BottomLevelId,
                 TopLevelId = TopLevelId,
+                BaseLevelId = BaseLevelId,
+                WallTypeName = WallTypeName,
                 CreationPriority = CreationPriority,
                 TargetPercentageGlazing = TargetPercentageGlazing,
                 TargetSolarLoad = TargetSolarLoad,
