@@ -61,8 +61,9 @@ namespace ElsaFen.Utils.BuildingAnalyze
                     foreach (var item in documentChanges)
                     {
                         FamilyInstance famIns = doucment.GetElement(new ElementId(item.ElementId)) as FamilyInstance;
-                        if (famIns != null)
-                            Extensions.SetAnalyticalProperties(existingElements.FirstOrDefault(i => i.Id.ElementId == item.ElementId), famIns.Symbol);
+                        FPBuildingElementModel existingElement = existingElements.FirstOrDefault(i => i.Id.ElementId == item.ElementId);
+                        if (famIns != null && existingElement != null)
+                            Extensions.SetAnalyticalProperties(existingElement, famIns.Symbol);
                     }
                 }
             }
