@@ -26,6 +26,10 @@ public partial class AddCurtainWallsUC : UserControl
 
     private void AddCurtainWallsUC_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
     {
+	    if (e.OldValue is AddCurtainWallsVM oldVm)
+	    {
+		    oldVm.OnGroupsCreated -= OnGroupsCreated;
+	    }
 	    if (MyDataContext == null)
 	    {
 		    return;
