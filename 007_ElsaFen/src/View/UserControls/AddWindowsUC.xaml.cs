@@ -23,6 +23,10 @@ namespace ElsaFen.View.UserControls
 
         private void AddWindowsUC_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            var oldDataContext = e.OldValue as AddWindowsVM;
+            if (oldDataContext != null)
+                oldDataContext.OnGroupsCreated -= OnGroupsCreated;
+
             if (MyDataContext == null)
                 return;
 
