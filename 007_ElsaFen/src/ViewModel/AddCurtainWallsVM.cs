@@ -104,7 +104,7 @@ namespace ElsaFen.ViewModel
             {
                 return new DelegateCommand(() =>
                 {
-                    if (!CanPreviewCurtainWalls()) return;
+                    if (!CanPreviewCurtainWalls() || !_selectedSurfaces.Any()) return;
                     ValidateDistanceValues();
                     CreateGroupsAndPreview();
                 });
@@ -356,7 +356,7 @@ namespace ElsaFen.ViewModel
                     var cwHeightInMillimetres = Math.Round(sameStoreyCurtainWalls[i].CreationModel.Height, 3);
 
                     var analyticalSurfaceHeightInMillimetres =
-                        Math.Round(RevitConvert.ConvertToInternalUnits(sameStoreyCurtainWalls[i].CreationModel.Surface.Height, RevitUnitType.Millimeters), 3);
+                        Math.Round(sameStoreyCurtainWalls[i].CreationModel.Surface.Height * 1000, 3);
 
                     if (sameStoreyCurtainWalls[i].CreationModel.BottomLevelId ==
                         sameStoreyCurtainWalls[i - 1].CreationModel.TopLevelId &&
