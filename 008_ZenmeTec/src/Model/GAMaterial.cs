@@ -178,12 +178,13 @@ namespace ZenmeTec.Model
             }
             set
             {
-                // Compares the stored field with the incoming value before conversion, then stores
-                // the result of SetOrGetR_Value with getString true; the getter applies it with
+                // Converts the incoming value with SetOrGetR_Value and getString true, compares
+                // that with the stored field and stores it; the getter applies it with
                 // getString false.
-                if (_r_value != value)
+                var converted = value.SetOrGetR_Value(getString: true);
+                if (_r_value != converted)
                 {
-                    _r_value = value.SetOrGetR_Value(getString: true);
+                    _r_value = converted;
                     SaveToCache();
                     OnPropertyChanged(nameof(R_Value));
                 }
