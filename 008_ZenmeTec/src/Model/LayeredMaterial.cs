@@ -178,6 +178,7 @@ namespace ZenmeTec.Model
             {
                 var curveLoop = RevitUtils.GetEdgeOfPanelCurveLoop(index, convertedFt, (PlanarFace)face);
                 curveLoohs.Add(curveLoop);
+                break;
             }
             return curveLoohs;
         }
