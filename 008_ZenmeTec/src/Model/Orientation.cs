@@ -125,7 +125,7 @@ namespace ZenmeTec.Model
                 orientation.ShortString = "N";
                 orientation.Number = 0;
             }
-            else if (orientationAngle > 348.75 && orientationAngle <= 360)
+            else if (orientationAngle >= 348.75 && orientationAngle <= 360)
             {
                 orientation.Name = "North";
                 orientation.ShortString = "N";
@@ -137,91 +137,91 @@ namespace ZenmeTec.Model
                 orientation.ShortString = "N";
                 orientation.Number = 0;
             }
-            else if (orientationAngle > 11.25 && orientationAngle < 33.75)
+            else if (orientationAngle >= 11.25 && orientationAngle < 33.75)
             {
                 orientation.Name = "North North East";
                 orientation.ShortString = "NNE";
                 orientation.Number = 1;
             }
-            else if (orientationAngle > 33.75 && orientationAngle < 56.25)
+            else if (orientationAngle >= 33.75 && orientationAngle < 56.25)
             {
                 orientation.Name = "North East";
                 orientation.ShortString = "NE";
                 orientation.Number = 2;
             }
-            else if (orientationAngle > 56.25 && orientationAngle < 78.75)
+            else if (orientationAngle >= 56.25 && orientationAngle < 78.75)
             {
                 orientation.Name = "East North East";
                 orientation.ShortString = "ENE";
                 orientation.Number = 3;
             }
-            else if (orientationAngle > 78.75 && orientationAngle < 101.25)
+            else if (orientationAngle >= 78.75 && orientationAngle < 101.25)
             {
                 orientation.Name = "East";
                 orientation.ShortString = "E";
                 orientation.Number = 4;
             }
-            else if (orientationAngle > 101.25 && orientationAngle < 123.75)
+            else if (orientationAngle >= 101.25 && orientationAngle < 123.75)
             {
                 orientation.Name = "East South East";
                 orientation.ShortString = "ESE";
                 orientation.Number = 5;
             }
-            else if (orientationAngle > 123.75 && orientationAngle < 146.25)
+            else if (orientationAngle >= 123.75 && orientationAngle < 146.25)
             {
                 orientation.Name = "South East";
                 orientation.ShortString = "SE";
                 orientation.Number = 6;
             }
-            else if (orientationAngle > 146.25 && orientationAngle < 168.75)
+            else if (orientationAngle >= 146.25 && orientationAngle < 168.75)
             {
                 orientation.Name = "South South East";
                 orientation.ShortString = "SSE";
                 orientation.Number = 7;
             }
-            else if (orientationAngle > 168.75 && orientationAngle < 191.25)
+            else if (orientationAngle >= 168.75 && orientationAngle < 191.25)
             {
                 orientation.Name = "South";
                 orientation.ShortString = "S";
                 orientation.Number = 8;
             }
-            else if (orientationAngle > 191.25 && orientationAngle < 213.75)
+            else if (orientationAngle >= 191.25 && orientationAngle < 213.75)
             {
                 orientation.Name = "South South West";
                 orientation.ShortString = "SSW";
                 orientation.Number = 9;
             }
-            else if (orientationAngle > 213.75 && orientationAngle < 236.25)
+            else if (orientationAngle >= 213.75 && orientationAngle < 236.25)
             {
                 orientation.Name = "South West";
                 orientation.ShortString = "SW";
                 orientation.Number = 10;
             }
-            else if (orientationAngle > 236.25 && orientationAngle < 258.75)
+            else if (orientationAngle >= 236.25 && orientationAngle < 258.75)
             {
                 orientation.Name = "West South West";
                 orientation.ShortString = "WSW";
                 orientation.Number = 11;
             }
-            else if (orientationAngle > 258.75 && orientationAngle < 281.25)
+            else if (orientationAngle >= 258.75 && orientationAngle < 281.25)
             {
                 orientation.Name = "West";
                 orientation.ShortString = "W";
                 orientation.Number = 12;
             }
-            else if (orientationAngle > 281.25 && orientationAngle < 303.75)
+            else if (orientationAngle >= 281.25 && orientationAngle < 303.75)
             {
                 orientation.Name = "West North West";
                 orientation.ShortString = "WNW";
                 orientation.Number = 13;
             }
-            else if (orientationAngle > 303.75 && orientationAngle < 326.25)
+            else if (orientationAngle >= 303.75 && orientationAngle < 326.25)
             {
                 orientation.Name = "North West";
                 orientation.ShortString = "NW";
                 orientation.Number = 14;
             }
-            else if (orientationAngle > 326.25 && orientationAngle < 348.75)
+            else if (orientationAngle >= 326.25 && orientationAngle < 348.75)
             {
                 orientation.Name = "North North West";
                 orientation.ShortString = "NNW";
@@ -237,7 +237,7 @@ namespace ZenmeTec.Model
 
             if (other != null)
             {
-                if (this.Degrees == other.Degrees && this.Name == other.Name && this.Number == other.Number && this.ShortString == other.ShortString)
+                if (this.Name == other.Name && this.Number == other.Number && this.ShortString == other.ShortString)
                     return true;
                 else
                     return false;
