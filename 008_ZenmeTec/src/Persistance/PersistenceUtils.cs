@@ -360,6 +360,7 @@ namespace ZenmeTec.Persistance
                 catch (Exception ex)
                 {
                     var e = ex.StackTrace;
+                    throw;
                 }
             }
         }
