@@ -69,7 +69,7 @@ namespace ZenmeTec.Reporting
 			}
 		}
 
-		private async void ExportToHTML(DoWorkEventArgs e, MainWindowVM vm, Logger log)
+		private void ExportToHTML(DoWorkEventArgs e, MainWindowVM vm, Logger log)
 		{
 			try
 			{
@@ -108,15 +108,18 @@ namespace ZenmeTec.Reporting
 					client.DefaultRequestHeaders.Add("authorization", fpToken);
 
 					Feedback(
-						await client.PostAsync(
+						client.PostAsync(
 							endpoints.URL_TORNEVIO_SNAPSHOT,
-							new StringContent(serialized, Encoding.UTF8, "application/json")),
+							new StringContent(serialized, Encoding.UTF8, "application/json")).GetAwaiter().GetResult(),
 							log);
 				}
 			}
 			catch (System.Exception ex)
 			{
 				log.Error(ex);
+				CustomMessageBox.Show("There was a problem exporting the HTML report",
+					"Report export failed",
+					CustomMessageBoxTypeEnum.Error);
 			}
 		}
 
@@ -165,9 +168,9 @@ namespace ZenmeTec.Reporting
 					}
 					);
 
+				counter = 0;
 				foreach (var windowGroup in windowGroups)
 				{
-					counter = 0;
 
 					foreach (GAWindow unit in windowGroup)
 					{
@@ -583,18 +586,28 @@ namespace ZenmeTec.Reporting
 
 		private async void Feedback(HttpResponseMessage response, Logger log)
 		{
-			var data = await response.Content.ReadAsStringAsync();
-			if (data.Contains("errors"))
+			try
 			{
-				log.Error("Report feedback error: " + data);
+				var data = await response.Content.ReadAsStringAsync();
+				if (data.Contains("errors"))
+				{
+					log.Error("Report feedback error: " + data);
+				}
+
+				var dataObject = Newtonsoft.Json.JsonConvert.DeserializeObject<SnapshotResponseObject>(data);
+
+				log.Info($"Report {dataObject.name} created: , date: {dataObject.date}, id: {dataObject._id}");
+
+				// Invoke the event after reveiving the response
+				ResponseReceived?.Invoke(dataObject);
 			}
-
-			var dataObject = Newtonsoft.Json.JsonConvert.DeserializeObject<SnapshotResponseObject>(data);
-
-			log.Info($"Report {dataObject.name} created: , date: {dataObject.date}, id: {dataObject._id}");
-
-			// Invoke the event after reveiving the response
-			ResponseReceived?.Invoke(dataObject);
+			catch (Exception ex)
+			{
+				log.Error(ex);
+				CustomMessageBox.Show("There was a problem creating the online report",
+					"Online Report Not Created",
+					CustomMessageBoxTypeEnum.Error);
+			}
 		}
 
 		private void HandleResponse(SnapshotResponseObject response)
