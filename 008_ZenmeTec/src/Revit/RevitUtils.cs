@@ -421,9 +421,9 @@ namespace ZenmeTec.Revit
                 double widthPerimeter = RevitConvert.ConvertFromInternalUnits(widthParameter.AsDouble(), DorneVex_22.Enums.RevitUnitType.NONE);
                 double heightPerimeter = RevitConvert.ConvertFromInternalUnits(heightParameter.AsDouble(), DorneVex_22.Enums.RevitUnitType.NONE);
 
-                if ((widthPerimeter - heightPerimeter) > 0)
+                if (widthPerimeter > 0)
                 {
-                    widthFeet = widthPerimeter - heightPerimeter;
+                    widthFeet = widthPerimeter;
                     heightFeet = area / widthFeet;
                 }
 
