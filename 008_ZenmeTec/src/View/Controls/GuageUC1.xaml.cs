@@ -445,7 +445,7 @@ namespace ZenmeTec.View.Controls
                 Items = new List<Guage>()
                 {
                     new Guage(){ Name = "foregroundArc", StartValue = 0, EndValue = 0, ItemColor = this.Foreground.ToString(), ItemWarning = string.Empty },
-                    new Guage(){ Name = "backgroundArc", StartValue = 0, EndValue = Maximum, ItemColor = this.Background.ToString(), ItemWarning = string.Empty }
+                    new Guage(){ Name = "backgroundArc", StartValue = 0, EndValue = Maximum, ItemColor = (this.Background ?? Brushes.Transparent).ToString(), ItemWarning = string.Empty }
                 };
                 _internallySetSource = false;
             }
@@ -474,14 +474,16 @@ namespace ZenmeTec.View.Controls
             // an angle.
             _rotationAnim.To = double.IsNaN(CurrentValue) || double.IsInfinity(CurrentValue) ? StartAngle : FindPoint(CurrentValue);
             _rotationAnim.Duration = TimeSpan.FromSeconds(2);
-            _transform.BeginAnimation(RotateTransform.AngleProperty, _rotationAnim);
             // With NoScale the fill follows the pointer frame by frame, and both handlers remove
             // themselves when the animation completes.
             if (NoScale)
             {
+                _rotationAnim.Completed -= _rotationAnim_Completed;
+                _transform.Changed -= _transform_Changed;
                 _rotationAnim.Completed += _rotationAnim_Completed;
                 _transform.Changed += _transform_Changed;
             }
+            _transform.BeginAnimation(RotateTransform.AngleProperty, _rotationAnim);
             _animValueBackup = CurrentValue;
             // Bounds are inclusive, so a value on a shared boundary such as 50 takes the first
             // listed band that holds it. A value above every band takes the last band, and one
@@ -538,12 +540,12 @@ namespace ZenmeTec.View.Controls
         /// <summary>
         /// Maps a value linearly from MinItem onto the sweep. With StartAngle -135, EndAngle 135
         /// and _unit 100 from bands 0..100, each unit is 2.7 degrees, so 50 gives -135 + 135 = 0.
-        /// Zero and the lowest start value both return StartAngle directly, even when MinItem is
-        /// below zero.
+        /// The lowest start value returns StartAngle directly, and so does zero when MinItem is
+        /// above zero.
         /// </summary>
         private double FindPoint(double value)
         {
-            if (value == Items.Min(i => i.StartValue) || value == 0)
+            if (value == Items.Min(i => i.StartValue) || (value == 0 && MinItem > 0))
                 return StartAngle;
             double unit = ((StartAngle > EndAngle ? Math.Abs(360 - (StartAngle - EndAngle)) : EndAngle - StartAngle) / _unit);
             return StartAngle + (value - MinItem) * unit;
