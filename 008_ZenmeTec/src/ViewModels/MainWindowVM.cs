@@ -229,7 +229,7 @@ namespace ZenmeTec.ViewModels
         /// Percentage of categorised family types, truncated by the int cast: 2 of 3 gives 66.67,
         /// shown as 66.
         /// </summary>
-        public int FamilyTypeProgress { get { return (int)Math.Abs((((double)CategorisedFamilyTypeTotal / (double)FamilyTypeTotal) * 100)); } }
+        public int FamilyTypeProgress { get { return FamilyTypeTotal == 0 ? 0 : (int)Math.Abs((((double)CategorisedFamilyTypeTotal / (double)FamilyTypeTotal) * 100)); } }
         public bool WindowsPresent { get; set; }
         public bool CWsPresent { get; set; }
         /// <summary>
@@ -1454,9 +1454,14 @@ namespace ZenmeTec.ViewModels
             // the new unit's faces are extracted with.
             PersistenceUtils.Save(_document.Title, CollectionType.ExcludedMaterials, _excludedMaterials, _log);
 
-            // The rebuild recomputes exposed areas with the new flag. It uses the selected curtain
-            // wall panel, or that panel's selected sub panel when the panel has sub panels.
-            if (!_curtainWalls[_selectedCurtainWall].Panels[_selectedCurtainWallPanel].HasSubPanels)
+            // The rebuild recomputes exposed areas with the new flag. It uses the selected window in
+            // the window context; otherwise the selected curtain wall panel, or that panel's
+            // selected sub panel when the panel has sub panels.
+            if (this.ViewContext == ViewContext.Windows)
+            {
+                SelectedGlazedUnit = GetGlazedUnitFromWindow(this.SelectedWindow);
+            }
+            else if (!_curtainWalls[_selectedCurtainWall].Panels[_selectedCurtainWallPanel].HasSubPanels)
             {
                 SelectedGlazedUnit = GetGlazedUnit(_selectedCurtainWallPanel, GlazingUnitType.CurtainWallPanel);
             }
@@ -1654,7 +1659,15 @@ namespace ZenmeTec.ViewModels
                             }
 
                             SelectedCurtainWall = _curtainWalls.IndexOf(wall);
+                            if (sPanel != null)
+                            {
+                                _selectedCurtainWallPanel = wall.Panels.IndexOf(result);
+                            }
                             SelectedCurtainWallPanel = wall.Panels.IndexOf(result);
+                            if (sPanel != null)
+                            {
+                                SelectedSubPanel = result.SubPanels.IndexOf(sPanel);
+                            }
                         }
 
                     }
