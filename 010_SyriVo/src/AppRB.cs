@@ -182,7 +182,7 @@ namespace SyriVo
             }
 
             // Fallback mechanism if specific assemblies are not handled / not available
-            var fallbackAssemblyPath = Path.Combine(assemblyDirectory, args.Name);
+            var fallbackAssemblyPath = Path.Combine(assemblyDirectory, new AssemblyName(args.Name).Name + ".dll");
             if (File.Exists(fallbackAssemblyPath))
             {
                 return Assembly.LoadFrom(fallbackAssemblyPath);
