@@ -65,7 +65,7 @@ namespace CyreNia
             set
             {
                 _selectionEnum = value;
-                _selectionList = StaticRevitData.Application.ActiveUIDocument.Selection.GetElementIds().ToList();
+                _selectionList = StaticRevitData.Application.ActiveUIDocument?.Selection.GetElementIds().ToList() ?? new List<ElementId>();
                 TransactionManager.RevitSelectedElementsChanged?.Invoke(_selectionList);
             }
         }
@@ -251,6 +251,7 @@ namespace CyreNia
                     _appClosing = false;
                     uiApp.Idling -= Application_Idling;
                     uiApp.Application.DocumentChanged -= Application_DocumentChanged;
+                    uiApp.Application.DocumentClosing -= Application_DocumentClosing;
                     uiApp.ViewActivated -= Application_ViewActivated;
                 }
             }
@@ -291,6 +292,11 @@ namespace CyreNia
                             : RevitSelectionEnum.Element;
                         return;
                     }
+
+                    if (_selectionList.Except(elementIds).Any())
+                        SelectionEnum = elementIds.Select(i => StaticRevitData.Application.ActiveUIDocument.Document.GetElement(i)).All(i => i is FamilyInstance)
+                            ? RevitSelectionEnum.FamilyInstance
+                            : RevitSelectionEnum.Element;
                 }
             }
             else if (SelectionEnum != RevitSelectionEnum.NotSelected)
@@ -330,6 +336,7 @@ namespace CyreNia
                 {
                     uiApp.Idling -= Application_Idling;
                     uiApp.Application.DocumentChanged -= Application_DocumentChanged;
+                    uiApp.Application.DocumentClosing -= Application_DocumentClosing;
                     uiApp.ViewActivated -= Application_ViewActivated;
 
 
