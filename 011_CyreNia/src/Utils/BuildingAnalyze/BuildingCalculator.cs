@@ -84,12 +84,14 @@ namespace CyreNia.Utils.BuildingAnalyze
                     {
                         MessageBox.Show(Resources.NoAnalyticalSpacesInModel, Resources.Error, MessageBoxButton.OK, MessageBoxImage.Error);
                         EnergyModelCreated?.Invoke(null);
+                        callback?.Invoke(false);
                         return;
                     }
                     else if (energyModel.GetAnalyticalSurfaces().Count == 0)
                     {
                         MessageBox.Show(Resources.NoAnalyticalSurfacesInModel, Resources.Error, MessageBoxButton.OK, MessageBoxImage.Error);
                         EnergyModelCreated?.Invoke(null);
+                        callback?.Invoke(false);
                         return;
                     }
                 }
@@ -111,6 +113,7 @@ namespace CyreNia.Utils.BuildingAnalyze
         {
             if (energyModel == null)
             {
+                callback?.Invoke(false);
                 return;
             }
             //Export EnergyModeL to File
