@@ -57,12 +57,13 @@ namespace CyreNia.Utils.BuildingAnalyze
                 {
                     energyModel = EnergyAnalysisDetailModel.Create(mainDocument, options);
                     DorneVex.StaticInit.EnergyModelID = energyModel.Id.IntegerValue;
-                    callback(energyModel);
                 } catch (Exception e)
                 {
                     _logger.Error(e);
                     callback(null);
+                    return;
                 }
+                callback(energyModel);
             }));
         }
 
