@@ -22,6 +22,7 @@ namespace CyreNia.Utils.BuildingAnalyze
     public class DXDataExtractorUtils
     {
         private readonly List<FPDocument> _documents;
+        private static readonly Logger _geometryLogger = LogManager.GetCurrentClassLogger();
 
         public DXDataExtractorUtils(List<FPDocument> documents)
         {
@@ -364,6 +365,7 @@ namespace CyreNia.Utils.BuildingAnalyze
             }
             catch (Exception e)
             {
+                _geometryLogger.Error(e, $"Failed to convert geometry of element {element?.Id?.IntegerValue}");
             }
 
             faces = facesList;
