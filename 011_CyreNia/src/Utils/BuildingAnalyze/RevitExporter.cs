@@ -127,16 +127,16 @@ namespace CyreNia.Utils.BuildingAnalyze
             var dxSurfaces = new List<DXAnalyticalSurface>();
             var dxOpenings = new List<DXAnalyticalOpening>();
 
-            try
+            foreach (var surface in surfaces)
             {
-                foreach (var surface in surfaces)
+                if (SignalToStop)
                 {
-                    if (SignalToStop)
-                    {
-                        SignalToStop = false;
-                        break;
-                    }
+                    SignalToStop = false;
+                    break;
+                }
 
+                try
+                {
                     var geometry = surface.get_Geometry(_options);
                     var faces = _utils.GetFacesFromGeometry(geometry, surface, out _);
 
@@ -196,10 +196,10 @@ namespace CyreNia.Utils.BuildingAnalyze
 
                     OnElementExported?.Invoke(1);
                 }
-            }
-            catch (Exception e)
-            {
-                _log.Error(e);
+                catch (Exception e)
+                {
+                    _log.Error(e);
+                }
             }
 
             return new Tuple<List<DXAnalyticalSurface>, List<DXAnalyticalOpening>>(dxSurfaces, dxOpenings);
@@ -210,21 +210,22 @@ namespace CyreNia.Utils.BuildingAnalyze
             var spaces = new List<DXSpace>();
             var analyticalSpaces = GetSpaces().OfType<EnergyAnalysisSpace>().ToList();
 
-            try
+            foreach (var space in analyticalSpaces)
             {
-                foreach (var space in analyticalSpaces)
+                if (SignalToStop)
                 {
-                    if (SignalToStop)
-                    {
-                        SignalToStop = false;
-                        break;
-                    }
+                    SignalToStop = false;
+                    break;
+                }
+
+                try
+                {
                     var geometry = space.get_Geometry(_options);
                     var faces = _utils.GetFacesFromGeometry(geometry, space, out _);
                     var points = new List<Point3D>();
                     var indices = new List<int>();
 
-                    var boundaryBoxXYZ = space.get_BoundingBox(_mainDocument.ActiveView);
+                    var boundaryBoxXYZ = space.get_BoundingBox(_mainDocument.ActiveView) ?? space.get_BoundingBox(null);
                     var heightTemp = boundaryBoxXYZ.Max.DistanceTo(
                         new XYZ(boundaryBoxXYZ.Max.X, boundaryBoxXYZ.Max.Y, boundaryBoxXYZ.Min.Z));
                     var height = heightTemp.ConvertFromInternalUnits(RevitUnitType.Inch);
@@ -300,10 +301,10 @@ namespace CyreNia.Utils.BuildingAnalyze
 
                     OnElementExported?.Invoke(1);
                 }
-            }
-            catch (Exception e)
-            {
-                _log.Error(e);
+                catch (Exception e)
+                {
+                    _log.Error(e);
+                }
             }
 
             return spaces;
@@ -466,9 +467,16 @@ namespace CyreNia.Utils.BuildingAnalyze
 
                     var startCount = _filteredList.Count;
                     var currentElement = _filteredList.First();
-                    var newElement = _utils.ElementToDXBuildingElement(currentElement, _filteredList, true, null);
+                    try
+                    {
+                        var newElement = _utils.ElementToDXBuildingElement(currentElement, _filteredList, true, null);
 
-                    if(newElement != null) { result.Add(newElement); }
+                        if(newElement != null) { result.Add(newElement); }
+                    }
+                    catch (Exception e)
+                    {
+                        _log.Error(e);
+                    }
                     _filteredList.Remove(currentElement);
                     OnElementExported?.Invoke(startCount - _filteredList.Count);
                 }
