@@ -98,7 +98,10 @@ namespace CyreNia.Utils.BuildingTests
 
             if (energyPhase != active)
             {
-                var affectedElements = new List<int>() { EnergyAnalysisDetailModel.GetMainEnergyAnalysisDetailModel(mainDocument.Document).Id.IntegerValue, mainDocument.Document.ActiveView.Id.IntegerValue };
+                var detailModel = EnergyAnalysisDetailModel.GetMainEnergyAnalysisDetailModel(mainDocument.Document);
+                var affectedElements = new List<int>() { mainDocument.Document.ActiveView.Id.IntegerValue };
+                if (detailModel != null)
+                    affectedElements.Insert(0, detailModel.Id.IntegerValue);
                 result.Warnings.Add(new WarningItemObject
                 {
                     WarningId = ElroRia.Utils.BuildingTests.Utils.Instance.GenerateWarningId(WarningSubCategoryEnum.EnergyModel_Settings),
