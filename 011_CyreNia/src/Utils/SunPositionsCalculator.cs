@@ -66,7 +66,7 @@ namespace CyreNia.Utils
             sunAndShadowSettings.StartDateAndTime = startDateAndTime;
             sunAndShadowSettings.EndDateAndTime = endDateAndTime;
 
-            sunAndShadowSettings.SunAndShadowType = SunAndShadowType.Lighting;
+            sunAndShadowSettings.SunAndShadowType = SunAndShadowType.StillImage;
         }
     }
 }
