@@ -125,7 +125,7 @@ public class MainVM : ElroRia.ViewModel.MainVM
         if(_selectionFromRevit)
             return;
 
-        _selectionFromBuildingTree = true;
+        _selectionFromBuildingTree = BuildingTree.SelectInRevit;
 
         if(BuildingTree.SelectInRevit)
         {
@@ -192,6 +192,7 @@ public class MainVM : ElroRia.ViewModel.MainVM
     {
         base.OnDisposed();
         RefreshUtils.RefreshAvailabilityChanged -= OnRefreshAvailabilityChanged;
+        Transaction.RevitSelectedElementsChanged -= Transaction_RevitSelectedElementsChanged;
         Transaction.RibbonPanel.Enabled = true;
         if(File.Exists(RefreshUtils.RefreshFileName))
         {
