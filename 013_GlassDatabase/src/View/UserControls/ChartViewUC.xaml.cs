@@ -21,9 +21,11 @@ public partial class ChartViewUC : UserControl {
     }
 
     private void ChartViewUC_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e) {
+        chart.OnSelectedItem -= Chart_OnSelectedItem;
         chart.OnSelectedItem += Chart_OnSelectedItem;
 
-        ChartVM.OnSelectItem += ChartVM_OnSelectItem;
+        if (e.OldValue is ChartViewModel oldVm) oldVm.OnSelectItem -= ChartVM_OnSelectItem;
+        if (ChartVM != null) ChartVM.OnSelectItem += ChartVM_OnSelectItem;
     }
 
     private void ChartVM_OnSelectItem(GlassModel obj) {
