@@ -259,7 +259,7 @@ namespace GlassDatabase.View.UserControls.Charts
             // happens on each Loaded event.
             if (!RandomBackground || !Marked) return;
 
-            Random rnd = new Random();
+            Random rnd = _random;
             // Each channel comes from Next(255), so it falls between 0 and 254.
             ellipse.Fill = new SolidColorBrush(Color.FromRgb((byte)rnd.Next(255), (byte)rnd.Next(255), (byte)rnd.Next(255)));
         }
@@ -270,6 +270,8 @@ namespace GlassDatabase.View.UserControls.Charts
         }
 
         private Storyboard posAnim;
+
+        private static readonly Random _random = new Random();
 
         /// <summary>
         /// Both shapes route here. Toggling through IsSelected applies the Marked guard, the
