@@ -92,10 +92,14 @@ namespace GlassDatabase.tools
             if (File.Exists(GetSyncInfoFileFullPath(_application)))
             {
                 File.Delete(GetSyncInfoFileFullPath(_application));
+            }
 
+            if (File.Exists(GetSyncInfoFileFullPath(_application)))
+            {
                 MessageBox.Show(Resources.SyncFileCanNotBeChanged, Resources.CanNotSyncFile, MessageBoxButton.OK,
                     MessageBoxImage.Warning);
 
+                GlassDbSyncronized?.Invoke(false);
                 return;
             }
 
