@@ -162,6 +162,10 @@ namespace GlassDatabase.tools
                 }
                 catch (Exception ex)
                 {
+                    CustomMessageBox.Show("The selected glazing can not be updated. Please check your logs",
+                        "Error",
+                        CustomMessageBoxTypeEnum.Error);
+
                     _log.Error(ex);
                 }
                 OnGlassApplying?.Invoke(selectedGlass);
@@ -193,8 +197,7 @@ namespace GlassDatabase.tools
 
             if (selectedGlass == null)
             {
-                CustomMessageBox.Show("Please select the glass type from the list.",
-                    "Warning", CustomMessageBoxTypeEnum.Warning);
+                _log.Warn("Please select the glass type from the list.");
             }
         }
 
