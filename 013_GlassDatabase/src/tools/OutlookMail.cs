@@ -28,7 +28,7 @@ namespace GlassDatabase.tools
                 mail.Subject = Subject;
 
                 // Mail body
-                mail.Body = string.Format(Content);
+                mail.Body = Content;
 
                 // Display Outlook with the contents you have set
                 mail.Display(false);
