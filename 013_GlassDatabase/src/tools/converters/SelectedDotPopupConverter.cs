@@ -18,7 +18,7 @@ namespace GlassDatabase.tools.converters
             DotChartObject obj1 = values[0] as DotChartObject;
             DotChartObject obj2 = values[1] as DotChartObject;
 
-            bool isEpd = (bool)values[2];
+            bool isEpd = values[2] is bool && (bool)values[2];
             if (isEpd)
             {
                 return new SolidColorBrush(Color.FromRgb(240, 85, 85));
