@@ -143,7 +143,7 @@ namespace GlassDatabase.tools.extensions
                 if (chunk.Count == chunkSize)
                 {
                     yield return chunk;
-                    chunk.Clear();
+                    chunk = new List<T>(chunkSize);
                 }
             }
 
