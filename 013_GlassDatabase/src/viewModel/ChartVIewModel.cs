@@ -88,6 +88,7 @@ namespace GlassDatabase.viewModel
                 OnPropertyChanged(() => XSelection);
 
                 this.XSelectionFriendlyName = SelectionFriendlyName(value);
+                this.MarkedItem = _selectedFamily != null ? DataConverter(Common_Revit.Extensions.FamilyInstanceToGlass(_selectedFamily)) : null;
 
                 if (BackupGlasses() != null)
                     Items = DataConverter(BackupGlasses()).ToList();
@@ -119,6 +120,7 @@ namespace GlassDatabase.viewModel
                 OnPropertyChanged(() => YSelection);
 
                 this.YSelectionFriendlyName = SelectionFriendlyName(value);
+                this.MarkedItem = _selectedFamily != null ? DataConverter(Common_Revit.Extensions.FamilyInstanceToGlass(_selectedFamily)) : null;
 
                 if (BackupGlasses() != null)
                     Items = DataConverter(BackupGlasses()).ToList();
@@ -210,12 +212,13 @@ namespace GlassDatabase.viewModel
                 _chartPagination = value;
                 OnPropertyChanged(() => ChartPagination);
 
-                if (value)
+                if (value && _paginatedGlasses != null)
                     Items = DataConverter(_paginatedGlasses).ToList();
-                else
+                else if (!value && _glasses != null)
                     Items = DataConverter(_glasses).ToList();
 
-                SetMinMaxValues(Items);
+                if (Items != null)
+                    SetMinMaxValues(Items);
             }
         }
 
