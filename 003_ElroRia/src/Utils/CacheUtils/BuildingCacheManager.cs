@@ -30,7 +30,7 @@ namespace ElroRia.Utils.CacheUtils
             }
 
             var removableFiles = System.IO.Directory.GetFiles(AppInit.Instance.CachePath)
-                .Where(i => System.IO.Path.GetExtension(i) == Extension && i.Contains(StaticInit.DocumentTitle))
+                .Where(i => System.IO.Path.GetExtension(i) == Extension && System.IO.Path.GetFileNameWithoutExtension(i) == $"{StaticInit.DocumentTitle}-{i.GetEnergyModelFromFileName()}")
                 .Where(i => !i.Contains(StaticInit.EnergyModelID.ToString()))
                 .ToList();
 
