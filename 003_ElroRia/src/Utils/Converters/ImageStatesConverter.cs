@@ -21,7 +21,7 @@ public class ImageStatesConverter : IValueConverter
         var initialFilePath = value.ToString();
         var fileNameWithOutExtension = Path.GetFileNameWithoutExtension(initialFilePath);
         var initialFileName = Path.GetFileName(initialFilePath);
-        var path = string.IsNullOrEmpty(initialFileName) ? initialFilePath! : initialFilePath!.Replace(initialFileName, string.Empty);
+        var path = initialFilePath!.Substring(0, initialFilePath.Length - initialFileName.Length);
 
         var newFileName = fileNameWithOutExtension + (parameter.ToString() == "hovered" ? "_hovered" : "_disabled");
         var extension = Path.GetExtension(initialFilePath);
