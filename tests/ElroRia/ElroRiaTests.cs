@@ -147,6 +147,7 @@ public class ElroRiaTests
         [
             new() { WarningCategory = WarningCategoryEnum.BuildingElements, HeaderText = "Walls", Warnings = [Warning(WarningLevelEnum.GreenWarning), Warning(WarningLevelEnum.YellowWarning)] },
             new() { WarningCategory = WarningCategoryEnum.BuildingElements, HeaderText = "Roofs", Warnings = [] },
+            new() { WarningCategory = WarningCategoryEnum.BuildingElements, HeaderText = "Floors" },
             new() { WarningCategory = WarningCategoryEnum.AnalyticalElements, HeaderText = "Spaces", Warnings = [Warning(WarningLevelEnum.GreenWarning)] },
         ];
 
