@@ -92,7 +92,7 @@ public class ElroRiaTests
     {
         var folder = AppInit.Instance.CachePath;
         Directory.CreateDirectory(folder);
-        string[] names = ["Tower-12.bin", "Tower-11.bin", "School-11.bin", "Tower-12.tornevio", "Tower-11.tornevio", "School-11.tornevio"];
+        string[] names = ["Tower-12.bin", "Tower-11.bin", "School-11.bin", "Tower-A-11.bin", "Tower-12.tornevio", "Tower-11.tornevio", "School-11.tornevio", "Tower-A-11.tornevio"];
         foreach (var name in names)
             File.WriteAllText(Path.Combine(folder, name), "{}");
 
@@ -100,7 +100,7 @@ public class ElroRiaTests
         Assert.True(BuildingCacheManager.Instance.CleanUpCache());
 
         var left = names.Where(i => File.Exists(Path.Combine(folder, i))).ToArray();
-        Assert.Equal(["Tower-12.bin", "School-11.bin", "Tower-12.tornevio", "School-11.tornevio"], left);
+        Assert.Equal(["Tower-12.bin", "School-11.bin", "Tower-A-11.bin", "Tower-12.tornevio", "School-11.tornevio", "Tower-A-11.tornevio"], left);
         Assert.False(TemporaryCacheManager.Instance.CleanUpCache());
     }
 
