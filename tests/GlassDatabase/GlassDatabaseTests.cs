@@ -142,7 +142,7 @@ public class GlassDatabaseTests
         // Revit's constructions file with a wall construction and an older version of the glass.
         var file = new ConstructionsXML(log).GetFilePath();
         Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(file)));
-        File.WriteAllText(file, "<gbXML><Construction id=\"wall-1\"><Name>Generic wall</Name></Construction>" +
+        File.WriteAllText(file, "<gbXML><Construction id=\"wall-1\"><Name>Generic wall</Name><Cost costType=\"MaterialCost\">12.5</Cost></Construction>" +
             "<WindowType id=\"g1\" openingType=\"Window\"><Name>Old name</Name><U-value unit=\"WPerSquareMeterK\">5</U-value></WindowType></gbXML>");
         // The local properties file remembers the type as waiting for a reload of Revit.
         StaticInit.DocumentTitle = "Tower";
@@ -167,6 +167,7 @@ public class GlassDatabaseTests
             Assert.Equal("0.62", windowType.Element("SolarHeatGainCoeff").Value);
             Assert.Equal("0.78", windowType.Element("Transmittance").Value);
             Assert.Equal("wall-1", XDocument.Load(file).Root.Element("Construction").Attribute("id").Value);
+            Assert.Equal("12.5", XDocument.Load(file).Root.Element("Construction").Element("Cost").Value);
             Assert.Equal("", construction.AsString());
             Assert.Null(statuses);
 
