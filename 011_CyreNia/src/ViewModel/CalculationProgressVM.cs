@@ -93,7 +93,7 @@ public class CalculationProgressVM : ElroRia.ViewModel.CalculationProgressVM
         c.SolarLoadsCalculationProgressChanged -= SolarLoadCalculationProgressChanged;
         c.SolarLoadsCalculationDone -= SolarLoadsCalculationDone;
 
-        OnBuildingCalculated -= DataCalculated;
+        base.Unload();
     }
     #endregion
 }
