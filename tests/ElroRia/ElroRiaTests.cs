@@ -9,6 +9,7 @@ using ElroRia.Utils.CacheUtils;
 using ElroRia.Utils.Enums;
 using ElroRia.Utils.Objects;
 using ElroRia.Utils.Objects.ApiObjects;
+using ElroRia.ViewModel;
 using Xunit;
 
 namespace Tests.ElroRia;
@@ -102,6 +103,16 @@ public class ElroRiaTests
         var left = names.Where(i => File.Exists(Path.Combine(folder, i))).ToArray();
         Assert.Equal(["Tower-12.bin", "School-11.bin", "Tower-A-11.bin", "Tower-12.tornevio", "School-11.tornevio", "Tower-A-11.tornevio"], left);
         Assert.False(TemporaryCacheManager.Instance.CleanUpCache());
+    }
+
+    [Fact]
+    public void RecentlyOpenedFilesKeepEveryFileOpenedInASession()
+    {
+        var recent = new RecentlyOpenedFilesVM();
+        Assert.True(recent.PushItemIfNotExists(Path.Combine(Folder, "Tower.obj")));
+        Assert.True(recent.PushItemIfNotExists(Path.Combine(Folder, "School.zip")));
+
+        Assert.Equal(["Tower", "School"], new RecentlyOpenedFilesVM().RecentlyOpenedDocuments.Select(i => i.Name));
     }
 
     [Fact]
