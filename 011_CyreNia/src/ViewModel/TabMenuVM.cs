@@ -13,6 +13,7 @@ namespace CyreNia.ViewModel
         private BuildingManagerVM _buildingManager;
         private ShadingAnimationVM _shadingAnimation;
         private SnapshotsVM _snapshots;
+        private bool _modelCheckerHooked, _codesHooked, _performanceManagerHooked, _buildingManagerHooked;
 
         public ModelCheckerVM ModelChecker
         {
@@ -82,15 +83,23 @@ namespace CyreNia.ViewModel
         {
             Onboarding = true;
             Activate<ModelCheckerVM>();
+            if (_modelCheckerHooked) return;
+            _modelCheckerHooked = true;
             ModelChecker.OnContinueSetup += () =>
             {
                 Activate<CodesVM>();
+                if (_codesHooked) return;
+                _codesHooked = true;
                 Codes.OnContinueSetup += (FPCodeModel code) =>
                 {
                     Activate<PerformanceManagerVM>();
+                    if (_performanceManagerHooked) return;
+                    _performanceManagerHooked = true;
                     PerformanceManager.OnContinueSetup += () =>
                     {
                         Activate<BuildingManagerVM>();
+                        if (_buildingManagerHooked) return;
+                        _buildingManagerHooked = true;
                         BuildingManager.ContinueSetup += () =>
                         {
                             StaticInit.MainView.Dispatcher.BeginInvoke(new Action(() =>
