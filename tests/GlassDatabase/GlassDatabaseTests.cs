@@ -86,6 +86,33 @@ public class GlassDatabaseTests
     }
 
     [Fact]
+    public void TheChartMarksTheSelectedWindowAtItsValuesOnTheAxesChosenAfterIt()
+    {
+        var type = _document.Add(new FamilySymbol { Name = "Fixed 1200", FamilyName = "Window" });
+        type.AddParameter(BuiltInParameter.ANALYTICAL_HEAT_TRANSFER_COEFFICIENT, 1.1);
+        type.AddParameter(BuiltInParameter.ANALYTICAL_SOLAR_HEAT_GAIN_COEFFICIENT, 0.62);
+        type.AddParameter(BuiltInParameter.ANALYTICAL_VISUAL_LIGHT_TRANSMITTANCE, 0.78);
+        var chart = new ChartViewModel { SelectedFamily = _document.Add(new FamilyInstance { Symbol = type }) };
+
+        chart.XSelection = ChartSelectionEnum.shgc;
+        chart.YSelection = ChartSelectionEnum.uv;
+
+        Assert.Equal(0.62, chart.MarkedItem.ValueX);
+        Assert.Equal(1.1, chart.MarkedItem.ValueY);
+    }
+
+    [Fact]
+    public void ChartPaginationSwitchedOnBeforeAnyPageCameKeepsTheWholeList()
+    {
+        var chart = new ChartViewModel();
+        chart.SetList(new List<GlassModel> { Glass("g1", "Clear", 2.7, 0.76, 0.8, false), Glass("g2", "Low-e", 1.1, 0.62, 0.78, false) });
+
+        chart.ChartPagination = true;
+
+        Assert.Equal(2, chart.Items.Count);
+    }
+
+    [Fact]
     public void SearchAndFiltersNarrowTheListAndASearchThatMatchesNothingEmptiesIt()
     {
         var list = new GlassViewModel();
