@@ -143,6 +143,32 @@ public class ElsaFenTests
         Assert.Equal(("Rectangular Mullion 50 x 150", mullion.Id, 0.16), (specification.Name, specification.RevitId, specification.Width));
     }
 
+    static void Set(object target, string field, object value) =>
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+
+    // Add curtain walls by percentage opening: a target that needs more than the cill can give brings the cill
+    // down to the floor and raises the head, and the wall keeps the whole cill part, so it has the target area.
+    [Fact]
+    public void PercentageOpeningBeyondTheCillGivesAWallFromTheFloorWithTheTargetArea()
+    {
+        var model = new NewRenvoLinCurtainWallInstance { CillHeight = 900, HeadHeight = 2400, TargetPercentageGlazing = 80 };
+        var surface = (CurtainWallPoints)FormatterServices.GetUninitializedObject(typeof(CurtainWallPoints));
+        Set(surface, "<Height>k__BackingField", 3000.0);
+        // The group's constructor reads the surface model, whose WPF-typed members Mono can't load.
+        var group = (CurtainWallGroup)FormatterServices.GetUninitializedObject(typeof(CurtainWallGroup));
+        Set(group, "<CreationModel>k__BackingField", model);
+        Set(group, "_verticalOrder", new Dictionary<int, int> { { 0, 0 } });
+        Set(group, "<GroupSurfacesPoints>k__BackingField", new List<CurtainWallPoints> { surface });
+        Set(group, "<SurfaceGroupHeight>k__BackingField", 3000.0);
+        Set(group, "<SurfaceGroupWidth>k__BackingField", 5000.0);
+
+        group.CalculateSurfaceOpenings_PercentageOpening();
+
+        // 80 % of a 5 m by 3 m surface is 12 m², on the widest wall the surface allows (5 m less 0.5 m).
+        Assert.Equal((4500.0, 0.0), (model.Width, model.CillHeight));
+        Assert.Equal(12e6, model.Width * model.Height, 3);
+    }
+
     // A document without usable curtain wall families: what is missing is kept as initialisation errors for the user.
     [Fact]
     public void MissingCurtainWallFamiliesAreInitialisationErrors()
