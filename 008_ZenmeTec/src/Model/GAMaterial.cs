@@ -199,11 +199,12 @@ namespace ZenmeTec.Model
             }
             set
             {
-                // Same pattern as R_Value: compare raw, store the SetOrGetU_Value result with
-                // getString true, save, notify.
-                if (_u_value != value)
+                // Same pattern as R_Value: convert with SetOrGetU_Value and getString true,
+                // compare, store, save, notify.
+                var converted = value.SetOrGetU_Value(getString: true);
+                if (_u_value != converted)
                 {
-                    _u_value = value.SetOrGetU_Value(getString: true);
+                    _u_value = converted;
                     SaveToCache();
                     OnPropertyChanged(nameof(U_Value));
                 }
