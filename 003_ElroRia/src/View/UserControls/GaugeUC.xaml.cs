@@ -376,14 +376,16 @@ public partial class GaugeUC
         // Non-finite values leave the needle at StartAngle.
         _rotationAnim.To = double.IsNaN(CurrentValue) || double.IsInfinity(CurrentValue) ? StartAngle : FindPoint(CurrentValue);
         _rotationAnim.Duration = TimeSpan.FromSeconds(2);
-        _transform.BeginAnimation(System.Windows.Media.RotateTransform.AngleProperty, _rotationAnim);
 
         // In NoScale mode the two built arcs track the needle until the animation completes.
         if (NoScale)
         {
+            _rotationAnim.Completed -= _rotationAnim_Completed;
+            _transform.Changed -= _transform_Changed;
             _rotationAnim.Completed += _rotationAnim_Completed;
             _transform.Changed += _transform_Changed;
         }
+        _transform.BeginAnimation(System.Windows.Media.RotateTransform.AngleProperty, _rotationAnim);
         _animValueBackup = CurrentValue;
 
         // param
