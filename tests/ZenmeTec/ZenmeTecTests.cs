@@ -176,6 +176,33 @@ public class ZenmeTecTests
     }
 
     [Fact]
+    public void AValueTypedInImperialUnitsIsStoredAlsoWhenItsNumberIsTheStoredMetricOne()
+    {
+        var material = new GAMaterial(8, "Brick", Constants.ModelName);
+        material.R_Value = 0.5;
+        material.U_Value = 1.1;
+        FPConvert.IsMetric = false;
+        try
+        {
+            material.R_Value = 0.5;
+            material.U_Value = 1.1;
+            Assert.Equal((0.5, 1.1), (System.Math.Round(material.R_Value, 9), System.Math.Round(material.U_Value, 9)));
+        }
+        finally
+        {
+            FPConvert.IsMetric = true;
+        }
+    }
+
+    [Fact]
+    public void AnAngleOnASectorBoundaryTakesTheSectorThatStartsThere()
+    {
+        var onBoundary = Orientation.ExtractOrientation(11.25);
+        Assert.Equal(("North North East", "NNE", 1), (onBoundary.Name, onBoundary.ShortString, onBoundary.Number));
+        Assert.Equal("North East", Orientation.ExtractOrientation(33.75).Name);
+    }
+
+    [Fact]
     public void AZoneHasACentreAndAnEdgeBandAndItsEdgeOverridesAreReadBackForTheDocument()
     {
         // A 1 m x 2 m zone: its centre lies 63.5 mm inside the edges; the band around it is shared by 63.5 mm strips,
