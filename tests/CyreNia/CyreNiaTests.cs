@@ -94,6 +94,23 @@ public class CyreNiaTests
     }
 
     [Fact]
+    public void ASelectionThatLosesSomeOfItsElementsIsFollowedOnIdling()
+    {
+        var wall = _document.Add(new Wall());
+        var other = _document.Add(new Wall());
+        StartCommand();
+        List<ElementId> selected = null;
+        _transactions.RevitSelectedElementsChanged = ids => selected = ids;
+
+        _uiApplication.ActiveUIDocument.Selection.SetElementIds(new[] { wall.Id, other.Id });
+        _uiApplication.RaiseIdling();
+        _uiApplication.ActiveUIDocument.Selection.SetElementIds(new[] { wall.Id });
+        _uiApplication.RaiseIdling();
+
+        Assert.Equal(new[] { wall.Id }, selected);
+    }
+
+    [Fact]
     public void EnergyModelQueuedByTheWriterIsCreatedOnIdlingAndRecordedForTheSoftRefresh()
     {
         StartCommand();
