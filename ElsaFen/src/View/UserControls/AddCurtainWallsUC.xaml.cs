@@ -60,7 +60,7 @@ public partial class AddCurtainWallsUC : UserControl
     private void OnGroupsCreated()
     {
 	    if (MyDataContext.CalculatedSurfaces == null) return;
-	    var items = MyDataContext.CalculatedSurfaces.Select(i => new AddCurtainWalIItemUC { DataContext = i })
+	    var items = MyDataContext.CalculatedSurfaces.Select(i => new AddCurtainWallItemUC { DataContext = i })
 		    .ToList();
 
 	    curtainWallGroupsTc.ItemsSource = items;

@@ -4,11 +4,11 @@ using System.Windows.Controls;
 namespace ElsaFen.View.UserControls
 {
     /// <summary>
-    /// Логика взаимодействия для AddCurtainWalIItemUC.xaml
+    /// Логика взаимодействия для AddCurtainWallItemUC.xaml
     /// </summary>
-    public partial class AddCurtainWalIItemUC : UserControl
+    public partial class AddCurtainWallItemUC : UserControl
     {
-        public AddCurtainWalIItemUC()
+        public AddCurtainWallItemUC()
         {
             InitializeComponent();
         }
