@@ -162,7 +162,7 @@ public class ElroRiaTests
             new() { WarningCategory = WarningCategoryEnum.AnalyticalElements, HeaderText = "Spaces", Warnings = [Warning(WarningLevelEnum.GreenWarning)] },
         ];
 
-        var tree = ThreeViewWarningsGenerator.Instance.GetWarnings(tests);
+        var tree = TreeViewWarningsGenerator.Instance.GetWarnings(tests);
 
         var headers = tree.Select(i => (VisualElementTreeHeaderObject)i.Header).ToList();
         Assert.Equal(["Building Elements", "Analytical Elements"], headers.Select(i => i.HeaderText));
@@ -171,6 +171,6 @@ public class ElroRiaTests
         var walls = Assert.IsAssignableFrom<SurfaceTreeObject>(tree[0].Items.First());
         Assert.Equal(WarningLevelEnum.YellowWarning, ((VisualElementTreeHeaderObject)walls.Header).WarningLevel);
         Assert.Equal(WarningLevelEnum.NoWarning, Assert.IsType<VisualElementTreeHeaderObject>(tree[0].Items.Last()).WarningLevel);
-        Assert.Equal(1, ThreeViewWarningsGenerator.Instance.WarningsCount);
+        Assert.Equal(1, TreeViewWarningsGenerator.Instance.WarningsCount);
     }
 }

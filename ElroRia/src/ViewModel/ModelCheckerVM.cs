@@ -158,7 +158,7 @@ namespace ElroRia.ViewModel
                 OnPropertyChanged(() => WarningsTree);
                 // Reads the generator's count, which GetWarnings updates; the tree must therefore
                 // be assigned after GetWarnings has run.
-                NumberOfWarnings = ThreeViewWarningsGenerator.Instance.WarningsCount;
+                NumberOfWarnings = TreeViewWarningsGenerator.Instance.WarningsCount;
             }
         }
 
@@ -397,7 +397,7 @@ namespace ElroRia.ViewModel
             HasNoAnalyticalSurfaces = !AllElements.OfType<FPWallSurfaceModel>().Any();
 
             // Assigned after the flags so the setter reads the count GetWarnings just produced.
-            WarningsTree = ThreeViewWarningsGenerator.Instance.GetWarnings(Warnings);
+            WarningsTree = TreeViewWarningsGenerator.Instance.GetWarnings(Warnings);
 
             Mode = ModelCheckerModeEnum.WarningsMode;
 

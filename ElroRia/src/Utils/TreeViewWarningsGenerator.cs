@@ -16,17 +16,17 @@ using ElroRia.Utils.Objects;
 
 namespace ElroRia.Utils;
 
-public class ThreeViewWarningsGenerator
+public class TreeViewWarningsGenerator
 {
     /// <summary>
     /// Created on first access of Instance and shared after that, so WarningsCount reflects the
     /// most recent GetWarnings call from any caller.
     /// </summary>
-    private static ThreeViewWarningsGenerator? _instance;
+    private static TreeViewWarningsGenerator? _instance;
     public int WarningsCount { get; private set; }
     private List<WarningItemObject> Warnings { get; set; } = null!;
 
-    public static ThreeViewWarningsGenerator Instance => _instance ??= new ThreeViewWarningsGenerator();
+    public static TreeViewWarningsGenerator Instance => _instance ??= new TreeViewWarningsGenerator();
 
     /// <summary>
     /// Clears the collected warnings and the count first, so repeated calls never carry results
