@@ -27,9 +27,9 @@ using System.Windows.Media.Animation;
 namespace ZenmeTec.View.Controls
 {
     /// <summary>
-    /// Interaction logic for GuageUC1.xaml
+    /// Interaction logic for GuageUC.xaml
     /// </summary>
-    public partial class GuageUC1 : UserControl, INotifyPropertyChanged
+    public partial class GuageUC : UserControl, INotifyPropertyChanged
     {
 
         #region DependencyProperties
@@ -37,7 +37,7 @@ namespace ZenmeTec.View.Controls
         /// <summary>
         /// Fills the pointer and the value and unit text through the markup bindings.
         /// </summary>
-        public static readonly DependencyProperty TextColorProperty = DependencyProperty.Register("TextColor", typeof(Brush), typeof(GuageUC1), new PropertyMetadata(Brushes.Gray));
+        public static readonly DependencyProperty TextColorProperty = DependencyProperty.Register("TextColor", typeof(Brush), typeof(GuageUC), new PropertyMetadata(Brushes.Gray));
         public Brush TextColor
         {
             get
@@ -53,7 +53,7 @@ namespace ZenmeTec.View.Controls
         /// Hides the inherited Background so the gauge's own property fills mainPie; while Items is
         /// null, its string form also becomes the colour of the generated background band.
         /// </summary>
-        public static readonly DependencyProperty BackgroundProperty = DependencyProperty.Register("Background", typeof(Brush), typeof(GuageUC1));
+        public static readonly DependencyProperty BackgroundProperty = DependencyProperty.Register("Background", typeof(Brush), typeof(GuageUC));
         public new Brush Background
         {
             get
@@ -70,7 +70,7 @@ namespace ZenmeTec.View.Controls
         /// background band, and the pointer animation then drags the edge between those two arcs
         /// along with it.
         /// </summary>
-        public static readonly DependencyProperty NoScaleProperty = DependencyProperty.Register("NoScale", typeof(bool), typeof(GuageUC1), new PropertyMetadata(false));
+        public static readonly DependencyProperty NoScaleProperty = DependencyProperty.Register("NoScale", typeof(bool), typeof(GuageUC), new PropertyMetadata(false));
         public bool NoScale
         {
             get
@@ -87,7 +87,7 @@ namespace ZenmeTec.View.Controls
         /// chart, while editing the existing list in place does not, because the callback fires
         /// only when the property value changes.
         /// </summary>
-        public static readonly DependencyProperty ItemsProperty = DependencyProperty.Register("Items", typeof(object), typeof(GuageUC1), new PropertyMetadata(null, ItemsLoadedCallback));
+        public static readonly DependencyProperty ItemsProperty = DependencyProperty.Register("Items", typeof(object), typeof(GuageUC), new PropertyMetadata(null, ItemsLoadedCallback));
         public new List<Guage> Items
         {
             get
@@ -102,14 +102,14 @@ namespace ZenmeTec.View.Controls
 
         static void ItemsLoadedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            GuageUC1 c = (GuageUC1)d;
+            GuageUC c = (GuageUC)d;
             c.CreateChart();
         }
         /// <summary>
         /// Every change rebuilds all band arcs and restarts the pointer animation from the previous
         /// value's angle.
         /// </summary>
-        public static readonly DependencyProperty CurrentValueProperty = DependencyProperty.Register("CurrentValue", typeof(double), typeof(GuageUC1), new PropertyMetadata(0.0, ValueLoadedCallback));
+        public static readonly DependencyProperty CurrentValueProperty = DependencyProperty.Register("CurrentValue", typeof(double), typeof(GuageUC), new PropertyMetadata(0.0, ValueLoadedCallback));
         public double CurrentValue
         {
             get
@@ -123,14 +123,14 @@ namespace ZenmeTec.View.Controls
         }
         static void ValueLoadedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            GuageUC1 c = (GuageUC1)d;
+            GuageUC c = (GuageUC)d;
             c.CreateChart();
         }
         /// <summary>
         /// A value of zero or below, such as the default -1, makes SizeChanged size the value text
         /// to a fifth of the width.
         /// </summary>
-        public static readonly DependencyProperty ValueTextSizeProperty = DependencyProperty.Register("ValueTextSize", typeof(int), typeof(GuageUC1), new PropertyMetadata(-1));
+        public static readonly DependencyProperty ValueTextSizeProperty = DependencyProperty.Register("ValueTextSize", typeof(int), typeof(GuageUC), new PropertyMetadata(-1));
         public int ValueTextSize
         {
             get
@@ -142,7 +142,7 @@ namespace ZenmeTec.View.Controls
                 SetValue(ValueTextSizeProperty, value);
             }
         }
-        public static readonly DependencyProperty UnitTextSizeProperty = DependencyProperty.Register("UnitTextSize", typeof(int), typeof(GuageUC1), new PropertyMetadata(10));
+        public static readonly DependencyProperty UnitTextSizeProperty = DependencyProperty.Register("UnitTextSize", typeof(int), typeof(GuageUC), new PropertyMetadata(10));
         public int UnitTextSize
         {
             get
@@ -159,7 +159,7 @@ namespace ZenmeTec.View.Controls
         /// values into angles between them. With StartAngle above EndAngle the sweep wraps past
         /// 360, so 240 to 120 sweeps 240 degrees.
         /// </summary>
-        public static readonly DependencyProperty StartAngleProperty = DependencyProperty.Register("StartAngle", typeof(int), typeof(GuageUC1), new PropertyMetadata(0));
+        public static readonly DependencyProperty StartAngleProperty = DependencyProperty.Register("StartAngle", typeof(int), typeof(GuageUC), new PropertyMetadata(0));
         public int StartAngle
         {
             get
@@ -171,7 +171,7 @@ namespace ZenmeTec.View.Controls
                 SetValue(StartAngleProperty, value);
             }
         }
-        public static readonly DependencyProperty EndAngleProperty = DependencyProperty.Register("EndAngle", typeof(int), typeof(GuageUC1), new PropertyMetadata(360));
+        public static readonly DependencyProperty EndAngleProperty = DependencyProperty.Register("EndAngle", typeof(int), typeof(GuageUC), new PropertyMetadata(360));
         public int EndAngle
         {
             get
@@ -183,7 +183,7 @@ namespace ZenmeTec.View.Controls
                 SetValue(EndAngleProperty, value);
             }
         }
-        public static readonly DependencyProperty UnitProperty = DependencyProperty.Register("Unit", typeof(string), typeof(GuageUC1), new PropertyMetadata(string.Empty));
+        public static readonly DependencyProperty UnitProperty = DependencyProperty.Register("Unit", typeof(string), typeof(GuageUC), new PropertyMetadata(string.Empty));
         public string Unit
         {
             get
@@ -199,7 +199,7 @@ namespace ZenmeTec.View.Controls
         /// When non-empty it becomes the tooltip of the whole grid and CreateChart adds no per-band
         /// tooltips; clearing it later leaves a grid tooltip that was already set.
         /// </summary>
-        public static readonly DependencyProperty ToolTipTextProperty = DependencyProperty.Register("ToolTipText", typeof(string), typeof(GuageUC1), new PropertyMetadata(string.Empty, ToolTipChangedCallback));
+        public static readonly DependencyProperty ToolTipTextProperty = DependencyProperty.Register("ToolTipText", typeof(string), typeof(GuageUC), new PropertyMetadata(string.Empty, ToolTipChangedCallback));
         public string ToolTipText
         {
             get
@@ -214,14 +214,14 @@ namespace ZenmeTec.View.Controls
 
         static void ToolTipChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            GuageUC1 c = (GuageUC1)d;
+            GuageUC c = (GuageUC)d;
             c.SetToolTip();
         }
         /// <summary>
         /// Read only by InitItemsNull, as the end of the generated background band, so it matters
         /// only while Items is null.
         /// </summary>
-        public static readonly DependencyProperty MaximumProperty = DependencyProperty.Register("Maximum", typeof(double), typeof(GuageUC1), new PropertyMetadata(0d));
+        public static readonly DependencyProperty MaximumProperty = DependencyProperty.Register("Maximum", typeof(double), typeof(GuageUC), new PropertyMetadata(0d));
         public double Maximum
         {
             get
@@ -233,7 +233,7 @@ namespace ZenmeTec.View.Controls
                 SetValue(MaximumProperty, value);
             }
         }
-        public static readonly DependencyProperty ContentMarginProperty = DependencyProperty.Register("ContentMargin", typeof(Thickness), typeof(GuageUC1));
+        public static readonly DependencyProperty ContentMarginProperty = DependencyProperty.Register("ContentMargin", typeof(Thickness), typeof(GuageUC));
         public Thickness ContentMargin
         {
             get
@@ -245,7 +245,7 @@ namespace ZenmeTec.View.Controls
                 SetValue(ContentMarginProperty, value);
             }
         }
-        public static readonly DependencyProperty ShowValueTextProperty = DependencyProperty.Register("ShowValueText", typeof(bool), typeof(GuageUC1), new PropertyMetadata(true, ShowValueTextChangedCallback));
+        public static readonly DependencyProperty ShowValueTextProperty = DependencyProperty.Register("ShowValueText", typeof(bool), typeof(GuageUC), new PropertyMetadata(true, ShowValueTextChangedCallback));
 
         public bool ShowValueText
         {
@@ -261,10 +261,10 @@ namespace ZenmeTec.View.Controls
 
         static void ShowValueTextChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            GuageUC1 c = (GuageUC1)d;
+            GuageUC c = (GuageUC)d;
             c.ShowValueTextChanged();
         }
-        public static readonly DependencyProperty ShowValueArrowProperty = DependencyProperty.Register("ShowValueArrow", typeof(bool), typeof(GuageUC1), new PropertyMetadata(true, ShowValueArrowChangedCallback));
+        public static readonly DependencyProperty ShowValueArrowProperty = DependencyProperty.Register("ShowValueArrow", typeof(bool), typeof(GuageUC), new PropertyMetadata(true, ShowValueArrowChangedCallback));
 
         public bool ShowValueArrow
         {
@@ -280,13 +280,13 @@ namespace ZenmeTec.View.Controls
 
         static void ShowValueArrowChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            GuageUC1 c = (GuageUC1)d;
+            GuageUC c = (GuageUC)d;
             c.ShowValueArrowChanged();
         }
         /// <summary>
         /// Zero or less lets SizeChanged use a tenth of the width as mainPie's thickness.
         /// </summary>
-        public static readonly DependencyProperty ArcThicknessProperty = DependencyProperty.Register("ArcThickness", typeof(double), typeof(GuageUC1), new PropertyMetadata(0d));
+        public static readonly DependencyProperty ArcThicknessProperty = DependencyProperty.Register("ArcThickness", typeof(double), typeof(GuageUC), new PropertyMetadata(0d));
         public double ArcThickness
         {
             get
@@ -302,7 +302,7 @@ namespace ZenmeTec.View.Controls
         /// Stroke width of each band arc; its negative is also used as the band margin, which
         /// widens each arc's layout slot by that width on every side.
         /// </summary>
-        public static readonly DependencyProperty ArcBorderProperty = DependencyProperty.Register("ArcBorder", typeof(double), typeof(GuageUC1), new PropertyMetadata(1d));
+        public static readonly DependencyProperty ArcBorderProperty = DependencyProperty.Register("ArcBorder", typeof(double), typeof(GuageUC), new PropertyMetadata(1d));
 
         public double ArcBorder
         {
@@ -344,7 +344,7 @@ namespace ZenmeTec.View.Controls
         private double MinItem => Items.Min(i => i.StartValue);
         public event PropertyChangedEventHandler PropertyChanged;
 
-        public GuageUC1()
+        public GuageUC()
         {
             InitializeComponent();
             // An ease-out power of 7 moves the pointer fast at first, then lets it settle slowly
