@@ -11,7 +11,7 @@ public class SnapshotsModel
     public string FileId { get; set; }
     public string FileName { get; set; }
     public string ReportType => "plugin";
-    public string FineEngine => "revit";
+    public string FileEngine => "revit";
     public BuildingManagerSnapshotsObject BuildingManager { get; set; }
     public ProjectDetailsSnapshotsObject ProjectDetails { get; set; }
     public DashboardSnapshotObject Dashboard { get; set; }

@@ -184,7 +184,7 @@ namespace ElroRia.ViewModel
             {
                 name = model.Name,
                 report_type = model.ReportType,
-                file_engine = model.FineEngine,
+                file_engine = model.FileEngine,
                 project_details = model.ProjectDetails,
                 building_manager = model.BuildingManager,
                 file_name = model.FileName,
