@@ -30,7 +30,7 @@ namespace SyriVo
         public string TabName { get; set; } = "ElroRia";
         public string RibbonPanelName { get; set; } = "Analysis";
 
-        private string _xAassemblyPath = string.Empty;
+        private string _xAssemblyPath = string.Empty;
         private string _xBtnName = "btnElsaFen";
         private string _xBtnDescription = "Detailed Design";
         private string _xStartClass = "ElsaFen.Main";
@@ -72,7 +72,7 @@ namespace SyriVo
             // Dir for PRODUCTION
             string bundleLocationFragment = "\\Autodesk\\ApplicationPlugins\\ElroRiaPremium.bundle\\Contents\\Source\\";
 
-            _xAassemblyPath = commonAppDataPath + bundleLocationFragment + "ElsaFen.dll";
+            _xAssemblyPath = commonAppDataPath + bundleLocationFragment + "ElsaFen.dll";
             _xUriLargeImage = new Uri(commonAppDataPath + bundleLocationFragment + "Detailed.ico");
 
             _gaAssemblyPath = commonAppDataPath + bundleLocationFragment + "ZenmeTec.dll";
@@ -85,7 +85,7 @@ namespace SyriVo
             _pltImageUri = new Uri(commonAppDataPath + bundleLocationFragment + "Platform.ico");
 
             _logger.Debug("Button paths set for PRODUCTION:");
-            _logger.Debug("X Assembly path: " + _xAassemblyPath);
+            _logger.Debug("X Assembly path: " + _xAssemblyPath);
             _logger.Debug($"X Image path: {_xUriLargeImage}");
 
             _logger.Debug("GA Assembly path: " + _gaAssemblyPath);
@@ -98,7 +98,7 @@ namespace SyriVo
             RibbonPanel ribbonPanelAnalysis = application.CreateRibbonPanel(TabName, RibbonPanelName);
 
             //add the key buttons - f, ga etc.
-            AddButton(application, _xAassemblyPath, _xUriLargeImage, _xBtnName, _xBtnDescription, _xStartClass, _xToolTipText, _xToolTipLongDescriptionText);
+            AddButton(application, _xAssemblyPath, _xUriLargeImage, _xBtnName, _xBtnDescription, _xStartClass, _xToolTipText, _xToolTipLongDescriptionText);
             AddButton(application, _gaAssemblyPath, _gaUriLargeImage, _gaBtnName, _gaBtnDescription, _gaStartClass, _gaToolTipText, _gaToolTipLongDescriptionText);
             AddButton(application, _caAssemblyPath, _caUriLargeImage, _caBtnName, _caBtnDescription, _caStartClass, _caToolTipText, _caToolTipLongDescriptionText);
 
