@@ -77,7 +77,7 @@ namespace ZenmeTec.Model
         /// Divides by 5.678263; OverallRValue_Imperial multiplies the reciprocal by the same
         /// factor, making it exactly 1 / OverallUValue_Imperial.
         /// </summary>
-        public double OverallUValue_Imperial => OverallUValue/5.678263;
+        public double OverallUValue_Imperial => OverallUValue/Constants.Analysis.IMPERIAL_CONV_CONST;
         public List<GAWindow> Panels { get; set; }
         public List<GAFrame> Frame { get; set; }
         public double PanelArea { get; set; }
@@ -104,7 +104,7 @@ namespace ZenmeTec.Model
         /// <summary>
         /// With OverallUValue at 0 this is positive infinity under double division.
         /// </summary>
-        public double OverallRValue_Imperial => (1/OverallUValue)*5.678263;
+        public double OverallRValue_Imperial => (1/OverallUValue)*Constants.Analysis.IMPERIAL_CONV_CONST;
 
         /// <summary>
         /// True whenever at least one frame stick exists, since every stick contributes a material

@@ -280,7 +280,7 @@ namespace ZenmeTec.Model
         {
             get
             {
-                return OverallUValue / 5.678263;
+                return OverallUValue / Constants.Analysis.IMPERIAL_CONV_CONST;
             }
         }
 
@@ -292,7 +292,7 @@ namespace ZenmeTec.Model
         {
             get
             {
-                return (1 / OverallUValue) * 5.678263;
+                return (1 / OverallUValue) * Constants.Analysis.IMPERIAL_CONV_CONST;
             }
         }
 
@@ -770,7 +770,7 @@ namespace ZenmeTec.Model
 
             uValue = (zoneOverviewTotal + frameOverviewTotal) / OpeningDims.Area;
 
-            _log?.Debug($"RESULT: Metric: {uValue:f3} W/m2 K ; Imperial: {(uValue / 5.678263):f3} BTU/hr ft2");
+            _log?.Debug($"RESULT: Metric: {uValue:f3} W/m2 K ; Imperial: {(uValue / Constants.Analysis.IMPERIAL_CONV_CONST):f3} BTU/hr ft2");
 
             return uValue;
         }
@@ -866,7 +866,7 @@ namespace ZenmeTec.Model
 
             uValue = (zoneOverviewTotal + frameOverviewTotal) / OpeningDims.Area;
 
-            _log?.Debug($"RESULT: Metric: {uValue:f3} W/m2 K ; Imperial: {(uValue / 5.678263):f3} BTU/hr ft2");
+            _log?.Debug($"RESULT: Metric: {uValue:f3} W/m2 K ; Imperial: {(uValue / Constants.Analysis.IMPERIAL_CONV_CONST):f3} BTU/hr ft2");
 
             return uValue;
         }

@@ -49,7 +49,7 @@ namespace ZenmeTec.Model
         public double CentreOfPanelArea => ClipperUtils.GetAreaOfPolygons(this.PolygonOffest);
 
         [Obsolete]
-        public List<List<IntPoint>> PolygonOffest => ClipperUtils.GetPolygonOffset(this.Polygon, 63.5);
+        public List<List<IntPoint>> PolygonOffest => ClipperUtils.GetPolygonOffset(this.Polygon, Constants.Analysis.CENTRE_OF_PANEL_OFFSET);
 
         public GAMaterial Material { get; private set; }
         public List<List<IntPoint>> Polygon { get; set; }
@@ -173,7 +173,7 @@ namespace ZenmeTec.Model
         private List<CurveLoop> GetEdgeExtrusionCurves(Constants.PanelEdges index, Face face)
         {
             List<CurveLoop> curveLoohs = new List<CurveLoop>();
-            var convertedFt = RevitConvert.ConvertToInternalUnits(63.5, DorneVex_22.Enums.RevitUnitType.FEET);
+            var convertedFt = RevitConvert.ConvertToInternalUnits(Constants.Analysis.CENTRE_OF_PANEL_OFFSET, DorneVex_22.Enums.RevitUnitType.FEET);
             foreach (var faceLoop in face.GetEdgesAsCurveLoops())
             {
                 var curveLoop = RevitUtils.GetEdgeOfPanelCurveLoop(index, convertedFt, (PlanarFace)face);
