@@ -71,7 +71,7 @@ public class ShadingCreator
             else
             {
                 var x = point.X + (float)(_normal.X * depth);
-                var y = (double)(_maxY + height);
+                var y = _maxY + height;
                 var z = point.Z + (float)(_normal.Z * depth);
                 face.Add(new Vector3(x, (float)y, z));
             }

@@ -295,7 +295,7 @@ public class CalculatedSurfaceData : ViewModelBase
 
         if (proposedWindowWidth * NumberOfWindows > UsableSurfaceWidth)
         {
-            proposedWindowWidth = (double)UsableSurfaceWidth / NumberOfWindows;
+            proposedWindowWidth = UsableSurfaceWidth / NumberOfWindows;
         }
         else if (proposedWindowWidth < MIN_WINDOW_DIMENSION)
         {

@@ -60,13 +60,13 @@ namespace ElsaFen.Utils.AddGlazingUtils
             var bottomLine = surface.BottomLine().ToLineGeometry3D().Lines.First();
             float distance2 = Vector3.Distance(bottomLine.P0, bottomLine.P1);
 
-            float leftParam = (float)(dist - (openingSize.X / 2)) / distance2;
+            float leftParam = (dist - (openingSize.X / 2)) / distance2;
 
             // Move the left line up to the cillheight so the line starts at the top
             var leftPoint = surface.Evaluate(leftParam);
             leftPoint = new Vector3(leftPoint.X, (float)(offset + cillHeight), leftPoint.Z);
 
-            float rightParam = (float)((float)(dist + openingSize.X / 2) / distance2);
+            float rightParam = (dist + openingSize.X / 2) / distance2;
 
             // Move the right line up to the cillheight so the line starts at the top
             var rightPoint = surface.Evaluate(rightParam);
