@@ -27,9 +27,7 @@ namespace ValviTro.ViewModel
                 string[] projectFiles = Directory.GetFiles(AppInit.Instance.CachePath);
                 List<string> selectedFiles = projectFiles.Where(i => Path.GetExtension(i) == ".tornevio").ToList();
 
-                Dictionary<string,string> Documents = selectedFiles.ToDictionary(i => i, j => j.ToFriendlyCachedFileName());
-
-                return Documents;
+                return selectedFiles.ToDictionary(i => i, j => j.ToFriendlyCachedFileName());
             }
         }
 

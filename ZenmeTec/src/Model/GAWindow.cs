@@ -258,16 +258,13 @@ namespace ZenmeTec.Model
         {
             get
             {
-                double result;
                 if (FPOptionsBase<GAOptions>.Instance.Options.CalculationBasis == GAOptionsModel.Default)
                 {
-                    result = GetOverallUValue_WeightedArea();
-                    return result;
+                    return GetOverallUValue_WeightedArea();
                 }
                 else
                 {
-                    result = GetOverallUValue_LinearHeatLoss();
-                    return result;
+                    return GetOverallUValue_LinearHeatLoss();
                 }
             }
         }

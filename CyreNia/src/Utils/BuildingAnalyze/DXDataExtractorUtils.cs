@@ -51,8 +51,7 @@ namespace CyreNia.Utils.BuildingAnalyze
                     break;
             }
 
-            var infoTag = obj;
-            return infoTag;
+            return obj;
         }
 
         private WallInfoTagObject WallTag(Element element, List<Face> faces)
