@@ -11,7 +11,6 @@ using SharpDX;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MeasureUnits = ElroRia.Properties.Resources;
 using BoundingBox = SharpDX.BoundingBox;
 using Extensions = ElroRia.Utils.Extensions;
 using RevitBuiltInCategoryEnum = ElroRia.Utils.Enums.BuiltInCategoryEnum;
