@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Concept;
 
-public class SelectionFilterTests
+public class ConceptTests
 {
     [Fact]
     public void OnlyAConceptualMassCanBePicked()
