@@ -57,10 +57,6 @@ namespace ElroRia.View.UserControls
             if (MyDataContext == null)
                 return;
 
-            MyDataContext.OnGlazingAnalyticsOpen -= MyDataContext_OnGlazingAnalyticsOpen;
-            MyDataContext.OnGlassDetailsOpen -= MyDataContext_OnGlassDetailsOpen;
-            MyDataContext.OnProductUrlSelected -= MyDataContext_OnProductUrlSelected;
-
             MyDataContext.OnGlazingAnalyticsOpen += MyDataContext_OnGlazingAnalyticsOpen;
             MyDataContext.OnGlassDetailsOpen += MyDataContext_OnGlassDetailsOpen;
             MyDataContext.OnProductUrlSelected += MyDataContext_OnProductUrlSelected;
