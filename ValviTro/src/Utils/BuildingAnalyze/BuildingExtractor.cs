@@ -159,7 +159,7 @@ namespace ValviTro.Utils.BuildingAnalyze
                     Orientation = surfaces.First().Orientation + StaticBuildingData.Building.Project.TrueNorthRotationAngle,
                     Faces = faces,
                     ComponentSurfacesIds = surfaces.Select(i => i.Id.ElementId).ToList(),
-                    AnalyticalOpenings = surfaces.SelectMany(i => StaticBuildingData.Building.AnalyticalOpenings.Where(o => o.SurfaceId.ElementId == i.Id.ElementId)).Where(i => i != null).ToList(),
+                    AnalyticalOpenings = surfaces.SelectMany(i => StaticBuildingData.Building.AnalyticalOpenings.Where(o => o.SurfaceId.ElementId == i.Id.ElementId)).ToList(),
                     Normal = surfaces.First().Normal,
                     Space = surfaces.First().Space,
                     Level = surfaces.First().Space?.Level ?? new FPLevelModel()
