@@ -45,9 +45,13 @@ namespace GlassDatabase.viewModel
             set { 
                 _selectedFamily = value;
                 OnPropertyChanged(() => SelectedFamily);
-                this.MarkedItem = value != null ? DataConverter(Common_Revit.Extensions.FamilyInstanceToGlass(value)) : null;
+                this.MarkedItem = MarkedItemFor(value);
             }
         }
+        // The dot of the selected window on the current axes, or none without a selection.
+        private DotChartObject? MarkedItemFor(Autodesk.Revit.DB.FamilyInstance family) =>
+            family != null ? DataConverter(Common_Revit.Extensions.FamilyInstanceToGlass(family)) : null;
+
         public DotChartObject? MarkedItem
         {
             get { return _markedItem; }
@@ -88,7 +92,7 @@ namespace GlassDatabase.viewModel
                 OnPropertyChanged(() => XSelection);
 
                 this.XSelectionFriendlyName = SelectionFriendlyName(value);
-                this.MarkedItem = _selectedFamily != null ? DataConverter(Common_Revit.Extensions.FamilyInstanceToGlass(_selectedFamily)) : null;
+                this.MarkedItem = MarkedItemFor(_selectedFamily);
 
                 if (BackupGlasses() != null)
                     Items = DataConverter(BackupGlasses()).ToList();
@@ -120,7 +124,7 @@ namespace GlassDatabase.viewModel
                 OnPropertyChanged(() => YSelection);
 
                 this.YSelectionFriendlyName = SelectionFriendlyName(value);
-                this.MarkedItem = _selectedFamily != null ? DataConverter(Common_Revit.Extensions.FamilyInstanceToGlass(_selectedFamily)) : null;
+                this.MarkedItem = MarkedItemFor(_selectedFamily);
 
                 if (BackupGlasses() != null)
                     Items = DataConverter(BackupGlasses()).ToList();
