@@ -24,7 +24,7 @@ public class ZenmeTecTests
 
     public ZenmeTecTests()
     {
-        Directory.CreateDirectory(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData));
+        Directory.CreateDirectory(PersistenceSettings.RENVOLIN_GLAZING_CACHE_FOLDER);
         Constants.ModelName = "ZenmeTec tests " + System.Guid.NewGuid().ToString("N");
         FPConvert.IsMetric = true;
     }
