@@ -271,11 +271,10 @@ namespace ElroRia.Utils
 
             var surfacesList = Filter(analyticalSurfaces, filter);
 
-            // Only surfaces with an Orientation are taken here, and they are grouped by their
-            // Space's ElementId in ascending order. Every surface reaching the grouping must have
-            // a non-null Space, because its Id is read directly. The caption comes from the first
+            // Only surfaces with an Orientation and a Space are taken here, and they are grouped
+            // by their Space's ElementId in ascending order. The caption comes from the first
             // surface's Space.FriendlyName.
-            foreach (var grp in surfacesList.Where(i => i.Orientation != null).GroupBy(i => i.Space.Id.ElementId).OrderBy(i => i.Key))
+            foreach (var grp in surfacesList.Where(i => i.Orientation != null && i.Space != null).GroupBy(i => i.Space.Id.ElementId).OrderBy(i => i.Key))
             {
                 if (grp.Any())
                 {
