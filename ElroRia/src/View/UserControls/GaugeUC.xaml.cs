@@ -285,7 +285,7 @@ public partial class GaugeUC
                 StartAngle = FindPoint(item.StartValue),
                 EndAngle = FindPoint(valueEnd),
 
-                Fill = Background ?? new BrushConverter().ConvertFromString(item.ItemColor) as SolidColorBrush,
+                Fill = new BrushConverter().ConvertFromString(item.ItemColor) as SolidColorBrush,
                 Stretch = System.Windows.Media.Stretch.None,
                 Stroke = System.Windows.Media.Brushes.White,
                 StrokeThickness = ArcBorder
