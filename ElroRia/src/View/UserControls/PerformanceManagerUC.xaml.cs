@@ -45,15 +45,15 @@ public partial class PerformanceManagerUC : UserControl
             return;
         }
 
-        if (sender is TextBox tb && MyDataContext != null && !string.IsNullOrEmpty(tb.Text))
+        if (sender is TextBox tb && MyDataContext != null && !string.IsNullOrEmpty(tb.Text) && double.TryParse(tb.Text, out var typed))
         {
-            // The text is parsed with double.Parse under the current culture, so it must hold a
-            // complete number. Metric input goes through unchanged, for example "0.18" becomes
-            // 0.18. Imperial input is converted to metric and rounded to two decimals, so a
-            // converted 0.1834 is passed as 0.18. Math.Round rounds midpoints to even, so 0.125
-            // becomes 0.12.
-            double uValueMetric = FPConvert.IsMetric ? double.Parse(tb.Text) :
-                Math.Round(FPConvert.Convert(FPConvertEnum.UvalueImp, double.Parse(tb.Text)), 2);
+            // The text is parsed under the current culture, and a box that holds no complete
+            // number yet, such as a lone minus sign, previews nothing. Metric input goes through
+            // unchanged, for example "0.18" becomes 0.18. Imperial input is converted to metric and
+            // rounded to two decimals, so a converted 0.1834 is passed as 0.18. Math.Round rounds
+            // midpoints to even, so 0.125 becomes 0.12.
+            double uValueMetric = FPConvert.IsMetric ? typed :
+                Math.Round(FPConvert.Convert(FPConvertEnum.UvalueImp, typed), 2);
             MyDataContext.RoofPerformancePreview(uValueMetric);
         }
     }
@@ -67,10 +67,10 @@ public partial class PerformanceManagerUC : UserControl
             return;
         }
 
-        if (sender is TextBox tb && MyDataContext != null && !string.IsNullOrEmpty(tb.Text))
+        if (sender is TextBox tb && MyDataContext != null && !string.IsNullOrEmpty(tb.Text) && double.TryParse(tb.Text, out var typed))
         {
-            double uValueMetric = FPConvert.IsMetric ? double.Parse(tb.Text) :
-                Math.Round(FPConvert.Convert(FPConvertEnum.UvalueImp, double.Parse(tb.Text)), 2);
+            double uValueMetric = FPConvert.IsMetric ? typed :
+                Math.Round(FPConvert.Convert(FPConvertEnum.UvalueImp, typed), 2);
             MyDataContext.GroundFloorPerformancePreview(uValueMetric);
         }
     }
@@ -84,10 +84,10 @@ public partial class PerformanceManagerUC : UserControl
             return;
         }
 
-        if (sender is TextBox tb && MyDataContext != null && !string.IsNullOrEmpty(tb.Text))
+        if (sender is TextBox tb && MyDataContext != null && !string.IsNullOrEmpty(tb.Text) && double.TryParse(tb.Text, out var typed))
         {
-            double uValueMetric = FPConvert.IsMetric ? double.Parse(tb.Text) :
-                Math.Round(FPConvert.Convert(FPConvertEnum.UvalueImp, double.Parse(tb.Text)), 2);
+            double uValueMetric = FPConvert.IsMetric ? typed :
+                Math.Round(FPConvert.Convert(FPConvertEnum.UvalueImp, typed), 2);
             MyDataContext.ExteriorWallPerformancePreview(uValueMetric);
         }
     }
@@ -101,26 +101,28 @@ public partial class PerformanceManagerUC : UserControl
             return;
         }
 
-        if (sender is TextBox tb && MyDataContext != null && !string.IsNullOrEmpty(tb.Text))
+        if (sender is TextBox tb && MyDataContext != null && !string.IsNullOrEmpty(tb.Text) && double.TryParse(tb.Text, out var typed))
         {
             // Glazing uses its own imperial conversion, UvalueGlassImp, unlike the UvalueImp used
             // for the roof, floor and wall boxes.
-            double uValueMetric = FPConvert.IsMetric ? double.Parse(tb.Text) :
-                Math.Round(FPConvert.Convert(FPConvertEnum.UvalueGlassImp, double.Parse(tb.Text)), 2);
+            double uValueMetric = FPConvert.IsMetric ? typed :
+                Math.Round(FPConvert.Convert(FPConvertEnum.UvalueGlassImp, typed), 2);
             MyDataContext.GlazingPerformancePreview(uValueMetric);
         }
     }
 
     /// <summary>
     /// Applies all four boxes at once, whatever was previewed, using the same parse, convert and
-    /// round steps as the previews. The values are stored in metric whichever unit the user typed.
+    /// round steps as the previews. The values are stored in metric whichever unit the user typed;
+    /// a box that holds no number keeps its stored value.
     /// </summary>
     private void ContinueButton_OnClick(object sender, RoutedEventArgs e)
     {
-        double selectedRoofsPerformance = FPConvert.IsMetric
-            ? double.Parse(notionalroofPerfTb.Text)
-            : Math.Round(
-                FPConvert.Convert(FPConvertEnum.UvalueImp, double.Parse(notionalroofPerfTb.Text)), 2);
+        double selectedRoofsPerformance = !double.TryParse(notionalroofPerfTb.Text, out var roofTyped)
+            ? MyDataContext.PerformanceManager.SelectedRoofsPerformance
+            : FPConvert.IsMetric
+                ? roofTyped
+                : Math.Round(FPConvert.Convert(FPConvertEnum.UvalueImp, roofTyped), 2);
         // A property is assigned only when its value differs, so an unchanged value never runs its
         // setter. Rounding to two decimals makes retyping the same imperial value compare equal.
         if (MyDataContext.PerformanceManager.SelectedRoofsPerformance != selectedRoofsPerformance)
@@ -128,19 +130,21 @@ public partial class PerformanceManagerUC : UserControl
             MyDataContext.PerformanceManager.SelectedRoofsPerformance = selectedRoofsPerformance;
         }
 
-        double selectedGroundFloorsPerformance = FPConvert.IsMetric
-            ? double.Parse(notionalFloorPerfTb.Text)
-            : Math.Round(
-                FPConvert.Convert(FPConvertEnum.UvalueImp, double.Parse(notionalFloorPerfTb.Text)), 2);
+        double selectedGroundFloorsPerformance = !double.TryParse(notionalFloorPerfTb.Text, out var floorTyped)
+            ? MyDataContext.PerformanceManager.SelectedGroundFloorsPerformance
+            : FPConvert.IsMetric
+                ? floorTyped
+                : Math.Round(FPConvert.Convert(FPConvertEnum.UvalueImp, floorTyped), 2);
         if (MyDataContext.PerformanceManager.SelectedGroundFloorsPerformance != selectedGroundFloorsPerformance)
         {
             MyDataContext.PerformanceManager.SelectedGroundFloorsPerformance = selectedGroundFloorsPerformance;
         }
 
-        double selectedExteriorWallsPerformance = FPConvert.IsMetric
-            ? double.Parse(notionalWallPerfTb.Text)
-            : Math.Round(
-                FPConvert.Convert(FPConvertEnum.UvalueImp, double.Parse(notionalWallPerfTb.Text)), 2);
+        double selectedExteriorWallsPerformance = !double.TryParse(notionalWallPerfTb.Text, out var wallTyped)
+            ? MyDataContext.PerformanceManager.SelectedExteriorWallsPerformance
+            : FPConvert.IsMetric
+                ? wallTyped
+                : Math.Round(FPConvert.Convert(FPConvertEnum.UvalueImp, wallTyped), 2);
         if (MyDataContext.PerformanceManager.SelectedExteriorWallsPerformance !=
             selectedExteriorWallsPerformance)
         {
@@ -148,10 +152,11 @@ public partial class PerformanceManagerUC : UserControl
                 selectedExteriorWallsPerformance;
         }
 
-        double selectedGlazingUvalue = FPConvert.IsMetric
-            ? double.Parse(notionalGlassPerfTb.Text)
-            : Math.Round(
-                FPConvert.Convert(FPConvertEnum.UvalueGlassImp, double.Parse(notionalGlassPerfTb.Text)), 2);
+        double selectedGlazingUvalue = !double.TryParse(notionalGlassPerfTb.Text, out var glassTyped)
+            ? MyDataContext.PerformanceManager.SelectedGlazingUvalue
+            : FPConvert.IsMetric
+                ? glassTyped
+                : Math.Round(FPConvert.Convert(FPConvertEnum.UvalueGlassImp, glassTyped), 2);
         if (MyDataContext.PerformanceManager.SelectedGlazingUvalue != selectedGlazingUvalue)
         {
             MyDataContext.PerformanceManager.SelectedGlazingUvalue = selectedGlazingUvalue;
