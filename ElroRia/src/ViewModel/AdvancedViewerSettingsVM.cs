@@ -235,6 +235,8 @@ namespace ElroRia.ViewModel
             {
                 case ViewerSettingsEnum.MSAALevel:
                     BuildingViewer.Viewport.Viewport3D.MSAA = (MSAALevel)SettingsModel.MSAALevel;
+                    // Cancel and reset write the model, so the selector follows it here.
+                    SelectedMSAALevel = MSAALevels.FirstOrDefault(i => (int)i.Level == SettingsModel.MSAALevel);
                     break;
                 case ViewerSettingsEnum.EnableSwapChainRendering:
                     BuildingViewer.Viewport.Viewport3D.EnableSwapChainRendering = SettingsModel.EnableSwapChainRendering;
@@ -323,6 +325,8 @@ namespace ElroRia.ViewModel
                     ReloadModel?.Invoke();
                     break;
                 case ViewerSettingsEnum.SimplifyGeometryTolerance:
+                    // While simplification is off, the tolerance waits until it is switched on.
+                    if (!SettingsModel.SimplifyGeometry) break;
 
                     // Update building geometry
                     BuildingViewer.Viewport.GetChildren<MeshGeometryModel3D>().ToList().ForEach(i =>
