@@ -185,7 +185,7 @@ namespace ValviTro.ViewModel
 
             /// Performance manager
             if (type == typeof(ElroRia.ViewModel.PerformanceManagerVM) && PerformanceManager == null)
-                PerformanceManager = new ElroRia.ViewModel.PerformanceManagerVM(_mainVM.BuildingViewer, NavigatorEvents);
+                PerformanceManager = new PerformanceManagerVM(_mainVM.BuildingViewer, NavigatorEvents);
 
 
             /// Building manager
