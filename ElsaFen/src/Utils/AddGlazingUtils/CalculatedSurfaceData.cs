@@ -221,7 +221,7 @@ public class CalculatedSurfaceData : ViewModelBase
         }
 
 
-        if (widthFixed)
+        if (widthFixed && CreationModel.Width > 0)
         {
             double possibleHeight = glazedArea / CreationModel.Width;
             CreationModel.Height = possibleHeight > UsableSurfaceHeight ? UsableSurfaceHeight : possibleHeight;
@@ -342,7 +342,7 @@ public class CalculatedSurfaceData : ViewModelBase
             {
                 if (CreationModel.SeparationDistance > 0)
                 {
-                    var newSeparation = UsableSurfaceWidth - (proposedNumOfWin * CreationModel.Width);
+                    var newSeparation = UsableSurfaceWidth - (proposedNumOfWin * windowWidth);
                     CreationModel.SeparationDistance = newSeparation > 0 ? newSeparation / (proposedNumOfWin - 1) :
                         //if newSeparation is negative and there's a limit of the number of windows then decrease
                         0;
@@ -369,8 +369,8 @@ public class CalculatedSurfaceData : ViewModelBase
         {
             if (CreationModel.SeparationDistance > 0)
             {
-                var newSeparation = UsableSurfaceWidth - (NumberOfWindows * changedArea);
-                CreationModel.SeparationDistance = newSeparation > 0 ? newSeparation / (NumberOfWindows - 1) :
+                var newSeparation = UsableSurfaceWidth - (numberOfWindows * changedArea);
+                CreationModel.SeparationDistance = newSeparation > 0 ? newSeparation / (numberOfWindows - 1) :
                     //if newSeparation is negative and there's a limit of the number of windows then decrease
                     0;
             }
@@ -422,7 +422,7 @@ public class CalculatedSurfaceData : ViewModelBase
         var singleWinArea = CreationModel.Width * CreationModel.Height;
         singleWinArea = singleWinArea > _glazedArea ? _glazedArea : singleWinArea;
         var remainder = _glazedArea % singleWinArea;
-        var possibleNumOfWindows = (int)Math.Abs(_glazedArea / singleWinArea);
+        var possibleNumOfWindows = singleWinArea > 0 ? (int)Math.Abs(_glazedArea / singleWinArea) : 0;
         if (remainder >= (singleWinArea / 2))
         {
             possibleNumOfWindows++;
@@ -684,13 +684,13 @@ public class CalculatedSurfaceData : ViewModelBase
 
     private double GetSolarLoad(double newGlazedArea)
     {
-        // find the average of the shgcs of the surfaces
+        // find the unshaded fraction from the average shading percentage of the surfaces
         // we need this code because ShadingPercentage can be null since we continue program flow even if shading could not be calculated
         var listShadingPercentages = Surfaces.Where(i => i.ShadingPercentage != null)
                                              .SelectMany(s => s.ShadingPercentage)
                                              .ToList();
 
-        var shgcValue = listShadingPercentages.Any() ? listShadingPercentages.Average(i => i.Value) : 1;
+        var shgcValue = listShadingPercentages.Any() ? 1 - listShadingPercentages.Average(i => i.Value) / 100 : 1;
         var solarLoad = Surfaces.Average(i => i.SolarLoad.SolarLoadResults.YearlyAverage);
         var perimeterZone = Surfaces.Average(i => i.PerimeterZone);
         // Solar Load (solar load W/m^2)* SHGC (comes from the glass of the window)* 0.9 (10% for the frame and 90% glass ratio in a window) * gross wall area m^2
