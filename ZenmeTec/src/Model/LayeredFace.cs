@@ -291,7 +291,7 @@ namespace ZenmeTec.Model
                                 log.Debug($"Check material layer is partially occluded.");
                                 //Get the portion of the drawn area that is not occluded by any other area in the polygon
                                 double nonOccArea = 0;
-                                var nonOccPoly = ClipperUtils.ClipPolygons(testLayer.ExposedPolygon, lc.Polygon, ClipType.ctDifference, out nonOccArea);
+                                var nonOccPoly = ClipperUtils.ClipPolygons(lc.Polygon, testLayer.ExposedPolygon, ClipType.ctIntersection, out nonOccArea);
 
                                 lc.NonOccludedPolygon = nonOccPoly;
                                 lc.Status = LayeredMaterial.OcclusionStatus.PartiallyOccluded;
