@@ -674,7 +674,7 @@ namespace Common_Revit.Model.ConstructionsModel
                 }
             }
 
-            public double AverageSolarHeatGainCoeff => SolarHeatGainCoeff.Average(x => x.Value);
+            public double AverageSolarHeatGainCoeff => SolarHeatGainCoeff?.Length > 0 ? SolarHeatGainCoeff.Average(x => x.Value) : 0;
 
             public gbXMLWindowTypeTransmittance Transmittance
             {
