@@ -317,6 +317,7 @@ namespace ElroRia.ViewModel
         /// </summary>
         private void AddGroupHeader(object obj)
         {
+            if (SelectedCustomGroup == null) return;
             if (SelectedCustomGroup.Headers == null)
             {
                 SelectedCustomGroup.Headers = new ObservableCollection<CustomGroupItemObject>();
