@@ -205,6 +205,16 @@ public class GlassDatabaseTests
             Assert.Equal(UpdateRevitEnum.Updated, status.Status);
             Assert.Equal("Fixed 1200", status.FamilyTypeName);
             Assert.Null(properties.GetItem());
+
+            // Duplicating onto a type of the glass's name that already exists moves the window to it and reports it.
+            var glassType = _document.Add(new FamilySymbol { Name = "Fixed 1200 - Low-e argon", FamilyName = "Window" });
+            glassType.AddParameter(BuiltInParameter.ANALYTIC_CONSTRUCTION_LOOKUP_TABLE, "Low-e argon");
+            statuses = null;
+            import.ImportAndDuplicate(glass, new List<FamilyInstance> { window });
+            _uiApplication.RaiseIdling();
+            _uiApplication.RaiseIdling();
+            Assert.Same(glassType, window.Symbol);
+            Assert.Equal("Fixed 1200 - Low-e argon", Assert.Single(statuses).FamilyTypeName);
         }
         finally
         {

@@ -134,6 +134,10 @@ namespace GlassDatabase.tools
                             RevitParameterUtils.Instance.SetAnalyticalData_FamilyType(instance, familyType, _transaction);
                         }
                     }
+
+                    // The type changes are queued, so the statuses are collected after they have run.
+                    _transaction.AddToTransactionQueue(new RevitTransaction("Report the family type",
+                        app => OnAnalyticalDataSetCallback(true, itemsToDuplicate)));
                 }
             }
             catch (Exception ex)
