@@ -259,6 +259,11 @@ namespace ValviTro.ViewModel
             ShadingDepth = Convert.ToInt32(Building.EnergyModelInfo?.ShadingDepth);
             PercentageHeight = Convert.ToInt32(Building.EnergyModelInfo?.ShadingHeight);
 
+            // Fins that already exist get their creators, so a later depth or height change
+            // reshapes them.
+            if (CreateShading)
+                InitShadingDevices();
+
             // Set last so that later property changes act on the model.
             _isInitialized = true;
         }
