@@ -289,11 +289,8 @@ namespace ZenmeTec.Model
                             else
                             {
                                 log.Debug($"Check material layer is partially occluded.");
-                                //Get the portion of the drawn area that is not occluded by any other area in the polygon
-                                double nonOccArea = 0;
-                                var nonOccPoly = ClipperUtils.ClipPolygons(lc.Polygon, testLayer.ExposedPolygon, ClipType.ctIntersection, out nonOccArea);
-
-                                lc.NonOccludedPolygon = nonOccPoly;
+                                //The portion of the drawn area that is not occluded by any other area in the polygon is the intersection found above
+                                lc.NonOccludedPolygon = polys;
                                 lc.Status = LayeredMaterial.OcclusionStatus.PartiallyOccluded;
                             }
 
