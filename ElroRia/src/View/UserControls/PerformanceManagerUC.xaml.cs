@@ -45,7 +45,7 @@ public partial class PerformanceManagerUC : UserControl
             return;
         }
 
-        if (sender is TextBox tb && MyDataContext != null && !string.IsNullOrEmpty(tb.Text) && double.TryParse(tb.Text, out var typed))
+        if (sender is TextBox tb && MyDataContext != null && double.TryParse(tb.Text, out var typed))
         {
             // The text is parsed under the current culture, and a box that holds no complete
             // number yet, such as a lone minus sign, previews nothing. Metric input goes through
@@ -67,7 +67,7 @@ public partial class PerformanceManagerUC : UserControl
             return;
         }
 
-        if (sender is TextBox tb && MyDataContext != null && !string.IsNullOrEmpty(tb.Text) && double.TryParse(tb.Text, out var typed))
+        if (sender is TextBox tb && MyDataContext != null && double.TryParse(tb.Text, out var typed))
         {
             double uValueMetric = FPConvert.IsMetric ? typed :
                 Math.Round(FPConvert.Convert(FPConvertEnum.UvalueImp, typed), 2);
@@ -84,7 +84,7 @@ public partial class PerformanceManagerUC : UserControl
             return;
         }
 
-        if (sender is TextBox tb && MyDataContext != null && !string.IsNullOrEmpty(tb.Text) && double.TryParse(tb.Text, out var typed))
+        if (sender is TextBox tb && MyDataContext != null && double.TryParse(tb.Text, out var typed))
         {
             double uValueMetric = FPConvert.IsMetric ? typed :
                 Math.Round(FPConvert.Convert(FPConvertEnum.UvalueImp, typed), 2);
@@ -101,7 +101,7 @@ public partial class PerformanceManagerUC : UserControl
             return;
         }
 
-        if (sender is TextBox tb && MyDataContext != null && !string.IsNullOrEmpty(tb.Text) && double.TryParse(tb.Text, out var typed))
+        if (sender is TextBox tb && MyDataContext != null && double.TryParse(tb.Text, out var typed))
         {
             // Glazing uses its own imperial conversion, UvalueGlassImp, unlike the UvalueImp used
             // for the roof, floor and wall boxes.
